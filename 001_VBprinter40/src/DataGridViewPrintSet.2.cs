@@ -368,7 +368,7 @@ namespace VBprinter40
 				string name = Conversions.ToString(this.groupcolumn.SelectedItem) + "";
 				// Image columns are rejected as group columns; setting SelectedIndex to -1 raises
 				// this event again with an empty selection, which the outer test ignores.
-				if (Operators.CompareString(Versioned.TypeName(this.dgvtoprint.Columns[name]), "DataGridViewImageColumn", false) == 0)
+				if (Operators.CompareString(Versioned.TypeName(this.dgvtoprint.Columns[this.GetItemName(name)]), "DataGridViewImageColumn", false) == 0)
 				{
 					Interaction.MsgBox("错误，图像列不能作为分组列", MsgBoxStyle.OkOnly, "提示信息");
 					this.groupcolumn.SelectedIndex = -1;

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using ZXing;
+using HTTPScan;
 
 namespace FormatDef
 {
@@ -15,6 +16,7 @@ namespace FormatDef
     {
         public mainFrm mainform;
         public DragComponent DragCtrl = new DragComponent();
+        public new Form MdiParent { get; set; }     //页面窗口由dockPanel1承载(Mono下MDI子窗体放入DockPane会出错)
         /// <summary>
         /// Shared by every open form. Each entry records its owning form in Frm, so any loop over
         /// the table must filter by Frm to stay on one page.
@@ -77,8 +79,8 @@ namespace FormatDef
         public PointF g_start = new PointF();
         public PointF g_end = new PointF();
         private bool g_blnDraw = false;
-        public float g_srcW = 0;
-        public float g_srcH = 0;
+        public int g_srcW = 0;
+        public int g_srcH = 0;
 
         private List<RectangleF> g_rectsList = new List<RectangleF>();
         private List<RectangleF> g_littleRect = new List<RectangleF>();

@@ -76,7 +76,7 @@ namespace FormatDef
         return -1;
     } 
 
-    public static int AddNodeInfo(Form frm,string nodname,Byte pageid,TreeNode node,Byte NodeType, Label BlockBtn)
+    public static int AddNodeInfo(Form frm,string nodname,Byte pageid,TreeNode node,Byte NodeType, Label BlockBtn = null)
     {
         int index;
         // GetNoUsedIndex returns -1 when the table is full, and that index is used here without a

@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using Aliyun.OSS;
 using Aliyun.OSS.Common;
+using HTTPScan;
 namespace FormatDef
 {
     public partial class mainFrm : System.Windows.Forms.Form

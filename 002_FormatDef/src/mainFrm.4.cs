@@ -12,6 +12,7 @@ using System.Threading;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Net.Sockets;
+using HTTPScan;
 
 namespace FormatDef
 {

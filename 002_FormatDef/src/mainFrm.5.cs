@@ -1,4 +1,5 @@
 // format_laser.net_reform/mainFrm.cs
+using HTTPScan;
 namespace FormatDef
 {
     public partial class mainFrm : System.Windows.Forms.Form

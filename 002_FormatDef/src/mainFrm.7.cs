@@ -348,7 +348,7 @@ namespace FormatDef
         private static string SqlNumber(string s) {
             double d;
             if (!double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) {
-                throw new FormatException("数值格式不正确: " + s);
+                throw new System.FormatException("数值格式不正确: " + s);
             }
             return s;
         }

@@ -16,34 +16,6 @@ namespace FormatDef
     {
 
         /// <summary>
-        /// Doubles each single quote so the value can sit inside a quoted SQL literal. A null value
-        /// is returned as null.
-        /// </summary>
-        private static string SqlText(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
-        }
-
-        /// <summary>
-        /// Checks that the text is a plain decimal in invariant culture (an optional sign, a
-        /// decimal point and surrounding blanks) and then returns the original text unchanged, so
-        /// it can be placed unquoted in a statement. Thousands separators, exponents and empty text
-        /// all throw FormatException.
-        /// </summary>
-        private static string SqlNumber(string value)
-        {
-            decimal number;
-            NumberStyles styles = NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite
-                | NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint;
-            if (!decimal.TryParse(value, styles, CultureInfo.InvariantCulture, out number))
-            {
-                throw new FormatException();
-            }
-            // The text is returned as given, not the parsed number, so " 2.5" keeps its blanks.
-            return value;
-        }
-
-        /// <summary>
         /// Registers every OMR group under one omrInfo node with the recognition library and adds a
         /// button and tree entry for each bubble. File coordinates are taken at half size. The y
         /// axis is flipped so the library gets a bottom-left origin.
@@ -773,7 +745,7 @@ namespace FormatDef
                     {
                         // The barcode rectangle is passed flipped to a bottom-left origin, so its
                         // top and bottom swap roles.
-                        LoadDll.AddCodeInfo(System.Convert.ToByte(ipage), x1, cimgh-y2, x2, cimgh-y1, (byte)(1), ibjh, (byte)(0), iwjtxzqh);
+                        LoadDll.AddCodeInfo(System.Convert.ToByte(ipage), x1, cimgh-y2, x2, cimgh-y1, (byte)(1), (byte)ibjh, (byte)(0), (byte)iwjtxzqh);
                         TreeNode pentreenode = GlobalX.GetFaceNodeByForm(fd);
                         string sOmrNode = string.Format("条码 ");  
                         fd.KeyNode = pentreenode.Nodes.Add(sOmrNode);

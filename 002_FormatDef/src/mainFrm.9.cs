@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Security.Cryptography;
 using Newtonsoft.Json;
+using HTTPScan;
 
 namespace FormatDef
 {

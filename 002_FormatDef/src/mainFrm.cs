@@ -14,6 +14,7 @@ using WeifenLuo.WinFormsUI.Docking;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Drawing.Printing;
+using HTTPScan;
 
 
 namespace FormatDef
@@ -46,6 +47,32 @@ namespace FormatDef
 
         public static byte Pageid;
         public static byte Subid;
+        public static NodeToFrm[] NTF = new NodeToFrm[10240];
+        public static BmpBuffManage[] BmpBuffM = new BmpBuffManage[6];
+        public static SelManage[] SelManage = new SelManage[1024];
+        public static TreeNode LastClickNode = null;
+        public new Form ActiveMdiChild { get { return dockPanel1.ActiveDocument as Form; } }
+
+        public static string surl, spostString, srcString, jsonStr, sres, smsg, smysql;
+        public static System.Net.WebClient webClient = new System.Net.WebClient();
+        public static List<string> kgt_sel = new List<string>();
+        public static List<string> kgt_xmlsqls = new List<string>();
+        public static List<string> zgt_xmlsqls = new List<string>();
+        public static List<string> jsq_xmlsqls = new List<string>();
+        public static string somrzbxx = "", skgtxtwz = "", skgtxx = "", ssjlx = "";
+        public static int iOmrScorecnt = 0, iab = 1, ysqftsl = 0, ikgtsl1 = 0;
+        public static double dmff = 0, dbcc = 0;
+        private int itxsl = 0, itxzs = 0, psiomrcnt = 0;
+        private string sDKGTXTWZ = "", sDKGTXX = "", sDTKEWM = "";
+
+        [StructLayout(LayoutKind.Sequential)]
+        public struct COPYDATASTRUCT
+        {
+            public IntPtr dwData;
+            public int cbData;
+            [MarshalAs(UnmanagedType.LPStr)]
+            public string lpData;
+        }
          
         private System.Windows.Forms.Label OmrBtn;
         

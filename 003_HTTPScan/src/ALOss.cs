@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.IO;
 using Aliyun.OSS;
-using Aliyun.OSS.Util;
 using System.Windows.Forms;
 
 namespace HTTPScan

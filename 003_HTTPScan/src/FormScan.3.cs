@@ -9,19 +9,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Web;
 using System.Windows.Forms;
-using Aliyun.OSS;
-using Aliyun.OSS.Common;
-using HTTPScan.Send3000WebService;
-using HTTPScan.zzservice;
-using LTP.Accounts.UI;
-using Spire.Pdf;
-using TwainDotNet;
-using TwainDotNet.WinFroms;
-using HTTPScan.commonbll;
-using HTTPScan.moudle;
-using UnicomControl;
 using Newtonsoft.Json;
-using System.Management;
 namespace HTTPScan
 {
 	public partial class FormScan : Form

@@ -8,24 +8,16 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Net;
 using System.IO;
-using Aspose.Words;
 using System.Threading;
 using System.Data.SqlClient;
 using System.Data.Odbc;
 using System.Runtime.InteropServices;
 using System.Media;
 using System.Runtime;
-using 中控三代;
 using System.Drawing.Imaging;
 using static System.Net.WebRequestMethods;
 using System.Security.Cryptography.X509Certificates;
-using Aspose.Imaging.FileFormats.Gif;
-using HTTPScan.FormKM;
-using Spire.Pdf;
 using System.CodeDom.Compiler;
-using BKColorKMScan;
-using zxing;
-using zxing.common;
 using System.Drawing.Text;
 
 namespace HTTPScan

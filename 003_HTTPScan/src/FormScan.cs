@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
 using System.IO;
+using System.Net;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 
@@ -15,6 +16,39 @@ namespace HTTPScan
 {
     public partial class FormScan : Form
     {
+        private const int DEF_OCR = 10;
+        internal static string KGTSBFS = "";
+        private string smysql = "";
+        private string surl = "";
+        private string spostString = "";
+        private string srcString = "";
+        private string jsonStr = "";
+        private string sres = "";
+        private string smsg = "";
+        private byte[] bpostData;
+        private byte[] bresponseData;
+        private WebClient webClient = new WebClient();
+        private JObject JO;
+        private JArray resultarr;
+        private byte[] bImgBuf = new byte[3 * 1024 * 1024];
+        private byte Code_Use = 0;
+        private int iab = 0;
+        private int iinitksk = 0;
+        private int ikeytype = 0;
+        private int izgtws = 0;
+        private int izgtxsws = 0;
+        private string sTime = "";
+        private Thread _ThreadFunRegKsh = null;
+        private Thread _ThreadFunSmsg = null;
+        private List<string> listindex = new List<string>();
+        private List<string> listindex_zennerix = new List<string>();
+        private List<string> lskminit = new List<string>();
+
+        public FormScan()
+        {
+            InitializeComponent();
+        }
+
         //处理扫描
         private Int32 ProcRecvDataRegMode(Int32 irowindex)
         {
@@ -415,13 +449,6 @@ namespace HTTPScan
         }
 
 
-        private static string EscapeSqlValue(string svalue)
-        {
-            if (svalue == null)
-                return svalue;
-            return svalue.Replace("'", "''");
-        }
-
 
         void initkslb(string sksh, string sbkm = "")
         {
@@ -802,6 +829,98 @@ namespace HTTPScan
             }
            
             return retstr;
+        }
+
+        private string getzzmc(string szzdm)
+        {
+            return Formsjsb.getzzmc(szzdm);
+        }
+
+        private string getkmmc(string skmdm)
+        {
+            int i = getpara.kmdm.IndexOf(skmdm);
+            return i < 0 ? "" : getpara.kmmc[i];
+        }
+
+        //按答题卡二维码取科目
+        private string getkmbyewm(string sewm)
+        {
+            string retstr = "";
+            smysql = String.Format("select KMDM from {0}.t_{1}_gsdyxxb where DTKEWM = '{2}'", getpara.strDatabase, getpara.scurksdm, EscapeSqlValue(sewm));
+            surl = String.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
+            spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
+            if (getpara.bencryption)
+            {
+                smysql = getpara.DES(smysql, "KEY_HERE");
+                spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
+            }
+            bpostData = Encoding.UTF8.GetBytes(spostString);
+            webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
+            bresponseData = webClient.UploadData(surl, "POST", bpostData);
+            JO = JsonConvert.DeserializeObject(Encoding.UTF8.GetString(bresponseData)) as JObject;
+            resultarr = (JArray)JO["result"];
+            if ((string)JO["res"] == "True" && resultarr.Count != 0)
+            {
+                retstr = resultarr[0]["KMDM"].ToString();
+            }
+            return retstr;
+        }
+
+        //页码是否齐全
+        private bool scmp(string spages, string sfullpages)
+        {
+            List<string> l1 = new List<string>(spages.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+            List<string> l2 = new List<string>(sfullpages.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+            l1.Sort();
+            l2.Sort();
+            return string.Join(",", l1) == string.Join(",", l2);
+        }
+
+        //OMR答题卡识别：按FOM.ini取考号、客观题、主观题分数
+        private Int32 ProcRecvDataRegOMR(Int32 irowindex)
+        {
+            int kshws = 0, ksh1 = 0, ksh2 = 0, kgtws = 0, kgt1 = 0, kgt2 = 0, zgtws = 0, zgt1 = 0, zgt2 = 0, zgtxsws = 0, zgtxs1 = 0, zgtxs2 = 0;
+            StringBuilder sb = new StringBuilder(4096);
+            LoadDll.GetOmrResultA(sb);
+            string somr = sb.ToString();
+            getpara.GetOmrFomXx(getpara.sfomfile, ref kshws, ref ksh1, ref ksh2, ref kgtws, ref kgt1, ref kgt2, ref zgtws, ref zgt1, ref zgt2, ref zgtxsws, ref zgtxs1, ref zgtxs2);
+            izgtws = zgtws;
+            izgtxsws = zgtxsws;
+            Func<int, int, string> sub = (b, e) => (b < 1 || e < b || b > somr.Length) ? "" : somr.Substring(b - 1, Math.Min(e, somr.Length) - b + 1);
+            string stxm = sub(ksh1, ksh2).Replace(".", " ");
+            string szgt = sub(zgt1, zgt2);
+            if (zgtxsws > 0)
+                szgt += "." + sub(zgtxs1, zgtxs2);
+            if (!checkBox2.Checked)
+            {
+                dataGridView1.Rows[irowindex].Cells["sbksh"].Value = getpara.skhqz + stxm.Trim();
+            }
+            dataGridView1.Rows[irowindex].Cells["OMR"].Value = sub(kgt1, kgt2);
+            dataGridView1.Rows[irowindex].Cells["ZGTOMR"].Value = szgt.Replace(".", "") == "" ? "" : szgt;
+            dataGridView1.Rows[irowindex].Cells["sbbz"].Value = "1";
+            dataGridView1.Rows[irowindex].Cells["pagenum"].Value = "1,2,";
+            dataGridView1.Rows[irowindex].Cells["KMBZ"].Value = "1";
+            dataGridView1.Rows[irowindex].Cells["KMEWM"].Value = "";
+            dataGridView1.Rows[irowindex].Cells["KMDM"].Value = "";
+            dataGridView1.Rows[irowindex].Cells["KMMC"].Value = "";
+            dataGridView1.Rows[irowindex].Cells["TXKXD"].Value = "100";
+            if ((dataGridView2.RowCount > 0) || (iinitksk == 1))
+                findkshinkslb(irowindex, 0, 0);
+            Application.DoEvents();
+            return 0;
+        }
+
+        //通知图像上传程序处理列表文件
+        private void FunSmg(object sfilename)
+        {
+            try
+            {
+                gvar.SendMessageString(sfilename.ToString());
+            }
+            catch (Exception)
+            {
+            }
+            _ThreadFunSmsg = null;
         }
 
     }

@@ -308,7 +308,7 @@ namespace HTTPScan
                                   TextFormatFlags.VerticalCenter | TextFormatFlags.Right);
         }
 
-        private string getzzmc(string skm)
+        internal static string getzzmc(string skm)
         {
             string zzdm = "";
             for (int ipp = 0; ipp < getpara.zzdm.Count; ipp++)
@@ -737,7 +737,7 @@ namespace HTTPScan
         }
 
 
-        private int downloadfile(string sfilename, string dfilename)
+        internal static int downloadfile(string sfilename, string dfilename)
         {
             sfilename = sfilename.Replace("\\","/");
             sfilename.Replace("//", "/");

@@ -1,7 +1,3 @@
-using DotNetPrint;
-using HTTPScan.Common;
-using HTTPScan.Dal;
-using HTTPScan.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -14,7 +10,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Windows.Forms;
-using UnicomControl;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 

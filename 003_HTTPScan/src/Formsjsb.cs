@@ -53,6 +53,26 @@ namespace HTTPScan
 
 		private string sbdgsname = "";
 
+		private byte[] bpostData;
+
+		private byte[] bresponseData;
+
+		private JObject JO;
+
+		private JArray resultarr;
+
+		private bool btjflag = false;
+
+		private int issqx = 0;
+
+		private int ipavval = 0;
+
+		private int ipahval = 0;
+
+		private int itxsl = 0;
+
+		private List<System.Drawing.Imaging.PixelFormat> indexedPixelFormats = new List<System.Drawing.Imaging.PixelFormat> { System.Drawing.Imaging.PixelFormat.Undefined, System.Drawing.Imaging.PixelFormat.DontCare, System.Drawing.Imaging.PixelFormat.Format16bppArgb1555, System.Drawing.Imaging.PixelFormat.Format1bppIndexed, System.Drawing.Imaging.PixelFormat.Format4bppIndexed, System.Drawing.Imaging.PixelFormat.Format8bppIndexed };
+
 		public Formsjsb()
 		{
 			InitializeComponent();

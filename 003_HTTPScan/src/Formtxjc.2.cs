@@ -17,12 +17,6 @@ namespace HTTPScan
     {
         private const string sdeskey = "CHANGEME";
 
-        private static string sqlesc(string s)
-        {
-            if (s == null) return null;
-            return s.Replace("'", "''");
-        }
-
         private void dataGridView1_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)
         {
             Rectangle rectangle = new Rectangle(e.RowBounds.Location.X, e.RowBounds.Location.Y, dataGridView1.RowHeadersWidth - 4, e.RowBounds.Height);

@@ -9,6 +9,69 @@ namespace HTTPScan
 {
     public partial class Formtxjc : Form
     {
+        private string smysql = "";
+        private string surl = "";
+        private string spostString = "";
+        private string srcString = "";
+        private string jsonStr = "";
+        private string sres = "";
+        private string smsg = "";
+        private byte[] bpostData;
+        private byte[] bresponseData;
+        private System.Net.WebClient webClient = new System.Net.WebClient();
+        private Newtonsoft.Json.Linq.JObject JO;
+        private Newtonsoft.Json.Linq.JArray resultarr;
+        private string stxdir = "";
+        private string sdtklx = "";
+        private string skmtxdz = "";
+        private string skmtxfwqip = "";
+        private string skmtxfwqdk = "";
+        private string labtxt = "";
+        private string sdfd = "";
+        private bool bscanning = false;
+        private bool bclring = false;
+        private bool bgs = false;
+        private bool bjs = false;
+        private int idrxzbz = 0;
+        private int istopflag = 0;
+        private int ixsflag = 0;
+        private int istop2 = 0;
+        private int ikgtgs = 0;
+        private int izgtgs = 0;
+        private int iusergs = 0;
+        private int issqx = 0;
+        private int ipavval = 0;
+        private int ipahval = 0;
+        private System.Collections.Hashtable _user_tb = new System.Collections.Hashtable();
+        private List<string> kgtbh = new List<string>();
+        private List<string> kgtwz = new List<string>();
+        private List<string> kgtbd = new List<string>();
+        private List<string> kgtzd = new List<string>();
+        private List<string> zgtstbh = new List<string>();
+        private List<string> zgtstmc = new List<string>();
+        private List<string> zgtstqy = new List<string>();
+        private List<string> zgtstqys = new List<string>();
+        private List<string> zgtstwz = new List<string>();
+        private List<string> zgtstwzs = new List<string>();
+        private List<string> zgtofimg = new List<string>();
+        private List<string> zgtbz = new List<string>();
+        private List<string> zgtstfs = new List<string>();
+        private List<string> bmh_kmcjb = new List<string>();
+        private List<string> zzdm_kmcjb = new List<string>();
+        private List<string> bmh_pyrwb = new List<string>();
+        private List<string> stbh_pyrwb = new List<string>();
+        private List<string> xm_pyrwb = new List<string>();
+        private List<string> bj_pyrwb = new List<string>();
+        private List<string> listindex = new List<string>();
+        private System.Threading.Thread _ThreadFunRegKsh = null;
+        private System.Drawing.Imaging.PixelFormat[] indexedPixelFormats = { System.Drawing.Imaging.PixelFormat.Undefined, System.Drawing.Imaging.PixelFormat.DontCare, System.Drawing.Imaging.PixelFormat.Format16bppArgb1555, System.Drawing.Imaging.PixelFormat.Format1bppIndexed, System.Drawing.Imaging.PixelFormat.Format4bppIndexed, System.Drawing.Imaging.PixelFormat.Format8bppIndexed };
+        private List<PictureBox> lpicbox = new List<PictureBox>();
+
+        public Formtxjc()
+        {
+            InitializeComponent();
+        }
+
         private string getkmxx()
         {
             try
@@ -894,6 +957,192 @@ namespace HTTPScan
             dataGridView2.Rows.Clear();
             bclring = false;
 
+        }
+
+        private int downloadfile(string sfilename, string dfilename)
+        {
+            return Formsjsb.downloadfile(sfilename, dfilename);
+        }
+
+        private string getzzmc(string szzdm)
+        {
+            return Formsjsb.getzzmc(szzdm);
+        }
+
+        private string getkmmc(string skmdm)
+        {
+            int i = getpara.kmdm.IndexOf(skmdm);
+            return i < 0 ? "" : getpara.kmmc[i];
+        }
+
+        private void updateres(List<string> strSqls)
+        {
+            runupdatesqls(strSqls);
+        }
+
+        private Newtonsoft.Json.Linq.JArray selectrows(string ssql)
+        {
+            smysql = ssql;
+            surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
+            spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
+            if (getpara.bencryption)
+            {
+                smysql = getpara.DES(smysql, "CHANGEME");
+                spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
+            }
+            bpostData = Encoding.UTF8.GetBytes(spostString);
+            webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
+            bresponseData = webClient.UploadData(surl, "POST", bpostData);
+            JO = (Newtonsoft.Json.Linq.JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(Encoding.UTF8.GetString(bresponseData));
+            resultarr = (Newtonsoft.Json.Linq.JArray)JO["result"];
+            sres = (string)JO["res"];
+            smsg = (string)JO["msg"];
+            if (sres != "True")
+            {
+                MessageBox.Show(smsg);
+                return new Newtonsoft.Json.Linq.JArray();
+            }
+            return resultarr;
+        }
+
+        //科目每个考生的图像数
+        private int gettxsl(string skm)
+        {
+            int itxsl = 0;
+            foreach (Newtonsoft.Json.Linq.JToken jo in selectrows(string.Format("select TXSL from {0}.t_{1}_gsdyxxb where KMDM = '{2}'", getpara.strDatabase, getpara.scurksdm, sqlesc(skm))))
+            {
+                itxsl = Convert.ToInt32(jo["TXSL"].ToString());
+            }
+            return itxsl;
+        }
+
+        //图像显示区
+        private void CreateZtPictureBox()
+        {
+            CreateZtPictureBox2(getpara.icurtxsl);
+        }
+
+        private void CreateZtPictureBox2(int itxsl)
+        {
+            if (lpicbox.Count == itxsl) return;
+            panel1.Controls.Clear();
+            lpicbox.Clear();
+            for (int i = 0; i < itxsl; i++)
+            {
+                PictureBox pb = new PictureBox();
+                pb.BorderStyle = BorderStyle.FixedSingle;
+                pb.SizeMode = PictureBoxSizeMode.Zoom;
+                pb.Size = new Size(400, 560);
+                panel1.Controls.Add(pb);
+                lpicbox.Add(pb);
+            }
+        }
+
+        private void ShowImgToPicbox(string sfile, int index)
+        {
+            if (index < 1 || index > lpicbox.Count) return;
+            using (FileStream fs = new FileStream(sfile, FileMode.Open, FileAccess.Read))
+            {
+                lpicbox[index - 1].Image = Image.FromStream(new MemoryStream(new BinaryReader(fs).ReadBytes((int)fs.Length)));
+            }
+        }
+
+        //加载考生名单：考生号所在考场
+        private void initkslb(string sksh)
+        {
+            string ssql = string.Format("select KSH,XM,KC,ZH,ZZDM,BJ,SMZT from {0}.t_{1}_{2}_kmcjb where kc = (select kc from {0}.t_{1}_{2}_kmcjb where ksh = '{3}')", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, sqlesc(sksh));
+            foreach (Newtonsoft.Json.Linq.JToken o in selectrows(ssql))
+            {
+                int n = dataGridView2.Rows.Add();
+                dataGridView2.Rows[n].Cells[0].Value = o["KSH"].ToString();
+                dataGridView2.Rows[n].Cells[1].Value = o["XM"].ToString();
+                dataGridView2.Rows[n].Cells[2].Value = o["KC"].ToString();
+                dataGridView2.Rows[n].Cells[3].Value = o["ZH"].ToString();
+                dataGridView2.Rows[n].Cells[4].Value = getzzmc(o["ZZDM"].ToString());
+                dataGridView2.Rows[n].Cells[5].Value = o["BJ"].ToString();
+                dataGridView2.Rows[n].Cells[6].Value = o["SMZT"].ToString();
+                dataGridView2.Rows[n].Cells[7].Value = o["SMZT"].ToString();
+            }
+        }
+
+        //在考生名单中查找识别的考生号
+        private void findkshinkslb(int irowindex)
+        {
+            string sbksh = dataGridView1.Rows[irowindex].Cells["sbksh"].Value.ToString();
+            dataGridView1.Rows[irowindex].Cells["sbbz"].Value = "4";
+            for (int i = 0; i < dataGridView2.RowCount; i++)
+            {
+                if (dataGridView2.Rows[i].Cells[0].Value.ToString() != sbksh) continue;
+                dataGridView1.Rows[irowindex].Cells["xm"].Value = dataGridView2.Rows[i].Cells[1].Value.ToString();
+                if (dataGridView2.Rows[i].Cells[7].Value.ToString() == "9")
+                    dataGridView1.Rows[irowindex].Cells["sbbz"].Value = "2";
+                else if (dataGridView2.Rows[i].Cells[6].Value.ToString() != "0")
+                    dataGridView1.Rows[irowindex].Cells["sbbz"].Value = "3";
+                else
+                {
+                    dataGridView1.Rows[irowindex].Cells["sbbz"].Value = "9";
+                    dataGridView2.Rows[i].Cells[7].Value = "9";
+                }
+                break;
+            }
+        }
+
+        //识别考生号子线程
+        private void FunRegKsh()
+        {
+            while (true)
+            {
+                if (listindex.Count > 0)
+                {
+                    int i = Convert.ToInt32(listindex[0]);
+                    try
+                    {
+                        int retVal = LoadDll.RegFullFile(dataGridView1.Rows[i].Cells[1].Value.ToString(), dataGridView1.Rows[i].Cells[2].Value.ToString(), 150, 3);
+                        string sksh = "";
+                        int pn = retVal < 0 ? 0 : LoadDll.GetPageNumberByPageId((byte)LoadDll.GetRegTable('A'));
+                        byte btype = 0;
+                        StringBuilder outfield = new StringBuilder();
+                        int id, iu = 0;
+                        while (pn > 0 && (id = LoadDll.GetNextBlockId(iu++, (byte)pn, ref btype)) > 0)
+                        {
+                            if (btype == 3 && LoadDll.GetUsedByOmrinfoId(id) == 3)
+                            {
+                                outfield.Clear();
+                                LoadDll.GetRegResult(outfield, new StringBuilder(id.ToString()));
+                                string s = outfield.ToString().Trim();
+                                sksh += s == "." ? " " : (s.Length > 1 ? s.Substring(0, 1) : s);
+                            }
+                        }
+                        if (retVal < 0 || sksh.Trim() == "")
+                        {
+                            dataGridView1.Rows[i].Cells["sbbz"].Value = "5";
+                            dataGridView1.Rows[i].Cells["sbksh"].Value = "扫描图像无法识别";
+                        }
+                        else
+                        {
+                            dataGridView1.Rows[i].Cells["sbksh"].Value = getpara.skhqz + sksh.Trim();
+                            dataGridView1.Rows[i].Cells["pagenum"].Value = "1,2,";
+                            dataGridView1.Rows[i].Cells["sbbz"].Value = "1";
+                            if (dataGridView2.RowCount > 0)
+                                findkshinkslb(i);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        dataGridView1.Rows[i].Cells["sbbz"].Value = "5";
+                    }
+                    listindex.RemoveAt(0);
+                }
+                else if (bscanning == false)
+                {
+                    break;
+                }
+                else
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
+            _ThreadFunRegKsh = null;
         }
     }
 }

@@ -6,12 +6,9 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Forms;
-using Spire.Pdf;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using Aliyun.OSS;
-using Aliyun.OSS.Common;
 
 namespace HTTPScan
 {

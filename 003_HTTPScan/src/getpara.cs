@@ -12,7 +12,6 @@ using System.Diagnostics;
 using System.Security.Cryptography;//支持DES加密
 using Newtonsoft.Json;
 using System.Net;
-using Aliyun.OSS;
 
 namespace HTTPScan
 {

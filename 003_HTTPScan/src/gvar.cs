@@ -10,9 +10,6 @@ using System.Text;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using UnicomControl;
-using TWAINCSToolkit;
-using TwainProcess;
 
 
 namespace HTTPScan
@@ -36,6 +33,9 @@ namespace HTTPScan
 
         ///程序启动目录
         public static string gdir;    
+
+        ///答题卡二维码
+        public static string skmewm = "";
 
         ///当前文件
         public static string curbmh = ""; 

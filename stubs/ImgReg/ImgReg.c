@@ -1,0 +1,298 @@
+/* Stands in for ImgReg.dll, the editor's image work: JPEG/BMP decoding, area cuts, dark marks and bubbles found in an area; deskew and registration are one to one. */
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <setjmp.h>
+#include <jpeglib.h>
+#include "../NewFormat_def/subfile.h"
+
+typedef unsigned char u8;
+typedef struct { int w, h; u8 *rgb; } image;   /* rows top-down, 3 bytes a pixel */
+
+static u8 *read_all(const char *path, long *n)
+{
+    char p[4096];
+    FILE *f;
+    u8 *d;
+    sub_path(p, path);
+    if (!(f = fopen(p, "rb"))) return NULL;
+    fseek(f, 0, SEEK_END);
+    *n = ftell(f);
+    fseek(f, 0, SEEK_SET);
+    d = malloc(*n > 0 ? *n : 1);
+    if (fread(d, 1, *n, f) != (size_t)*n) { free(d); d = NULL; }
+    fclose(f);
+    return d;
+}
+
+static int rd32(const u8 *p) { return p[0] | p[1] << 8 | p[2] << 16 | (unsigned)p[3] << 24; }
+static void wr32(u8 *p, int v) { p[0] = v; p[1] = v >> 8; p[2] = v >> 16; p[3] = v >> 24; }
+
+/* a BMP of 8, 24 or 32 bits in memory */
+static int bmp_decode(const u8 *d, long n, image *im)
+{
+    int off, w, h, bpp, stride, x, y, flip;
+    if (n < 54 || d[0] != 'B' || d[1] != 'M') return -1;
+    off = rd32(d + 10); w = rd32(d + 18); h = rd32(d + 22); bpp = d[28] | d[29] << 8;
+    flip = h > 0;
+    if (h < 0) h = -h;
+    if (w <= 0 || (bpp != 8 && bpp != 24 && bpp != 32)) return -1;
+    stride = ((w * bpp + 31) / 32) * 4;
+    if (off + (long)stride * h > n) return -1;
+    im->w = w; im->h = h;
+    im->rgb = malloc((size_t)w * h * 3);
+    for (y = 0; y < h; y++) {
+        const u8 *row = d + off + (long)stride * (flip ? h - 1 - y : y);
+        u8 *o = im->rgb + (size_t)y * w * 3;
+        for (x = 0; x < w; x++, o += 3) {
+            const u8 *px = bpp == 8 ? d + 14 + rd32(d + 14) + 4 * row[x] : row + x * (bpp / 8);
+            o[0] = px[2]; o[1] = px[1]; o[2] = px[0];
+        }
+    }
+    return 0;
+}
+
+/* a broken JPEG fails the call instead of ending the process */
+typedef struct { struct jpeg_error_mgr e; jmp_buf jb; } jerr;
+static void jfail(j_common_ptr c) { longjmp(((jerr *)c->err)->jb, 1); }
+
+static int jpg_decode(const u8 *d, long n, image *im)
+{
+    struct jpeg_decompress_struct c;
+    jerr e;
+    if (n < 4 || d[0] != 0xFF || d[1] != 0xD8) return -1;
+    c.err = jpeg_std_error(&e.e);
+    e.e.error_exit = jfail;
+    im->rgb = NULL;
+    if (setjmp(e.jb)) { jpeg_destroy_decompress(&c); free(im->rgb); return -1; }
+    jpeg_create_decompress(&c);
+    jpeg_mem_src(&c, (u8 *)d, n);
+    jpeg_read_header(&c, TRUE);
+    c.out_color_space = JCS_RGB;
+    jpeg_start_decompress(&c);
+    im->w = c.output_width; im->h = c.output_height;
+    im->rgb = malloc((size_t)im->w * im->h * 3);
+    while (c.output_scanline < c.output_height) {
+        u8 *row = im->rgb + (size_t)c.output_scanline * im->w * 3;
+        jpeg_read_scanlines(&c, &row, 1);
+    }
+    jpeg_finish_decompress(&c);
+    jpeg_destroy_decompress(&c);
+    return 0;
+}
+
+static int load_image(const char *path, image *im)
+{
+    long n = 0;
+    u8 *d = read_all(path, &n);
+    int r;
+    if (!d) return -1;
+    r = jpg_decode(d, n, im) == 0 || bmp_decode(d, n, im) == 0 ? 0 : -1;
+    free(d);
+    return r;
+}
+
+/* 24-bit bottom-up BMP file of the part x0..x0+w, y0..y0+h (top-down rows) into out; returns its length */
+static int bmp_encode(const image *im, int x0, int y0, int w, int h, u8 *out)
+{
+    int stride = ((w * 24 + 31) / 32) * 4, x, y, len = 54 + stride * h;
+    memset(out, 0, 54);
+    out[0] = 'B'; out[1] = 'M';
+    wr32(out + 2, len); wr32(out + 10, 54); wr32(out + 14, 40);
+    wr32(out + 18, w); wr32(out + 22, h);
+    out[26] = 1; out[28] = 24;
+    wr32(out + 34, stride * h);
+    wr32(out + 38, 5906); wr32(out + 42, 5906);
+    for (y = 0; y < h; y++) {
+        const u8 *s = im->rgb + ((size_t)(y0 + h - 1 - y) * im->w + x0) * 3;
+        u8 *o = out + 54 + (long)stride * y;
+        for (x = 0; x < w; x++, s += 3, o += 3) { o[0] = s[2]; o[1] = s[1]; o[2] = s[0]; }
+        memset(o, 0, stride - w * 3);
+    }
+    return len;
+}
+
+/* gray JPEG of a gray image */
+static int jpg_write(const image *im, const char *path)
+{
+    char p[4096];
+    struct jpeg_compress_struct c;
+    struct jpeg_error_mgr e;
+    FILE *f;
+    sub_path(p, path);
+    if (!(f = fopen(p, "wb"))) return -1;
+    c.err = jpeg_std_error(&e);
+    jpeg_create_compress(&c);
+    jpeg_stdio_dest(&c, f);
+    c.image_width = im->w; c.image_height = im->h; c.input_components = 1; c.in_color_space = JCS_GRAYSCALE;
+    jpeg_set_defaults(&c);
+    jpeg_set_quality(&c, 90, TRUE);
+    jpeg_start_compress(&c, TRUE);
+    while (c.next_scanline < c.image_height) {
+        const u8 *s = im->rgb + (size_t)c.next_scanline * im->w * 3;
+        u8 row[im->w], *rp = row;
+        int x;
+        for (x = 0; x < im->w; x++) row[x] = s[x * 3];
+        jpeg_write_scanlines(&c, &rp, 1);
+    }
+    jpeg_finish_compress(&c);
+    jpeg_destroy_compress(&c);
+    return fclose(f) == 0 ? 0 : -1;
+}
+
+/* MyJpg2Bmp: the image file as a whole 24-bit BMP file */
+int MyJpg2Bmp(const char *filename, u8 *buf)
+{
+    image im;
+    int n;
+    if (load_image(filename, &im) < 0) return 0;
+    n = bmp_encode(&im, 0, 0, im.w, im.h, buf);
+    free(im.rgb);
+    return n;
+}
+
+/* new_ComputeAngle: the deskewed copy, here the page unturned as a gray JPEG (type 3) or BMP (type 1) */
+int new_ComputeAngle(const char *in, u8 typein, const char *out, u8 typeout)
+{
+    image im;
+    int r;
+    size_t i;
+    if (load_image(in, &im) < 0) return -1;
+    for (i = 0; i < (size_t)im.w * im.h; i++) {
+        u8 *q = im.rgb + i * 3;
+        q[0] = q[1] = q[2] = (q[0] * 299 + q[1] * 587 + q[2] * 114) / 1000;
+    }
+    if (typeout == 1) {
+        u8 *b = malloc(54 + (size_t)(im.w * 3 + 3) * im.h);
+        char p[4096];
+        FILE *f;
+        int n = bmp_encode(&im, 0, 0, im.w, im.h, b);
+        sub_path(p, out);
+        r = (f = fopen(p, "wb")) && fwrite(b, 1, n, f) == (size_t)n ? 0 : -1;
+        if (f) fclose(f);
+        free(b);
+    } else
+        r = jpg_write(&im, out);
+    free(im.rgb);
+    (void)typein;
+    return r;
+}
+
+/* ---- dark regions in an area ---- */
+
+#define MAXREG 1024
+static int regn;
+static int reg[MAXREG][5];   /* x1, y1, x2, y2 bottom-up, type */
+
+/* area x1..x2, y1..y2 in bottom-up pixels; dark connected parts filling at least half their box */
+static int find_dark(const image *im, int x1, int y1, int x2, int y2, int dpi)
+{
+    int t, w, h, x, y, minside = dpi > 0 ? dpi / 15 : 10;
+    u8 *seen;
+    int *stack;
+    if (x1 > x2) { t = x1; x1 = x2; x2 = t; }
+    if (y1 > y2) { t = y1; y1 = y2; y2 = t; }
+    if (x1 < 0) x1 = 0;
+    if (y1 < 0) y1 = 0;
+    if (x2 > im->w - 1) x2 = im->w - 1;
+    if (y2 > im->h - 1) y2 = im->h - 1;
+    regn = 0;
+    if (x1 > x2 || y1 > y2) return 0;
+    w = x2 - x1 + 1; h = y2 - y1 + 1;
+    seen = calloc((size_t)w * h, 1);
+    stack = malloc(sizeof(int) * 2 * (size_t)w * h);
+#define DARK(X, Y) ({ const u8 *q = im->rgb + ((size_t)(im->h - 1 - (Y)) * im->w + (X)) * 3; (q[0] * 299 + q[1] * 587 + q[2] * 114) / 1000 < 128; })
+    for (y = h - 1; y >= 0; y--)          /* top row first */
+        for (x = 0; x < w; x++) {
+            int sp = 0, cnt = 0, bx1 = x, bx2 = x, by1 = y, by2 = y;
+            if (seen[y * w + x] || !DARK(x1 + x, y1 + y)) continue;
+            seen[y * w + x] = 1;
+            stack[sp++] = x; stack[sp++] = y;
+            while (sp) {
+                int cy = stack[--sp], cx = stack[--sp], dx, dy;
+                cnt++;
+                if (cx < bx1) bx1 = cx;
+                if (cx > bx2) bx2 = cx;
+                if (cy < by1) by1 = cy;
+                if (cy > by2) by2 = cy;
+                for (dy = -1; dy <= 1; dy++)
+                    for (dx = -1; dx <= 1; dx++) {
+                        int nx = cx + dx, ny = cy + dy;
+                        if (nx < 0 || ny < 0 || nx >= w || ny >= h || seen[ny * w + nx]) continue;
+                        if (!DARK(x1 + nx, y1 + ny)) continue;
+                        seen[ny * w + nx] = 1;
+                        stack[sp++] = nx; stack[sp++] = ny;
+                    }
+            }
+            if (bx2 - bx1 + 1 < minside || by2 - by1 + 1 < minside) continue;
+            if (cnt * 2 < (bx2 - bx1 + 1) * (by2 - by1 + 1) || regn >= MAXREG) continue;
+            reg[regn][0] = x1 + bx1; reg[regn][1] = y1 + by1;
+            reg[regn][2] = x1 + bx2; reg[regn][3] = y1 + by2;
+            reg[regn][4] = 5;        /* a full rectangle */
+            regn++;
+        }
+#undef DARK
+    free(seen);
+    free(stack);
+    return regn;
+}
+
+int RegMark(const u8 *bmp, int len, int x1, int y1, int x2, int y2, int dpi)
+{
+    image im;
+    int n;
+    if (bmp_decode(bmp, len, &im) < 0) return 0;
+    n = find_dark(&im, x1, y1, x2, y2, dpi);
+    free(im.rgb);
+    return n;
+}
+
+static int regat(int i, int k) { return i >= 0 && i < regn ? reg[i][k] : -1; }
+int GetMarkType(int i) { return regat(i, 4); }
+int GetRegOmrPointPosX1(int i) { return regat(i, 0); }
+int GetRegOmrPointPosY1(int i) { return regat(i, 1); }
+int GetRegOmrPointPosX2(int i) { return regat(i, 2); }
+int GetRegOmrPointPosY2(int i) { return regat(i, 3); }
+
+/* GetOmrArea: the area as a whole BMP file in omrbuf, and its dark bubbles as the found regions */
+int GetOmrArea(int bmplen, int dpi, int x1, int y1, int x2, int y2, int xcnt, int ycnt, const u8 *img, u8 *omrbuf, int *omrlen)
+{
+    image im;
+    int t, n;
+    if (bmp_decode(img, bmplen, &im) < 0) { *omrlen = 0; return -1; }
+    n = find_dark(&im, x1, y1, x2, y2, dpi);
+    if (x1 > x2) { t = x1; x1 = x2; x2 = t; }
+    if (y1 > y2) { t = y1; y1 = y2; y2 = t; }
+    if (x1 < 0) x1 = 0;
+    if (y1 < 0) y1 = 0;
+    if (x2 > im.w - 1) x2 = im.w - 1;
+    if (y2 > im.h - 1) y2 = im.h - 1;
+    *omrlen = x1 <= x2 && y1 <= y2 ? bmp_encode(&im, x1, im.h - 1 - y2, x2 - x1 + 1, y2 - y1 + 1, omrbuf) : 0;
+    free(im.rgb);
+    (void)xcnt; (void)ycnt;
+    return n;
+}
+
+/* ---- registration of a filled sheet against the template: one to one ---- */
+
+static sub_model tmpl = { .nextid = 1 };
+static int regdef;
+
+int new_LoadSubFile(const char *file) { return sub_load(&tmpl, file); }
+int new_setdef(int idef) { regdef = idef; return 1; }
+
+int new_RegFullFileA(const char *filea, const char *fileb, int dpi, u8 type, int sheet)
+{
+    image im;
+    if (load_image(filea, &im) < 0) return -1;
+    free(im.rgb);
+    if (fileb && fileb[0]) {
+        if (load_image(fileb, &im) < 0) return -1;
+        free(im.rgb);
+    }
+    (void)dpi; (void)type; (void)sheet;
+    return 1;
+}
+
+int new_GetX(int x, int y, int pageid) { (void)y; (void)pageid; return x; }
+int new_GetY(int x, int y, int pageid) { (void)x; (void)pageid; return y; }
