@@ -34,11 +34,19 @@ namespace Tests
 						if (!f.Modal || !f.Visible || seen.Contains(f))
 							continue;
 						seen.Add(f);
+						EventHandler hidden = null;
+						hidden = (s2, e2) =>
+						{
+							seen.Remove(f);
+							f.VisibleChanged -= hidden;
+						};
+						f.VisibleChanged += hidden;
 						FieldInfo text = f.GetType().GetField("msgbox_text", Any);
 						if (text != null)
 						{
 							Messages.Add((string)text.GetValue(f));
-							f.DialogResult = f.Controls.OfType<Button>().Any(b => b.DialogResult == DialogResult.Yes) ? DialogResult.Yes : DialogResult.OK;
+							MessageBoxButtons buttons = Get<MessageBoxButtons>(f, "msgbox_buttons");
+							Call(f, buttons == MessageBoxButtons.YesNo || buttons == MessageBoxButtons.YesNoCancel ? "YesClick" : "OkClick", null, EventArgs.Empty);
 						}
 						else if (answers.Count > 0)
 							answers.Dequeue()(f);
@@ -72,7 +80,10 @@ namespace Tests
 
 		public static object Get(object o, string name)
 		{
-			return o.GetType().GetField(name, Any).GetValue(o);
+			Type t = o.GetType();
+			while (t.GetField(name, Any) == null)
+				t = t.BaseType;
+			return t.GetField(name, Any).GetValue(o);
 		}
 
 		public static T Get<T>(object o, string name)
@@ -82,7 +93,10 @@ namespace Tests
 
 		public static object Call(object o, string name, params object[] args)
 		{
-			MethodInfo m = o.GetType().GetMethods(Any).First(x => x.Name == name && (args.Length == 0 || x.GetParameters().Length == args.Length));
+			Type t = o.GetType();
+			MethodInfo m;
+			while ((m = t.GetMethods(Any).FirstOrDefault(x => x.Name == name && (args.Length == 0 || x.GetParameters().Length == args.Length))) == null)
+				t = t.BaseType;
 			return m.Invoke(o, m.GetParameters().Length == 2 && args.Length == 0 ? new object[] { null, EventArgs.Empty } : args);
 		}
 

@@ -206,8 +206,10 @@ namespace VBprinter40
 				PaperSize ps = paperkind != PaperKind.Custom ? definepaper.GetPrintForm(currentprintname, paperkind) : null;
 				name = ps != null ? ps.PaperName : "[自定义纸张]";
 			}
-			papertype.SelectedIndex = -1;
-			papertype.SelectedItem = name;
+			if (Equals(papertype.SelectedItem, name))
+				papertype_SelectedIndexChanged(null, null);
+			else
+				papertype.SelectedItem = name;
 		}
 
 		private void SetZDXRadios()

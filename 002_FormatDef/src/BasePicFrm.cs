@@ -361,6 +361,7 @@ namespace FormatDef
 
         private void pictureBox1_MouseClick(object sender, MouseEventArgs e)
         {
+            if (e.Button == MouseButtons.Right) return;     //Mono下右键打开菜单时也发MouseClick(Windows下菜单已盖住鼠标点,不发)
             // A plain click clears the selection and the context menu state. It also restores the
             // colour of OMR controls and shows every subjective control again.
             panel1.Focus();

@@ -1,23 +1,92 @@
 using System;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace FormatDef
 {
+    //定义OCR: 框数, 用途(1分数 0考生号), 满分
     public partial class DefOcr : Form
     {
         public static byte RegCnt;
         public static byte Used;
         public static byte Score;
 
+        private BasePicFrm frm;
+        private NumericUpDown numRegCnt, numScore;
+        private ComboBox cmbUsed;
+        private Button btnOK, btnCancel;
+
         public DefOcr(BasePicFrm frm)
         {
+            this.frm = frm;
             InitializeComponent();
+            numRegCnt.Value = Math.Max(1, (int)getpara.ocrregcnt);
+            cmbUsed.SelectedIndex = getpara.ocrused == 1 ? 0 : 1;
+        }
+
+        private void cmbUsed_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            numScore.Enabled = cmbUsed.SelectedIndex == 0;
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            RegCnt = (byte)numRegCnt.Value;
+            Used = (byte)(cmbUsed.SelectedIndex == 0 ? 1 : 0);
+            Score = (byte)(Used == 1 ? numScore.Value : 0);
+            getpara.ocrregcnt = RegCnt;
+            getpara.ocrused = Used;
+            getpara.ocrscore = Score;
+            frm.bDefine = true;
+            DialogResult = DialogResult.OK;
         }
 
         private void InitializeComponent()
         {
+            this.numRegCnt = new NumericUpDown();
+            this.cmbUsed = new ComboBox();
+            this.numScore = new NumericUpDown();
+            this.btnOK = new Button();
+            this.btnCancel = new Button();
             this.SuspendLayout();
-            this.ClientSize = new System.Drawing.Size(400, 300);
+            string[] caps = { "识别框数：", "用途：", "满分：" };
+            Control[] edits = { numRegCnt, cmbUsed, numScore };
+            for (int i = 0; i < caps.Length; i++)
+            {
+                Label lb = new Label();
+                lb.AutoSize = true;
+                lb.Location = new Point(30, 28 + i * 36);
+                lb.Text = caps[i];
+                edits[i].Location = new Point(140, 24 + i * 36);
+                edits[i].Size = new Size(200, 21);
+                this.Controls.Add(lb);
+                this.Controls.Add(edits[i]);
+            }
+            this.numRegCnt.Name = "numRegCnt";
+            this.numRegCnt.Minimum = 1;
+            this.numRegCnt.Maximum = 30;
+            this.cmbUsed.Name = "cmbUsed";
+            this.cmbUsed.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.cmbUsed.Items.AddRange(new object[] { "分数", "考生号" });
+            this.cmbUsed.SelectedIndexChanged += new EventHandler(this.cmbUsed_SelectedIndexChanged);
+            this.numScore.Name = "numScore";
+            this.numScore.Maximum = 255;
+            this.numScore.Value = 10;
+            this.btnOK.Location = new Point(90, 140);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new Size(90, 28);
+            this.btnOK.Text = "确定";
+            this.btnOK.Click += new EventHandler(this.btnOK_Click);
+            this.btnCancel.DialogResult = DialogResult.Cancel;
+            this.btnCancel.Location = new Point(220, 140);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new Size(90, 28);
+            this.btnCancel.Text = "取消";
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.btnCancel);
+            this.AcceptButton = this.btnOK;
+            this.CancelButton = this.btnCancel;
+            this.ClientSize = new Size(400, 190);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -25,6 +94,7 @@ namespace FormatDef
             this.Name = "DefOcr";
             this.Text = "定义OCR";
             this.ResumeLayout(false);
+            this.PerformLayout();
         }
     }
 }

@@ -31,7 +31,7 @@ namespace FormatDef
         /// <param name="omrinfoid">客观题区域编号</param>
         /// <param name="basefrm">图片框</param>
         /// <param name="iseltype">为客观题时omrtype=4，附加属性（判断单选与多选）</param>
-        private void AddOmrTypeToTree(System.Byte omrtype, System.Byte pageid, System.UInt16 omrinfoid, BasePicFrm basefrm, int iseltype) {
+        internal void AddOmrTypeToTree(System.Byte omrtype, System.Byte pageid, System.UInt16 omrinfoid, BasePicFrm basefrm, int iseltype) {
             if (omrtype == DefOmrType.TYPE_JUKU_SELQ) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 // Each counter is incremented before it is formatted, so numbering starts at 01.

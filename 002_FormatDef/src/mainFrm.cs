@@ -74,7 +74,7 @@ namespace FormatDef
             public string lpData;
         }
          
-        private System.Windows.Forms.Label OmrBtn;
+        internal System.Windows.Forms.Label OmrBtn;
         
         /////////////
         // Create the DragComponent.

@@ -73,7 +73,7 @@ namespace HTTPScan
             textBox1.Text = getpara.strDbUser;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        protected virtual void button1_Click(object sender, EventArgs e)
         {
             if (textBox1.Text != getpara.strDbUser || textBox2.Text != getpara.strDbPass)
             {

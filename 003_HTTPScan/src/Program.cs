@@ -9,7 +9,13 @@ namespace HTTPScan
         static void Main()
         {
             Application.EnableVisualStyles();
-            Application.Run(new FormLogin());
+            getpara.GetIni(0);
+            FormLogin fl = new FormLogin();
+            if (fl.ShowDialog() != DialogResult.OK)
+            {
+                return;
+            }
+            Application.Run(new FormMain());
         }
     }
 }

@@ -85,6 +85,9 @@ namespace Server
                     case "webService_updatesForFastServerGsdy.do":
                         jo = Run(Sql(f), false);
                         break;
+                    case "webService_login.do":
+                        jo = Login(f);
+                        break;
                     case "webService_getFSToken.do":
                         jo = FSToken(f);
                         break;
@@ -151,11 +154,21 @@ namespace Server
             if (Get(f, "encryption") != "1") return s;
             byte[] b = new byte[s.Length / 2];
             for (int i = 0; i < b.Length; i++) b[i] = Convert.ToByte(s.Substring(i * 2, 2), 16);
-            DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-            des.Mode = CipherMode.ECB;
-            des.Key = Encoding.UTF8.GetBytes(Set("deskey", ""));
-            des.IV = des.Key;
-            return Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(b, 0, b.Length));
+            //deskey 可列出多个密钥(逗号分开), 用能解出有效文本的那个
+            foreach (string key in Set("deskey", "").Split(','))
+            {
+                try
+                {
+                    DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+                    des.Mode = CipherMode.ECB;
+                    des.Key = Encoding.UTF8.GetBytes(key.Trim());
+                    des.IV = des.Key;
+                    return new UTF8Encoding(false, true).GetString(des.CreateDecryptor().TransformFinalBlock(b, 0, b.Length));
+                }
+                catch (CryptographicException) { }
+                catch (ArgumentException) { }
+            }
+            throw new Exception("SQL解密失败");
         }
 
         static JObject Res(bool ok, string msg)
@@ -243,6 +256,27 @@ namespace Server
             JObject jo = Res(true, "");
             jo["token"] = tk;
             return jo;
+        }
+
+        //登录: db_master.t_yhxxb 的用户与密码, 回答令牌、实例、数据库与用户的组织代码(空为整个实例)
+        static JObject Login(Dictionary<string, string> f)
+        {
+            using (MySqlConnection cn = Db())
+            {
+                MySqlCommand cmd = new MySqlCommand("select SLID, ZZDM from db_master.t_yhxxb where YHZH = @yhzh and YHMM = @yhmm", cn);
+                cmd.Parameters.AddWithValue("@yhzh", Get(f, "yhzh"));
+                cmd.Parameters.AddWithValue("@yhmm", Get(f, "yhmm"));
+                using (MySqlDataReader rd = cmd.ExecuteReader())
+                {
+                    if (!rd.Read()) return Res(false, "用户名或密码错误！");
+                    JObject jo = Res(true, "");
+                    jo["token"] = Guid.NewGuid().ToString("N");
+                    jo["slid"] = rd.GetString(0);
+                    jo["database"] = SlDb(rd.GetString(0));
+                    jo["zzdm"] = rd.IsDBNull(1) ? "" : rd.GetString(1);
+                    return jo;
+                }
+            }
         }
 
         static JObject SendJxxx(Dictionary<string, string> f)

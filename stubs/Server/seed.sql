@@ -3,14 +3,15 @@ CREATE USER IF NOT EXISTS 'cm'@'127.0.0.1' IDENTIFIED BY 'cm';
 GRANT ALL ON *.* TO 'cm'@'127.0.0.1';
 
 CREATE DATABASE IF NOT EXISTS db_master CHARACTER SET utf8mb4;
-CREATE TABLE db_master.t_yhxxb (SLID varchar(20), YHZH varchar(50) PRIMARY KEY, XM varchar(50), YHMM varchar(64));
+CREATE TABLE db_master.t_yhxxb (SLID varchar(20), YHZH varchar(50) PRIMARY KEY, XM varchar(50), YHMM varchar(64), ZZDM varchar(20) DEFAULT '');
 CREATE TABLE db_master.t_dtkxxb (EWM varchar(200) PRIMARY KEY, DTKID varchar(50), DTKZS int, DTKYS int, KHWS int, DTKSBFS int,
   DTKXX longtext, XZBZ varchar(10), KGTWZXX text, ZGTWZXX text, GJZWZXX text);
-INSERT INTO db_master.t_yhxxb VALUES ('1001', 'scan01', '扫描员一', '123456'), ('1001', 'py01', '阅卷教师一', '123456');
+INSERT INTO db_master.t_yhxxb VALUES ('1001', 'scan01', '扫描员一', '123456', ''), ('1001', 'py01', '阅卷教师一', '123456', '101');
 
 CREATE DATABASE IF NOT EXISTS db_1001 CHARACTER SET utf8mb4;
 USE db_1001;
 CREATE TABLE td_ksdm (KSDM varchar(20) PRIMARY KEY, KSMC varchar(100), KSKM varchar(200));
+CREATE TABLE t_zzjgb (ZZDM varchar(20) PRIMARY KEY, ZZMC varchar(100));
 CREATE TABLE t_xkb (KSID varchar(30), KMDM varchar(10), PRIMARY KEY (KSID, KMDM));
 CREATE TABLE t_24001_kskm (KMDM varchar(10) PRIMARY KEY, KMMC varchar(50), TXDZ varchar(200), TXFWQIP varchar(50), TXFWQDK varchar(10),
   DTKGS varchar(10), PYFS varchar(10), ZGTPYFS varchar(10), RWFPFS varchar(10), TXFWQLX varchar(10), OSS_ENDPOINT varchar(200),
@@ -52,5 +53,6 @@ INSERT INTO t_24001_ksxxb VALUES ('2400101', '101', '01', '001,002', '张三', '
   ('2400105', '101', '02', '001,002', '孙七', '02', '2');
 INSERT INTO t_24001_001_kmcjb (KSID, KSH, XM, ZZDM, KC, ZH, BJ, JXB) SELECT KSH, KSH, XM, ZZDM, KC, ZH, BJ, BJ FROM t_24001_ksxxb;
 INSERT INTO t_24001_002_kmcjb (KSID, KSH, XM, ZZDM, KC, ZH, BJ, JXB) SELECT KSH, KSH, XM, ZZDM, KC, ZH, BJ, BJ FROM t_24001_ksxxb;
+INSERT INTO t_zzjgb VALUES ('101', '第一中学'), ('102', '第二中学');
 INSERT INTO t_xkb VALUES ('2400105', '002');
 INSERT INTO t_24001_gsdyxxb (KMDM, TXSL, TXZS) VALUES ('001', 2, 1), ('002', 2, 1);

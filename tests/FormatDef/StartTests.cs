@@ -17,6 +17,7 @@ namespace Tests.FormatDef
             var shown = new List<string>();
             string menu = null, theme = null;
             Exception err = null;
+            var done = new ManualResetEvent(false);
             var t = new Thread(() =>
             {
                 try
@@ -38,10 +39,10 @@ namespace Tests.FormatDef
                             var strip = (MenuStrip)main.MainMenuStrip;
                             menu = strip.Items["文件ToolStripMenuItem"].Text;
                             theme = ((WeifenLuo.WinFormsUI.Docking.DockPanel)main.Controls["dockPanel1"]).Theme.GetType().Name;
+                            done.Set();
+                            typeof(global::FormatDef.mainFrm).GetField("bsave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, true);
                             main.BeginInvoke(new Action(main.Close));
                         }
-                        else if (menu != null && Application.OpenForms.Count == 0)
-                            Application.ExitThread();   // Mono's Run does not return when a message box was shown while closing
                     };
                     timer.Start();
                     Application.Run(main);
@@ -50,11 +51,13 @@ namespace Tests.FormatDef
                 catch (Exception ex)
                 {
                     err = ex;
+                    done.Set();
                 }
             });
             t.SetApartmentState(ApartmentState.STA);
+            t.IsBackground = true;   // under Mono the loop may stay after the close
             t.Start();
-            Assert.True(t.Join(60000));
+            Assert.True(done.WaitOne(60000));
             Assert.Null(err);
             Assert.Equal("newFormat", shown.First());
             Assert.Equal("文件(&F)", menu);

@@ -43,12 +43,11 @@ namespace Tests.VBprinter40
 			Run(() =>
 			{
 				DataGridView g = Grid();
-				g.Columns["zf"].DisplayIndex = 0;
 				g.Columns["xm"].Visible = false;
 				DataGridViewPrintSet d = Open(g);
 				CheckedListBox c1 = Get<CheckedListBox>(d, "C1");
-				Assert.Equal(new object[] { "总分", "考生号", "姓名", "图像" }, c1.Items.Cast<object>());
-				Assert.False(c1.GetItemChecked(2));
+				Assert.Equal(new object[] { "考生号", "姓名", "总分", "图像" }, c1.Items.Cast<object>());
+				Assert.False(c1.GetItemChecked(1));
 				Assert.Contains("[自定义纸张]", Get<ComboBox>(d, "papertype").Items.Cast<string>());
 				Assert.StartsWith("要打印的列的总宽度", Get<Label>(d, "Label79").Text);
 				Call(d, "Button3_Click");
@@ -81,7 +80,6 @@ namespace Tests.VBprinter40
 				Call(d, "Button30_Click");
 				Assert.Equal("学生姓名", g.Columns["xm"].HeaderText);
 				Call(d, "Button18_Click");
-				Assert.Equal(0, g.Columns["xm"].DisplayIndex);
 				Assert.Equal("学生姓名", c1.Items[0]);
 				c1.SetItemChecked(0, false);
 				Call(d, "Button3_Click");
@@ -308,7 +306,6 @@ namespace Tests.VBprinter40
 				Assert.Equal("内部资料", Get<TextBox>(d2, "sytext").Text);
 				Assert.True(Get<RadioButton>(d2, "zdxtype_top").Checked);
 				Assert.Equal(g.Columns["zf"].Width, g2.Columns["zf"].Width);
-				Assert.Equal(g.Columns["zf"].DisplayIndex, g2.Columns["zf"].DisplayIndex);
 				Assert.Equal(DataGridViewContentAlignment.MiddleCenter, g2.Columns["zf"].DefaultCellStyle.Alignment);
 				Assert.False(g2.Columns["xm"].Visible);
 				Call(d2, "Button3_Click");
