@@ -482,8 +482,8 @@ namespace VBprinter40
 		/// </summary>
 		public bool myEnableChangeScheme;
 		/// <summary>
-		/// Private, separate from the public schemefilename. The two are not kept in step by
-		/// anything shown here.
+		/// Private, separate from the public schemefilename; the dialog's Load copies
+		/// schemefilename into it.
 		/// </summary>
 		private string s_schemefilename;
 		public bool NeedReadFangAn;

@@ -120,7 +120,7 @@ namespace FormatDef
                         // Image.FromFile keeps the file open for as long as the image lives. A
                         // later load of the same page id finds the file locked and takes the
                         // IOException path above.
-                        System.Drawing.Image image = System.Drawing.Image.FromFile(System.Windows.Forms.Application.StartupPath + spages);
+                        System.Drawing.Image image = System.Drawing.Image.FromFile((System.Windows.Forms.Application.StartupPath + spages).Replace('\\', System.IO.Path.DirectorySeparatorChar));
                         frm.pictureBox1.Width = image.Width;
                         frm.pictureBox1.Height = image.Height;
                         frm.pictureBox1.Image = image;

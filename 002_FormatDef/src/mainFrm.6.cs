@@ -433,7 +433,7 @@ namespace FormatDef
 					frm.Close();
 					// The image is disposed after the form is closed, so the large bitmap is freed
 					// even though the form no longer shows it.
-					frm.pictureBox1.Image.Dispose();
+					frm.pictureBox1.Image?.Dispose();
 					frm.pictureBox1.Dispose();
 					frm.Dispose();
 				}

@@ -183,7 +183,7 @@ namespace HTTPScan
             string spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "YOUR_KEY");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
             byte[] bpostData = Encoding.UTF8.GetBytes(spostString);

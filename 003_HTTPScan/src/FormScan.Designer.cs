@@ -46,6 +46,7 @@ namespace HTTPScan
             this.button1.Name = "button1";
             this.button1.Size = new System.Drawing.Size(90, 25);
             this.button1.Text = "扫描";
+            this.button1.Click += new System.EventHandler(this.button1_Click);
             // 
             // button3
             // 
@@ -133,6 +134,7 @@ namespace HTTPScan
             this.Controls.Add(this.panel1);
             this.Name = "FormScan";
             this.Text = "扫描答卷";
+            this.Load += new System.EventHandler(this.FormScan_Load);
             this.panel1.ResumeLayout(false);
             this.splitContainer1.Panel1.ResumeLayout(false);
             this.splitContainer1.Panel2.ResumeLayout(false);

@@ -550,7 +550,7 @@ namespace HTTPScan
                 spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, "KEY_HERE");
+                    smysql = getpara.DES(smysql, getpara.sdeskey);
                     spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
                 bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -737,7 +737,7 @@ namespace HTTPScan
                 spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, "KEY_HERE");
+                    smysql = getpara.DES(smysql, getpara.sdeskey);
                     spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
               
@@ -804,7 +804,7 @@ namespace HTTPScan
             spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "KEY_HERE");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
          
@@ -851,7 +851,7 @@ namespace HTTPScan
             spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "KEY_HERE");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
             bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -921,6 +921,86 @@ namespace HTTPScan
             {
             }
             _ThreadFunSmsg = null;
+        }
+
+        //加载本科目格式文件到识别模块
+        private void FormScan_Load(object sender, EventArgs e)
+        {
+            string ssubfile = string.Format("{0}\\tmpimg\\{1}_{2}.sub", Application.StartupPath, getpara.scurksdm, getpara.scurkmdm);
+            LoadDll.InitDll();
+            if (LoadDll.ReadSubFile(ssubfile) < 0 || LoadDll.SendSubFile(ssubfile) < 0)
+            {
+                MessageBox.Show("加载格式文件失败");
+                button1.Enabled = false;
+                return;
+            }
+            if (getpara.iomrdtk == 1)
+                LoadDll.LoadFormFile(ssubfile);
+            int subid = LoadDll.GetNextSubId(0), pageid;
+            getpara.icurkmsheetcnt = LoadDll.GetSubSheetCnt((byte)subid);
+            getpara.icurkmkeycnt = 0;
+            for (int i = 0; (pageid = LoadDll.GetNextPageId((byte)subid, i)) > 0; i++)
+                getpara.icurkmkeycnt += LoadDll.HaveKeyInPage(pageid);
+        }
+
+        //扫描：每张答卷正反面一行，识别线程随扫随识别，首张识别后按其考号加载考生名单
+        private void button1_Click(object sender, EventArgs e)
+        {
+            if (getpara.SetTwainScaner() < 0 || getpara.Scan() < 0)
+            {
+                MessageBox.Show("打开扫描仪失败！");
+                return;
+            }
+            string[] sipadress = getpara.getIPAddress().Split('.');
+            sTime = DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss ").Replace("-", "").Substring(2, 12);
+            int jzsfmimgcnt = dataGridView1.RowCount + 1;
+            string stxdir = string.Format("{0}\\{1}\\{2}\\{3}\\", getpara.ScanFilePath, getpara.sslid, getpara.scurksdm, getpara.scurkmdm);
+            getpara.bscanning = true;
+            button1.Enabled = false;
+            button3.Enabled = false;
+            if (getpara.bsbksh && _ThreadFunRegKsh == null)
+            {
+                _ThreadFunRegKsh = new Thread(FunRegKsh);
+                _ThreadFunRegKsh.Start();
+            }
+            while (getpara.GetScanState() > 0)
+            {
+                string iptmp3 = (sipadress[3] + sTime).Trim() + jzsfmimgcnt.ToString("0000");
+                jzsfmimgcnt++;
+                string szdir = getpara.GetFilePath(stxdir, iptmp3, 1);
+                string sfdir = getpara.GetFilePath(stxdir, iptmp3, 2);
+                getpara.GetJpgFile(szdir, 'A', getpara.iangleA);
+                getpara.GetJpgFile(sfdir, 'B', getpara.iangleB);
+                int k = dataGridView1.Rows.Add();
+                dataGridView1.Rows[k].Cells[0].Value = iptmp3;
+                dataGridView1.Rows[k].Cells[1].Value = szdir;
+                dataGridView1.Rows[k].Cells[2].Value = sfdir;
+                dataGridView1.Rows[k].Cells["sbbz"].Value = getpara.bsbksh ? "0" : "9";
+                dataGridView1.Rows[k].Cells["pagenum"].Value = getpara.bsbksh ? "" : "1,2,";
+                dataGridView1.Rows[k].Cells["gjzzjbz"].Value = "0";
+                dataGridView1.Rows[k].Cells["sbksh"].Value = "";
+                dataGridView1.CurrentCell = dataGridView1[0, k];
+                listindex.Add(k.ToString());
+                Application.DoEvents();
+                if (getpara.bsbksh && dataGridView2.Rows.Count == 0)
+                {
+                    while (listindex.Contains(k.ToString()))
+                        Thread.Sleep(100);
+                    if (dataGridView1.Rows[k].Cells["sbbz"].Value.ToString() != "5")
+                    {
+                        initkslb(dataGridView1.Rows[k].Cells["sbksh"].Value.ToString(), dataGridView1.Rows[k].Cells["KMDM"].Value.ToString());
+                        findkshinkslb(k);
+                    }
+                }
+            }
+            getpara.CloseScanner();
+            getpara.bscanning = false;
+            while (_ThreadFunRegKsh != null)
+            {
+                Application.DoEvents();
+                Thread.Sleep(100);
+            }
+            button3.Enabled = true;
         }
 
     }

@@ -70,7 +70,7 @@ namespace HTTPScan
                     }
                     getzgtfs(sname);
 
-                    srSavePath = Application.StartupPath + "\\tmpimg\\FontMark.jpg";
+                    srSavePath = (Application.StartupPath + "\\tmpimg\\FontMark.jpg").Replace('\\', System.IO.Path.DirectorySeparatorChar);
                     sfilename1 = spath + "\\" + sksh + "_1.jpg";
                     sfilename2 = spath + "\\" + sksh + "_mark_1.jpg";
                     
@@ -246,7 +246,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser,getpara.stoken,smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "YOUR_KEY");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -335,7 +335,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "YOUR_KEY");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -424,7 +424,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "YOUR_KEY");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -500,7 +500,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "YOUR_KEY");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -567,7 +567,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "YOUR_KEY");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 

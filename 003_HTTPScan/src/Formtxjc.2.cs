@@ -15,7 +15,7 @@ namespace HTTPScan
 {
     public partial class Formtxjc : Form
     {
-        private const string sdeskey = "CHANGEME";
+        private static string sdeskey { get { return getpara.sdeskey; } }
 
         private void dataGridView1_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)
         {
@@ -102,7 +102,7 @@ namespace HTTPScan
                     foreach (DataGridViewRow dgr in dataGridView1.SelectedRows)
                     {
                         str = dgr.Cells["sbbz"].Value.ToString();
-                        ymwz = dgr.Cells["ymwz"].Value.ToString();
+                        ymwz = Convert.ToString(dgr.Cells["ymwz"].Value);
                         if (getpara.icurkmsheetcnt == 2)
                         {
                             if (ymwz == "0")
@@ -263,6 +263,7 @@ namespace HTTPScan
             {
                 string filePath = dialog.SelectedPath;
                 string[] mp3FilePaths =Directory.GetFiles(filePath, "*.jpg", SearchOption.AllDirectories);
+                Array.Sort(mp3FilePaths, StringComparer.OrdinalIgnoreCase);
                 dgvwj.Rows.Clear();
                 for (int i = 0; i < mp3FilePaths.Length; i++)
                 {

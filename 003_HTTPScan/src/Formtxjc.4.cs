@@ -99,7 +99,7 @@ namespace HTTPScan
 
             if (getpara.bencryption == true)
             {
-                smysql = getpara.DES(smysql, "CHANGEME");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -213,7 +213,7 @@ namespace HTTPScan
 
             if (getpara.bencryption == true)
             {
-                smysql = getpara.DES(smysql, "CHANGEME");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -330,7 +330,7 @@ namespace HTTPScan
                             for (int k = 0; k < zsl; k++)
                             {
 
-                                string sfont = Application.StartupPath + @"\tmpimg\" + "FontMark" + ".jpg";
+                                string sfont = Path.Combine(Application.StartupPath, "tmpimg", "FontMark.jpg");
                                 string jpgname = string.Format(@"{0}\{1}_{2}.jpg", sFile, skh, k + 1);
                                 string YSDMDZ = string.Format(@"{0}\{1}\{2}\{3}\{4}_full_{5}.jpg", getpara.sslid, getpara.scurksdm, skm, sbmh, sbmh, k + 1);
                                 surl = string.Format(@"{0}\{1}", Listener.gdir, YSDMDZ);
@@ -554,7 +554,7 @@ namespace HTTPScan
                                         }
                                         }
                                     }
-                                    imageformat.Save(jpgname, ImageFormat.Jpeg);
+                                    imageformat.Save(jpgname.Replace('\\', Path.DirectorySeparatorChar), ImageFormat.Jpeg);
                                     imageformat.Dispose();
                                     img.Dispose();
                                 }
@@ -643,7 +643,7 @@ namespace HTTPScan
 
                 if (getpara.bencryption == true)
                 {
-                    smysql = getpara.DES(smysql, "CHANGEME");
+                    smysql = getpara.DES(smysql, getpara.sdeskey);
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
 
@@ -701,7 +701,7 @@ namespace HTTPScan
 
             if (getpara.bencryption == true)
             {
-                smysql = getpara.DES(smysql, "CHANGEME");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -746,7 +746,7 @@ namespace HTTPScan
 
             if (getpara.bencryption == true)
             {
-                smysql = getpara.DES(smysql, "CHANGEME");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 

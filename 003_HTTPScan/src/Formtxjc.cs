@@ -30,7 +30,7 @@ namespace HTTPScan
         private string sdfd = "";
         private bool bscanning = false;
         private bool bclring = false;
-        private bool bgs = false;
+        private bool bgs { get { return LoadDll.GetNextSubId(0) > 0; } }  //识别格式已加载
         private bool bjs = false;
         private int idrxzbz = 0;
         private int istopflag = 0;
@@ -83,7 +83,7 @@ namespace HTTPScan
 
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, "YOUR_KEY");
+                    smysql = getpara.DES(smysql, getpara.sdeskey);
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
 
@@ -281,7 +281,7 @@ namespace HTTPScan
 
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "YOUR_KEY");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -336,7 +336,7 @@ namespace HTTPScan
 
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, "YOUR_KEY");
+                    smysql = getpara.DES(smysql, getpara.sdeskey);
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
 
@@ -496,7 +496,7 @@ namespace HTTPScan
 
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "YOUR_KEY");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -906,7 +906,7 @@ namespace HTTPScan
 
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, "YOUR_KEY");
+                    smysql = getpara.DES(smysql, getpara.sdeskey);
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
 
@@ -987,7 +987,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, "CHANGEME");
+                smysql = getpara.DES(smysql, getpara.sdeskey);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
             bpostData = Encoding.UTF8.GetBytes(spostString);

@@ -210,7 +210,7 @@ namespace HTTPScan
         public static extern int LoadOmrJpgFile(string sfilename);
 
         [DllImport("OMRReg.dll", CharSet = CharSet.Unicode)]
-        public static extern int GetOmrResultA([MarshalAs(UnmanagedType.BStr)] StringBuilder sbcmd);
+        public static extern int GetOmrResultA(StringBuilder sbcmd);
 
         [DllImport("OMRReg.dll", CharSet = CharSet.Unicode)]
         public static extern int SetOutModeA(int imode);

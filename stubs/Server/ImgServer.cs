@@ -145,6 +145,9 @@ namespace Server
                 }
                 else if (n != "6")
                 {
+                    //5 全部重新识别; 7 未对应的答卷重新匹配考号
+                    if (n == "5") Exec(cn, "update " + t + "smb set sbbz = '0' where sbbz < '3' and bmh <> 'sample'");
+                    if (n == "7") Exec(cn, "update " + t + "smb set sbbz = '0' where sbbz = '2' and dybz = '0'");
                     Exec(cn, "update " + t + "kmcjb p," + t + "smb pp set p.bmh = pp.bmh,p.smzt = '1',pp.sbbz = '1',pp.dybz = '1' where pp.sbbz = '0' and pp.sbksh = p.ksh");
                     Exec(cn, "update " + t + "smb set sbbz = '2' where sbbz = '0' and bmh <> 'sample'");
                     Exec(cn, "update " + t + "kmcjb p," + t + "smb pp set p.smzt = '1' where p.bmh = pp.bmh and p.smzt = '2' and pp.sbbz = '1'");

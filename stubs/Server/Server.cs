@@ -154,21 +154,19 @@ namespace Server
             if (Get(f, "encryption") != "1") return s;
             byte[] b = new byte[s.Length / 2];
             for (int i = 0; i < b.Length; i++) b[i] = Convert.ToByte(s.Substring(i * 2, 2), 16);
-            //deskey 可列出多个密钥(逗号分开), 用能解出有效文本的那个
-            foreach (string key in Set("deskey", "").Split(','))
+            //deskey 是和客户端 db.ini 里 deskey 相同的密钥
+            try
             {
-                try
-                {
-                    DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-                    des.Mode = CipherMode.ECB;
-                    des.Key = Encoding.UTF8.GetBytes(key.Trim());
-                    des.IV = des.Key;
-                    return new UTF8Encoding(false, true).GetString(des.CreateDecryptor().TransformFinalBlock(b, 0, b.Length));
-                }
-                catch (CryptographicException) { }
-                catch (ArgumentException) { }
+                DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+                des.Mode = CipherMode.ECB;
+                des.Key = Encoding.UTF8.GetBytes(Set("deskey", ""));
+                des.IV = des.Key;
+                return new UTF8Encoding(false, true).GetString(des.CreateDecryptor().TransformFinalBlock(b, 0, b.Length));
             }
-            throw new Exception("SQL解密失败");
+            catch (Exception)
+            {
+                throw new Exception("SQL解密失败");
+            }
         }
 
         static JObject Res(bool ok, string msg)

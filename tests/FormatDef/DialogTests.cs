@@ -17,6 +17,7 @@ namespace Tests.FormatDef
 
         static DialogTests()
         {
+            File.AppendAllText("/tmp/dbg.txt", "cctor\n");
             Directory.CreateDirectory(Dir);
             Sheet.Make(Img, "DTK-1");
             // every bubble printed solid, as the recognition looks for dark boxes
@@ -33,6 +34,7 @@ namespace Tests.FormatDef
         // A new one-sheet format with the sheet image on face A.
         static BasePicFrm Page(out mainFrm m)
         {
+            File.AppendAllText("/tmp/dbg.txt", "page\n");
             getpara.sslid = "";
             m = new mainFrm();
             Ui.Get<Timer>(m, "timer1").Enabled = false;
@@ -44,11 +46,13 @@ namespace Tests.FormatDef
                 Ui.Get<Button>(f, "btnOK").PerformClick();
             });
             Ui.Call(m, "新建格式文件NToolStripMenuItem_Click");
+            File.AppendAllText("/tmp/dbg.txt", "new\n");
             m.treeView1.SelectedNode = m.treeView1.Nodes[0].Nodes[0];
             Ui.Call(m, "打开图像ToolStripMenuItem1_Click");
             m.treeView1.SelectedNode = m.treeView1.SelectedNode.Nodes[0];
             Ui.PickFile(Img);
             Ui.Call(m, "打开图像ToolStripMenuItem_Click");
+            File.AppendAllText("/tmp/dbg.txt", "img\n");
             return (BasePicFrm)GlobalX.GetFormByNode(m.treeView1.SelectedNode);
         }
 

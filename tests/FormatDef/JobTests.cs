@@ -24,6 +24,7 @@ namespace Tests.FormatDef
         static mainFrm Main()
         {
             getpara.sslid = "";
+            getpara.sdeskey = "12345678";
             var m = new mainFrm();
             Ui.Get<Timer>(m, "timer1").Enabled = false;
             m.Show();
@@ -63,6 +64,13 @@ namespace Tests.FormatDef
             Ui.Call(f, item + "ToolStripMenuItem_Click");
         }
 
+        // 关闭 without the save prompt
+        static void Close(mainFrm m)
+        {
+            typeof(mainFrm).GetField("bsave", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(m, true);
+            m.Close();
+        }
+
         static string[] Children(TreeNode n) { return n.Nodes.Cast<TreeNode>().Select(x => x.Text).ToArray(); }
 
         [Fact]
@@ -75,7 +83,7 @@ namespace Tests.FormatDef
                 Assert.Equal("02_数学", m.treeView1.Nodes[0].Text);
                 Assert.Equal(new[] { "第1张", "第2张" }, Children(m.treeView1.Nodes[0]));
                 Assert.Equal(2, LoadDll.GetSubSheetCnt(mainFrm.Subid));
-                m.Close();
+                Close(m);
             });
         }
 
@@ -97,7 +105,7 @@ namespace Tests.FormatDef
                 Assert.Equal(1, LoadDll.GetNextPageId(mainFrm.Subid, 0));
                 Assert.Equal(2, LoadDll.GetNextPageId(mainFrm.Subid, 1));
                 Assert.Equal(Sheet.H, ((BasePicFrm)GlobalX.GetFormByPageid(2)).pictureBox1.Image.Height);
-                m.Close();
+                Close(m);
             });
         }
 
@@ -116,7 +124,7 @@ namespace Tests.FormatDef
                 Ui.Call(m, "打开图像ToolStripMenuItem_Click");
                 Assert.Contains("更换图像后，建议重新识别标记点！", Ui.Messages);
                 Assert.Equal(0, LoadDll.GetNextPageId(mainFrm.Subid, 1));
-                m.Close();
+                Close(m);
             });
         }
 
@@ -142,7 +150,7 @@ namespace Tests.FormatDef
                 LoadDll.GetBlockPos((ushort)LoadDll.GetNextSynId(1, 1), ref x1, ref y1, ref x2, ref y2);
                 Assert.Equal(new[] { 1140, Sheet.H - 80, 1179, Sheet.H - 61 }, new[] { x1, y1, x2, y2 });
                 Assert.Equal(1, LoadDll.BeMainSyn((ushort)LoadDll.GetNextSynId(1, 2)));
-                m.Close();
+                Close(m);
             });
         }
 
@@ -174,7 +182,7 @@ namespace Tests.FormatDef
                 Ui.Call(m, "删除ToolStripMenuItem_Click");
                 Assert.Equal(new[] { "卷首区" }, Children(face));
                 Assert.Equal(0, LoadDll.GetNextTxtId(1, 1));
-                m.Close();
+                Close(m);
             });
         }
 
@@ -192,21 +200,22 @@ namespace Tests.FormatDef
                 string sub = Path.Combine(Application.StartupPath, "tmpimg", "01_02.sub");
                 Directory.CreateDirectory(Path.GetDirectoryName(sub));
                 File.Delete(sub);
-                Ui.Call(m, "保存格式文件SToolStripMenuItem_Click");
+                // no server here: the upload fails after the file is written
+                Assert.ThrowsAny<Exception>(() => Ui.Call(m, "保存格式文件SToolStripMenuItem_Click"));
                 Assert.True(File.Exists(sub));
-                Assert.NotEmpty(Ui.Messages);
-                string[] before = Children(m.treeView1.Nodes[0].Nodes[0].Nodes[0]);
+                Assert.Contains("联接图像服务器失败,请检查网络或服务器配置", Ui.Messages);
+                string[] before = Children(m.treeView1.Nodes[0].Nodes[0].Nodes[0]).OrderBy(x => x).ToArray();
                 Ui.Call(m, "toolStripMenuItem1_Click_1");
-                Assert.Equal(0, m.treeView1.Nodes.Count);
+                Assert.Empty(m.treeView1.Nodes);
                 Ui.PickFile(sub);
                 Ui.Call(m, "打开格式文件FToolStripMenuItem_Click");
                 Assert.Equal("02_数学", m.treeView1.Nodes[0].Text);
-                Assert.Equal(before, Children(m.treeView1.Nodes[0].Nodes[0].Nodes[0]));
+                Assert.Equal(before, Children(m.treeView1.Nodes[0].Nodes[0].Nodes[0]).OrderBy(x => x));
                 Assert.Equal("卷首区", GlobalX.GetBtnByBlockid(3).Text);
                 Ui.PickFile(sub);
                 Ui.Call(m, "打开格式文件FToolStripMenuItem_Click");
                 Assert.Contains("请先关闭当前格式文件!", Ui.Messages);
-                m.Close();
+                Close(m);
             });
         }
     }

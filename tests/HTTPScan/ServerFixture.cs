@@ -22,6 +22,8 @@ namespace Tests.HTTPScan
             start = Path.Combine(dir, "stubs", "Server", "start.sh");
             for (int i = 0; i < 2; i++)
                 saved[i] = File.Exists(ini[i]) ? File.ReadAllBytes(ini[i]) : null;
+            File.Copy(Path.Combine(dir, "003_HTTPScan", "db.ini"), ini[0], true);
+            global::HTTPScan.getpara.GetIni(0);
             Run("");
         }
 

@@ -1,0 +1,230 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using HTTPScan;
+
+namespace Tests.HTTPScan
+{
+    // FormScan's jobs on the server stand-in (exam 24001, subject 001 语文; roster of room 01: 2400101 张三, 2400102 李四, 2400103 王五):
+    // sheets from the scanner stand-in's folder, recognised against a template written by FormatDef's template store.
+    [Collection("Server")]
+    public class ScanTests
+    {
+        private static readonly Type P = typeof(FormScan).Assembly.GetType("HTTPScan.getpara");
+        private static readonly string Scans = Path.Combine(Path.GetTempPath(), "scanfiles");
+
+        private static void Set(string name, object v) { P.GetField(name).SetValue(null, v); }
+
+        private static JArray Select(string sql)
+        {
+            MethodInfo m = typeof(FormMain).GetMethod("postsql", BindingFlags.NonPublic | BindingFlags.Static);
+            return (JArray)((JObject)m.Invoke(null, new object[] { "webService_select.do", sql }))["result"];
+        }
+
+        // signed in on subject 001, the template in tmpimg, the scanner's folder holding sheets of these keys (null = dark sheet)
+        private static FormScan Open(params string[] keys)
+        {
+            Set("strServerIp", "http://127.0.0.1:8080");
+            FormLogin fl = new FormLogin();
+            fl.Show();
+            Ui.Get<TextBox>(fl, "textBox1").Text = "scan01";
+            Ui.Get<TextBox>(fl, "textBox2").Text = "123456";
+            Ui.Call(fl, "button1_Click");
+            FormMain m = new FormMain();
+            m.Show();
+            m.Dispose();
+            FormMain.executesqls(new System.Collections.Generic.List<string> {
+                "update db_1001.t_24001_001_kmcjb set SMZT='0',BMH=NULL,SMYH=NULL,GJZZJBZ='0',SJZS=0 where KC='01'",
+                "update db_1001.t_24001_gsdyxxb set DTKEWM='" + Sheets.Ewm + "' where KMDM='001'" });
+            Sheets.Template(Path.Combine(Application.StartupPath, "tmpimg", "24001_001.sub"));
+            string ini = Path.Combine(Path.GetDirectoryName(typeof(ScanTests).Assembly.Location), "db.ini");
+            P.GetMethod("WritePrivateProfileString", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { "ScanDll", "dir", Sheets.Batch(keys), ini });
+            if (Directory.Exists(Scans)) Directory.Delete(Scans, true);
+            Set("ScanFilePath", Scans);
+            foreach (string d in new[] { "data", "listfiletmp" })
+                Directory.CreateDirectory(Path.Combine(Application.StartupPath, d));
+            FormScan f = new FormScan();
+            f.Show();
+            return f;
+        }
+
+        private static DataGridView Grid(FormScan f) { return Ui.Get<DataGridView>(f, "dataGridView1"); }
+        private static string Cell(FormScan f, int row, string col) { return Convert.ToString(Grid(f).Rows[row].Cells[col].Value); }
+
+        [Fact]
+        public void ScanBringsTheSheetsInInOrder()
+        {
+            Ui.Run(() =>
+            {
+                FormScan f = Open("2400101", "2400102");
+                Ui.Call(f, "button1_Click");
+                Assert.Equal(2, Grid(f).RowCount);
+                for (int i = 0; i < 2; i++)
+                {
+                    string key = Cell(f, i, "bmh"), front = Cell(f, i, "zmtx");
+                    Assert.EndsWith((i + 1).ToString("0000"), key);
+                    Assert.EndsWith(string.Format("\\{0}\\{0}_full_1.jpg", key), front);
+                    Assert.True(File.Exists(front) && File.Exists(Cell(f, i, "fmtx")));
+                }
+                f.Dispose();
+            });
+        }
+
+        // the candidate number from the key bubbles, the subject from the QR code (gsdyxxb.DTKEWM), pages and credibility from the table
+        [Fact]
+        public void RecognitionReadsKeyAndSubject()
+        {
+            Ui.Run(() =>
+            {
+                FormScan f = Open("2400102");
+                Ui.Call(f, "button1_Click");
+                Assert.Equal("2400102", Cell(f, 0, "sbksh"));
+                Assert.Equal(Sheets.Ewm, Cell(f, 0, "KMEWM"));
+                Assert.Equal("001", Cell(f, 0, "KMDM"));
+                Assert.Equal("语文", Cell(f, 0, "KMMC"));
+                Assert.Equal("1,2,", Cell(f, 0, "pagenum"));
+                Assert.Equal("100", Cell(f, 0, "TXKXD"));
+                f.Dispose();
+            });
+        }
+
+        // OMR-card mode: the card read by OMRReg, the number and answers cut out at FOM.ini's positions
+        [Fact]
+        public void OmrCardModeReadsTheCard()
+        {
+            Ui.Run(() =>
+            {
+                string fom = Path.Combine(Application.StartupPath, "omrgswj", "FOM.ini");
+                Directory.CreateDirectory(Path.GetDirectoryName(fom));
+                File.WriteAllText(fom, "[card]\nksh1=1\nksh2=7\nkgt1=8\nkgt2=12\n");
+                Set("iomrdtk", 1);
+                Set("sfomfile", "card");
+                try
+                {
+                    FormScan f = Open("2400102");
+                    Ui.Call(f, "button1_Click");
+                    Assert.Equal("2400102", Cell(f, 0, "sbksh"));
+                    Assert.Equal("ABCDA", Cell(f, 0, "OMR"));
+                    Assert.Equal("9", Cell(f, 0, "sbbz"));
+                    f.Dispose();
+                }
+                finally
+                {
+                    Set("iomrdtk", 0);
+                }
+            });
+        }
+
+        // the first sheet's room gives the roster; a number twice is 重号, one outside the room is not found, a dark sheet unreadable
+        [Fact]
+        public void MatchingMarksEachRow()
+        {
+            Ui.Run(() =>
+            {
+                FormScan f = Open("2400101", "2400102", "2400101", "2400199", null);
+                Ui.Call(f, "button1_Click");
+                Assert.Equal(3, Ui.Get<DataGridView>(f, "dataGridView2").RowCount);
+                Assert.Equal(new[] { "2", "9", "2", "4", "5" }, Enumerable.Range(0, 5).Select(i => Cell(f, i, "sbbz")));
+                Assert.Equal(new[] { "重号", "李四", "重号", "当前考场未找到此考号" }, Enumerable.Range(0, 4).Select(i => Cell(f, i, "xm")));
+                Assert.Equal("扫描图像无法识别", Cell(f, 4, "sbksh"));
+                f.Dispose();
+            });
+        }
+
+        // with hdksk 0 the roster is the scanned candidates, and a sheet of one of them is 已扫描
+        [Fact]
+        public void AlreadyScannedIsMarked()
+        {
+            Ui.Run(() =>
+            {
+                FormScan f = Open("2400103");
+                FormMain.executesqls(new System.Collections.Generic.List<string> { "update db_1001.t_24001_001_kmcjb set SMZT='2' where KSH='2400103'" });
+                Set("ihdksk", 0);
+                try
+                {
+                    Ui.Call(f, "button1_Click");
+                }
+                finally
+                {
+                    Set("ihdksk", 1);
+                }
+                Assert.Equal("3", Cell(f, 0, "sbbz"));
+                Assert.Equal("已扫描", Cell(f, 0, "xm"));
+                f.Dispose();
+            });
+        }
+
+        // 提交: smb and kmcjb rows as the SQL sets them, and the list file names every image
+        [Fact]
+        public void SubmitWritesTheTablesAndTheList()
+        {
+            Ui.Run(() =>
+            {
+                FormScan f = Open("2400101", "2400102");
+                Ui.Call(f, "button1_Click");
+                string[] keys = { Cell(f, 0, "bmh"), Cell(f, 1, "bmh") };
+                string[] pages = { Cell(f, 0, "zmtx"), Cell(f, 0, "fmtx"), Cell(f, 1, "zmtx"), Cell(f, 1, "fmtx") };
+                Ui.Call(f, "button3_Click");
+                Assert.Equal(new[] { "未扫描列表中有1条记录未扫描，确定缺扫并提交吗？" }, Ui.Messages);
+                Assert.Equal(0, Grid(f).RowCount);
+                JArray smb = Select(string.Format("select BMH,SBKSH,PAGE_1,DYBZ from db_1001.t_24001_001_smb where BMH in ('{0}','{1}') order by BMH", keys[0], keys[1]));
+                Assert.Equal(keys, smb.Select(r => r["BMH"].ToString()));
+                Assert.Equal(new[] { "2400101", "2400102" }, smb.Select(r => r["SBKSH"].ToString()));
+                Assert.Equal(pages[0], smb[0]["PAGE_1"].ToString());
+                Assert.Equal("1", smb[0]["DYBZ"].ToString());
+                JArray cj = Select("select KSH,BMH,SMZT,SJZS from db_1001.t_24001_001_kmcjb where SMZT<>'0' and KC='01' order by KSH");
+                Assert.Equal(new[] { "2400101:" + keys[0] + ":2:1", "2400102:" + keys[1] + ":2:1" }, cj.Select(r => string.Join(":", r["KSH"], r["BMH"], r["SMZT"], r["SJZS"])));
+                string list = Path.Combine(Application.StartupPath, "data", string.Format("1001_24001_001_{0}_1.list", keys[0]));
+                Assert.Equal(pages.Select(p => "1001 24001 001 " + p), File.ReadAllLines(list).Skip(1));
+                f.Dispose();
+            });
+        }
+
+        // with glyqrqs 1 the candidates left unscanned are accepted through FormVermm2 with the user's password
+        [Fact]
+        public void UnscannedAreAcceptedThroughFormVermm2()
+        {
+            Ui.Run(() =>
+            {
+                FormScan f = Open("2400101", "2400102");
+                Ui.Call(f, "button1_Click");
+                int asked = 0;
+                Action<Form> pass = v => { asked++; Ui.Get<TextBox>(v, "textBox2").Text = "123456"; Ui.Call(v, "button1_Click"); };
+                Ui.Answer(pass);
+                Ui.Answer(pass);
+                Set("glyqrqs", "1");
+                try
+                {
+                    Ui.Call(f, "button3_Click");
+                }
+                finally
+                {
+                    Set("glyqrqs", "");
+                }
+                Assert.Equal(2, asked);
+                Assert.Equal(2, Select("select KSH from db_1001.t_24001_001_kmcjb where SMZT='2' and KC='01'").Count);
+                f.Dispose();
+            });
+        }
+
+        // submitting while a row is unmatched is refused and sends nothing
+        [Fact]
+        public void SubmitWithAnUnmatchedRowIsRefused()
+        {
+            Ui.Run(() =>
+            {
+                FormScan f = Open("2400101", "2400199");
+                Ui.Call(f, "button1_Click");
+                Ui.Call(f, "button3_Click");
+                Assert.Equal(new[] { "请处理完毕扫描表中的异常再提交！" }, Ui.Messages);
+                Assert.Equal(2, Grid(f).RowCount);
+                Assert.Empty(Select(string.Format("select BMH from db_1001.t_24001_001_smb where BMH in ('{0}','{1}')", Cell(f, 0, "bmh"), Cell(f, 1, "bmh"))));
+                f.Dispose();
+            });
+        }
+    }
+}
