@@ -71,7 +71,7 @@ namespace HTTPScan
                     getzgtfs(sname);
 
                     srSavePath = (Application.StartupPath + "\\tmpimg\\FontMark.jpg").Replace('\\', System.IO.Path.DirectorySeparatorChar);
-                    sfilename1 = spath + "\\" + sksh + "_1.jpg";
+                    sfilename1 = (spath + "\\" + sksh + "_1.jpg").Replace('\\', System.IO.Path.DirectorySeparatorChar);
                     sfilename2 = spath + "\\" + sksh + "_mark_1.jpg";
                     
                     
@@ -142,7 +142,7 @@ namespace HTTPScan
                     sourceBitmap.Dispose();
                     originalImage.Dispose();
 
-                    sfilename1 = spath + "\\" + sksh + "_2.jpg";
+                    sfilename1 = (spath + "\\" + sksh + "_2.jpg").Replace('\\', System.IO.Path.DirectorySeparatorChar);
 
                     sstzt = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_full_2.jpg", getpara.sslid, getpara.scurksdm, getpara.scurkmdm, sname, sname);
                     surl = string.Format("{0}/{1}", getpara.txfwqdz, sstzt);

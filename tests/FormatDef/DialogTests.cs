@@ -17,7 +17,6 @@ namespace Tests.FormatDef
 
         static DialogTests()
         {
-            File.AppendAllText("/tmp/dbg.txt", "cctor\n");
             Directory.CreateDirectory(Dir);
             Sheet.Make(Img, "DTK-1");
             // every bubble printed solid, as the recognition looks for dark boxes
@@ -34,7 +33,6 @@ namespace Tests.FormatDef
         // A new one-sheet format with the sheet image on face A.
         static BasePicFrm Page(out mainFrm m)
         {
-            File.AppendAllText("/tmp/dbg.txt", "page\n");
             getpara.sslid = "";
             m = new mainFrm();
             Ui.Get<Timer>(m, "timer1").Enabled = false;
@@ -46,13 +44,11 @@ namespace Tests.FormatDef
                 Ui.Get<Button>(f, "btnOK").PerformClick();
             });
             Ui.Call(m, "新建格式文件NToolStripMenuItem_Click");
-            File.AppendAllText("/tmp/dbg.txt", "new\n");
             m.treeView1.SelectedNode = m.treeView1.Nodes[0].Nodes[0];
             Ui.Call(m, "打开图像ToolStripMenuItem1_Click");
             m.treeView1.SelectedNode = m.treeView1.SelectedNode.Nodes[0];
             Ui.PickFile(Img);
             Ui.Call(m, "打开图像ToolStripMenuItem_Click");
-            File.AppendAllText("/tmp/dbg.txt", "img\n");
             return (BasePicFrm)GlobalX.GetFormByNode(m.treeView1.SelectedNode);
         }
 
@@ -78,6 +74,13 @@ namespace Tests.FormatDef
                 }
                 Ui.Get<Button>(f, "btnOK").PerformClick();
             });
+        }
+
+        // Closes without the save prompt.
+        static void Done(mainFrm m)
+        {
+            typeof(mainFrm).GetField("bsave", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(m, true);
+            m.Close();
         }
 
         static int[] Pos(int id)
@@ -111,7 +114,7 @@ namespace Tests.FormatDef
                 Assert.InRange(p[0], 328, 332);
                 Assert.InRange(p[3], Sheet.H - 612, Sheet.H - 608);
                 Assert.Equal("D", GlobalX.GetBtnByBlockid((ushort)pt).Text);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -130,7 +133,7 @@ namespace Tests.FormatDef
                 LoadDll.GetOmrScore((ushort)LoadDll.GetNextOmrId(1, 0), sb, ref mf, ref bc);
                 Assert.Equal("0|1|2|3", sb.ToString());
                 Assert.Equal(3, mf);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -152,7 +155,7 @@ namespace Tests.FormatDef
                 int[] a = Pos(LoadDll.GetNextOmrPointId((ushort)LoadDll.GetNextOmrId(1, 0), 0));
                 int[] b = Pos(LoadDll.GetNextOmrPointId((ushort)LoadDll.GetNextOmrId(1, 1), 0));
                 Assert.Equal(new[] { a[0], a[1] - 80, a[2], a[3] - 80 }, b);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -179,7 +182,7 @@ namespace Tests.FormatDef
                 Assert.Equal(omr, OmrOf(n));
                 Assert.Equal(Color.Teal, GlobalX.GetBlockBtnByNode(n).BackColor);
                 Assert.Equal(before[0] + 10, Pos(LoadDll.GetNextOmrPointId((ushort)omr, 0))[0]);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -194,7 +197,7 @@ namespace Tests.FormatDef
                 Ui.Call(m, "删除小题ToolStripMenuItem_Click");
                 Assert.Equal(new[] { "客观题[单选]01", "客观题[单选]02" }, Texts(f.OmrNode));
                 Assert.Equal(0, LoadDll.GetNextOmrId(1, 2));
-                m.Close();
+                Done(m);
             });
         }
 
@@ -214,7 +217,7 @@ namespace Tests.FormatDef
                 ushort sel = 0;
                 LoadDll.GetTxtInfoById((ushort)LoadDll.GetNextTxtId(1, 1), ref outid, ref type, ref sel);
                 Assert.Equal(new[] { 4, 1, LoadDll.GetNextTxtId(1, 0) }, new int[] { outid, type, sel });
-                m.Close();
+                Done(m);
             });
         }
 
@@ -235,7 +238,7 @@ namespace Tests.FormatDef
                 Define(f, "定义主观题ToolStripMenuItem_Click", new Rectangle(100, 1000, 1040, 300));
                 Assert.Contains("输出区域号已存在！", Ui.Messages);
                 Assert.Equal(0, LoadDll.GetNextTxtId(1, 1));
-                m.Close();
+                Done(m);
             });
         }
 
@@ -248,7 +251,7 @@ namespace Tests.FormatDef
                 Define(f, "定义客观题ToolStripMenuItem_Click", new Rectangle(200, 500, 0, 0));
                 Assert.Contains("请指定区域！", Ui.Messages);
                 Assert.Equal(0, LoadDll.GetNextOmrId(1, 0));
-                m.Close();
+                Done(m);
             });
         }
 
@@ -270,7 +273,7 @@ namespace Tests.FormatDef
                 LoadDll.GetOcrInfoA((ushort)getpara.OcrId, ref t, ref u, ref b);
                 Assert.Equal(new[] { 8, 0, 0 }, new int[] { t, u, b });
                 Assert.Equal("OCR01", face.Nodes[1].Text);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -310,7 +313,7 @@ namespace Tests.FormatDef
                 Assert.Equal("12", face.Nodes[2].Nodes[0].Text);
                 Assert.Equal(110, Pos(id(3))[0]);
                 Assert.Equal(110, GlobalX.GetBlockBtnByNode(face.Nodes[3]).Left);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -325,7 +328,7 @@ namespace Tests.FormatDef
                 int[] v = new int[8];
                 LoadDll.GetOmrPara(ref v[0], ref v[1], ref v[2], ref v[3], ref v[4], ref v[5], ref v[6], ref v[7]);
                 Assert.Equal(new[] { 30, 2, 3, 4, 5, 6, 7, 8 }, v);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -343,7 +346,7 @@ namespace Tests.FormatDef
                 BasePicFrm.UsedType = BasePicFrm.SelDirectIndex = BasePicFrm.SelFormatIndex = BasePicFrm.XtCnt = 0;
                 Assert.Equal("关键字", used);
                 Assert.Equal("0123456789", opts);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -357,7 +360,7 @@ namespace Tests.FormatDef
                 Ui.Answer(d => { text = Ui.Get<Label>(d, "lblInfo").Text; d.DialogResult = DialogResult.OK; });
                 Ui.Call(m, "关于AToolStripMenuItem_Click");
                 Assert.Contains("版本", text);
-                m.Close();
+                Done(m);
             });
         }
 
@@ -382,7 +385,7 @@ namespace Tests.FormatDef
                 TreeNode face = m.treeView1.Nodes[0].Nodes[0].Nodes[0];
                 Assert.Equal(new[] { "第1张A面客观题", "主观题区域01", "条码01" }, Texts(face));
                 Assert.Equal(new[] { "客观题[单选]01", "客观题[单选]02" }, Texts(face.Nodes[0]));
-                m.Close();
+                Done(m);
             });
         }
     }

@@ -200,10 +200,12 @@ namespace Tests.FormatDef
                 string sub = Path.Combine(Application.StartupPath, "tmpimg", "01_02.sub");
                 Directory.CreateDirectory(Path.GetDirectoryName(sub));
                 File.Delete(sub);
-                // no server here: the upload fails after the file is written
+                // no upload and no server here: the save stops at its first query, after the file is written
+                global::HTTPScan.aloss.sfwqlx = "";
+                getpara.strServerIp = "";
                 Assert.ThrowsAny<Exception>(() => Ui.Call(m, "保存格式文件SToolStripMenuItem_Click"));
+                global::HTTPScan.aloss.sfwqlx = "1";
                 Assert.True(File.Exists(sub));
-                Assert.Contains("联接图像服务器失败,请检查网络或服务器配置", Ui.Messages);
                 string[] before = Children(m.treeView1.Nodes[0].Nodes[0].Nodes[0]).OrderBy(x => x).ToArray();
                 Ui.Call(m, "toolStripMenuItem1_Click_1");
                 Assert.Empty(m.treeView1.Nodes);

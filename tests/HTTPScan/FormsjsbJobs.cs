@@ -72,7 +72,7 @@ namespace Tests.HTTPScan
         {
             Sql("delete from " + T + "smb", "delete from " + T + "pyrw", "delete from " + T + "kmcjb where ksh > '2400105'",
                 "update " + T + "kmcjb set smzt = '0',bmh = null,smyh = null,gjzzjbz = '0',omrzjbz = '0',qfbz = '1',kmcj = 0,zgtcj = 0,zgt_1 = null",
-                "delete from db_1001.t_24001_zgtxxb where kmdm = '002'", "delete from db_1001.t_24001_txqyxxb where kmdm = '002'",
+                "delete from db_1001.t_24001_zgtxxb where kmdm = '002'", "update db_1001.t_24001_gsdyxxb set TXSL = 2,TXZS = 1 where KMDM = '002'", "delete from db_1001.t_24001_txqyxxb where kmdm = '002'",
                 "insert db_1001.t_24001_zgtxxb (KMDM,STBH,STMC,STMF,TXQY) values ('002','1','第1题',10,'1')",
                 "insert db_1001.t_24001_txqyxxb (KMDM,QYID,QYWZ) values ('002',1,'1:40;150;300;200')");
             Type gvar = hs.GetType("HTTPScan.gvar");
@@ -456,6 +456,27 @@ namespace Tests.HTTPScan
                 P("ScanFilePath", "x");
                 hs.GetType("HTTPScan.getpara").GetMethod("GetIni").Invoke(null, new object[] { 0 });
                 Assert.Equal(p, P("ScanFilePath"));
+                f.Dispose();
+            });
+        }
+    
+        // sendbuffile: the first template of the subject goes to the image server as sample pages and the .sub, gsdyxxb gets its image count.
+        [Fact]
+        public void TemplateIsUploaded()
+        {
+            Ui.Run(() =>
+            {
+                Formsjsb f = Open();
+                Sql("update db_1001.t_24001_gsdyxxb set TXSL = 0 where KMDM = '002'");
+                string sub = Path.Combine(dir, "t.sub");
+                Sheets.Template(sub);
+                P("ScanFilePath", Path.Combine(dir, "scan"));
+                Assert.True((bool)Ui.Call(f, "sendbuffile", sub));
+                Assert.Equal("2", Val("select TXSL from db_1001.t_24001_gsdyxxb where KMDM = '002'"));
+                Assert.Equal("3", Val("select sbbz from " + T + "smb where bmh = 'sample'"));
+                WebClient wc = new WebClient();
+                Assert.Equal(File.ReadAllBytes(sub), wc.DownloadData("http://127.0.0.1:9000/1001/24001/002/sample/24001_002.sub"));
+                Assert.NotEmpty(wc.DownloadData("http://127.0.0.1:9000/1001/24001/002/sample/sample_full_1.jpg"));
                 f.Dispose();
             });
         }

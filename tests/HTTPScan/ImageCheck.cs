@@ -470,7 +470,9 @@ namespace Tests.HTTPScan
             Formtxjc f = Open();
             Sql("update " + db + "001_kmcjb set SMZT = '0',BMH = NULL where KC = '01'", "delete from " + db + "001_smb where SMYH = 'scan01'");
             Sheets.Template(Path.Combine(Application.StartupPath, "tmpimg", "24001_001.sub"));
-            new FormScan().Show();
+            FormScan s = new FormScan();
+            s.Show();
+            s.Dispose();
             Set("getpara", "ScanFilePath", Path.Combine(work, "scan"));
             Directory.CreateDirectory(Path.Combine(Application.StartupPath, "data"));
             return f;

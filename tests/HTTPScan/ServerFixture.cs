@@ -23,7 +23,7 @@ namespace Tests.HTTPScan
             for (int i = 0; i < 2; i++)
                 saved[i] = File.Exists(ini[i]) ? File.ReadAllBytes(ini[i]) : null;
             File.Copy(Path.Combine(dir, "003_HTTPScan", "db.ini"), ini[0], true);
-            global::HTTPScan.getpara.GetIni(0);
+            System.Reflection.Assembly.Load("HTTPScan").GetType("HTTPScan.getpara").GetMethod("GetIni").Invoke(null, new object[] { 0 });
             Run("");
         }
 
