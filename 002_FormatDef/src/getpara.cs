@@ -80,6 +80,25 @@ namespace FormatDef
                 GetPrivateProfileString("NOMAX",
                 "def", "false", str, 500, Application.StartupPath + "\\db.ini");
                 NOMAX_def = str.ToString();
+
+                //图像服务器类型与对象存储参数: 扫描程序写在 para.ini 的 [connect]
+                string spara = Application.StartupPath + "\\para.ini";
+                GetPrivateProfileString("connect", "fwqlx", HTTPScan.aloss.sfwqlx, str, 500, spara);
+                HTTPScan.aloss.sfwqlx = str.ToString();
+                GetPrivateProfileString("connect", "endpoint", HTTPScan.aloss.endpoint, str, 500, spara);
+                HTTPScan.aloss.endpoint = str.ToString();
+                GetPrivateProfileString("connect", "innerendpoint", HTTPScan.aloss.innerendpoint, str, 500, spara);
+                HTTPScan.aloss.innerendpoint = str.ToString();
+                GetPrivateProfileString("connect", "bucketName", HTTPScan.aloss.bucketName, str, 500, spara);
+                HTTPScan.aloss.bucketName = str.ToString();
+                GetPrivateProfileString("connect", "ossprename", HTTPScan.aloss.ossprename, str, 500, spara);
+                HTTPScan.aloss.ossprename = str.ToString();
+                GetPrivateProfileString("connect", "accessKeyId", HTTPScan.aloss.accessKeyId, str, 500, spara);
+                HTTPScan.aloss.accessKeyId = str.ToString();
+                GetPrivateProfileString("connect", "accessKeySecretm", HTTPScan.aloss.accessKeySecretm, str, 500, spara);
+                HTTPScan.aloss.accessKeySecretm = str.ToString();
+                if (HTTPScan.aloss.accessKeySecretm != "")
+                    HTTPScan.aloss.accessKeySecret = HTTPScan.aloss.DeAESStr(HTTPScan.aloss.accessKeySecretm, HTTPScan.aloss.accessKeyId);
             }
             return true;
         }

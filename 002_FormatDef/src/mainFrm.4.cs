@@ -29,6 +29,7 @@ namespace FormatDef
             if (getpara.byzxml)
             {
                 MessageBox.Show("验证XML方式下不能保存格式，请退出格式定义重新加载格式再保存！");
+                return;
             }
             if (!CheckPreDefine(1))
             {

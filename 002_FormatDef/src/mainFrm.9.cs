@@ -592,6 +592,15 @@ namespace FormatDef
                 }
 
                 treeView1.ExpandAll();
+                //答题卡模式: 按本科目格式记下的答题卡二维码取答题卡信息, 下载其页面图像
+                if (!getpara.bopen && (getpara.slzxms == "4" || getpara.slzxms == "5"))
+                {
+                    getgstx();
+                    if (sDTKEWM != "")
+                    {
+                        getdtkysbyewm(sDTKEWM, 1);
+                    }
+                }
                 if (getpara.bopen)
                 {
                     ToolStripMenuItem ts;

@@ -152,7 +152,7 @@ namespace HTTPScan
                 {
                     bimg = File.ReadAllBytes(sfile);
                 }
-                pictureBox1.Image = Image.FromStream(new MemoryStream(bimg));
+                pictureBox1.Image = new Bitmap(Image.FromStream(new MemoryStream(bimg)));
             }
             catch (Exception)
             {

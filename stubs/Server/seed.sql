@@ -6,6 +6,10 @@ CREATE DATABASE IF NOT EXISTS db_master CHARACTER SET utf8mb4;
 CREATE TABLE db_master.t_yhxxb (SLID varchar(20), YHZH varchar(50) PRIMARY KEY, XM varchar(50), YHMM varchar(64), ZZDM varchar(20) DEFAULT '');
 CREATE TABLE db_master.t_dtkxxb (EWM varchar(200) PRIMARY KEY, DTKID varchar(50), DTKZS int, DTKYS int, KHWS int, DTKSBFS int,
   DTKXX longtext, XZBZ varchar(10), KGTWZXX text, ZGTWZXX text, GJZWZXX text);
+-- one answer sheet (QR code DTK-24001-002): DTKXX = objective | subjective | key area | mark count, its pages in the store under dtk/DTK001/
+INSERT INTO db_master.t_dtkxxb VALUES ('DTK-24001-002', 'DTK001', 1, 2, 4, 4,
+  '0;ABCD;2;1;0.121;0.2566|0;ABCD;2;1;0.121;0.2794|0;ABCD;2;1;0.121;0.3022|0;ABCD;2;1;0.121;0.3250|0;ABCD;2;1;0.121;0.3478\n简答题;10;1,0.0806,0.4,0.9194,0.6|作文;40;2,0.0806,0.06,0.9194,0.9\n1;0.55,0.09,0.92,0.2|4,2|\n2',
+  '0', '', '', '');
 INSERT INTO db_master.t_yhxxb VALUES ('1001', 'scan01', '扫描员一', '123456', ''), ('1001', 'py01', '阅卷教师一', '123456', '101');
 
 CREATE DATABASE IF NOT EXISTS db_1001 CHARACTER SET utf8mb4;
@@ -55,4 +59,4 @@ INSERT INTO t_24001_001_kmcjb (KSID, KSH, XM, ZZDM, KC, ZH, BJ, JXB) SELECT KSH,
 INSERT INTO t_24001_002_kmcjb (KSID, KSH, XM, ZZDM, KC, ZH, BJ, JXB) SELECT KSH, KSH, XM, ZZDM, KC, ZH, BJ, BJ FROM t_24001_ksxxb;
 INSERT INTO t_zzjgb VALUES ('101', '第一中学'), ('102', '第二中学');
 INSERT INTO t_xkb VALUES ('2400105', '002');
-INSERT INTO t_24001_gsdyxxb (KMDM, TXSL, TXZS) VALUES ('001', 2, 1), ('002', 2, 1);
+INSERT INTO t_24001_gsdyxxb (KMDM, TXSL, TXZS, DTKEWM) VALUES ('001', 2, 1, NULL), ('002', 2, 1, 'DTK-24001-002');

@@ -34,6 +34,7 @@ if ! mariadb-admin --no-defaults --socket="$RUN/mysqld.sock" -u root ping >/dev/
 fi
 if [ -n "$NEW" ]; then
   mariadb --no-defaults --socket="$RUN/mysqld.sock" -u root <"$DIR/seed.sql" || exit 1
+  cp -R "$DIR/seedstore/." "$D/store/"
 fi
 
 [ -f "$EXE" ] || dotnet build "$DIR/Server.csproj" >"$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }

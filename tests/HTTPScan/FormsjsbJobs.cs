@@ -72,7 +72,8 @@ namespace Tests.HTTPScan
         {
             Sql("delete from " + T + "smb", "delete from " + T + "pyrw", "delete from " + T + "kmcjb where ksh > '2400105'",
                 "update " + T + "kmcjb set smzt = '0',bmh = null,smyh = null,gjzzjbz = '0',omrzjbz = '0',qfbz = '1',kmcj = 0,zgtcj = 0,zgt_1 = null",
-                "delete from db_1001.t_24001_zgtxxb where kmdm = '002'", "update db_1001.t_24001_gsdyxxb set TXSL = 2,TXZS = 1 where KMDM = '002'", "delete from db_1001.t_24001_txqyxxb where kmdm = '002'",
+                "delete from db_1001.t_24001_zgtxxb where kmdm = '002'", "update db_1001.t_24001_gsdyxxb set TXSL = 2,TXZS = 1 where KMDM = '002'",
+                "update db_1001.t_24001_kskm set ZGTPYFS = '1' where KMDM = '002'", "delete from db_1001.t_24001_txqyxxb where kmdm = '002'",
                 "insert db_1001.t_24001_zgtxxb (KMDM,STBH,STMC,STMF,TXQY) values ('002','1','第1题',10,'1')",
                 "insert db_1001.t_24001_txqyxxb (KMDM,QYID,QYWZ) values ('002',1,'1:40;150;300;200')");
             Type gvar = hs.GetType("HTTPScan.gvar");
@@ -109,8 +110,8 @@ namespace Tests.HTTPScan
                 "insert " + T + "pyrw (RWID,STBH,KSH,BMH,PYZT,PYCJ_1) values ('B1','1','2400101','B1','9',7)");
         }
 
-        // Signs in, chooses exam 24001 subject 002 in FormMain and opens the window.
-        private static Formsjsb Open()
+        // Signs in, chooses exam 24001 subject 002 in FormMain and opens the window; zgtpyfs 3 enables 强制阅卷 and 下载阅卷轨迹.
+        private static Formsjsb Open(string zgtpyfs = "1")
         {
             P("strServerIp", "http://127.0.0.1:8080");
             P("strDbUser", "");
@@ -124,6 +125,7 @@ namespace Tests.HTTPScan
             Ui.Get<ComboBox>(m, "comboBox2").SelectedIndex = 1;
             m.Dispose();
             Batch();
+            Sql("update db_1001.t_24001_kskm set ZGTPYFS = '" + zgtpyfs + "' where KMDM = '002'");
             Formsjsb f = new Formsjsb();
             f.Show();
             return f;
@@ -198,6 +200,7 @@ namespace Tests.HTTPScan
                 Assert.Equal(2, P("icurtxsl"));
                 Assert.Equal(new object[] { "全部", "101_第一中学", "102_第二中学" }, Ui.Get<ComboBox>(f, "comboBox1").Items.Cast<object>().ToArray());
                 Assert.True(Ui.Get<Button>(f, "button19").Visible);
+                Assert.False(Ui.Get<ToolStripMenuItem>(f, "强制阅卷ToolStripMenuItem").Enabled);
                 f.Dispose();
             });
         }
@@ -389,7 +392,8 @@ namespace Tests.HTTPScan
         {
             Ui.Run(() =>
             {
-                Formsjsb f = Open();
+                Formsjsb f = Open("3");
+                Assert.True(Ui.Get<ToolStripMenuItem>(f, "强制阅卷ToolStripMenuItem").Enabled);
                 Sql("update " + T + "kmcjb set smzt = '2' where ksh in ('2400101','2400102')");
                 List(f, "未识别");
                 Select(Grid(f, 2), "2400102");
@@ -418,7 +422,8 @@ namespace Tests.HTTPScan
         {
             Ui.Run(() =>
             {
-                Formsjsb f = Open();
+                Formsjsb f = Open("3");
+                Assert.True(Ui.Get<ToolStripMenuItem>(f, "下载阅卷轨迹ToolStripMenuItem").Enabled);
                 List(f, "已扫");
                 Select(Grid(f, 2), "2400101");
                 string p = Folder("img");
@@ -450,7 +455,7 @@ namespace Tests.HTTPScan
             Ui.Run(() =>
             {
                 Formsjsb f = Open();
-                string p = Folder("scan");
+                string p = Folder("scandir");
                 Ui.Call(f, "button4_Click");
                 Assert.Equal(p, Ui.Get<TextBox>(f, "textBox1").Text);
                 P("ScanFilePath", "x");
