@@ -50,7 +50,7 @@ namespace FormatDef
             return LoadDll.SaveSubFile(outSubPath) < 0 ? -3 : n;
         }
 
-        //答题卡的客观题和主观题写入待保存的试题语句(mainFrm.kgt_xmlsqls/zgt_xmlsqls), 页面大小取当前格式
+        //答题卡的客观题(已有的题只改满分)和主观题写入待保存的试题语句(mainFrm.kgt_xmlsqls/zgt_xmlsqls), 页面大小取当前格式
         public static int readdtkxx(string dtkxx)
         {
             string[] lines = (dtkxx ?? "").Replace("\r", "").Split('\n');
@@ -72,7 +72,7 @@ namespace FormatDef
                 }
                 ikgt++;
                 double dmf = double.Parse(parts[2], CultureInfo.InvariantCulture);
-                mainFrm.kgt_xmlsqls.Add(string.Format(CultureInfo.InvariantCulture, "insert {0}kgtxxb (kmdm,kgtbh,dawz,xzlx,dtth,xtth,bzda,mffs,bff) values ('{1}','{2}','{2}','0','1','{2}','',{3},0)",
+                mainFrm.kgt_xmlsqls.Add(string.Format(CultureInfo.InvariantCulture, "insert {0}kgtxxb (kmdm,kgtbh,dawz,xzlx,dtth,xtth,bzda,mffs,bff) values ('{1}','{2}','{2}','0','1','{2}','',{3},0) ON DUPLICATE KEY UPDATE mffs = {3}",
                     stb, skm, ikgt, dmf));
             }
             int iqy = 0, istbh = 0;

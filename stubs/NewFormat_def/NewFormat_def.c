@@ -231,7 +231,8 @@ int AddOmrPoint(u16 omr, u8 ch, int x, int y, int x1, int y1, int x2, int y2)
     return b->id;
 }
 
-int GetOmrPointInfo(u16 id, int *x, int *y, u8 *ch)
+/* ch is a C# ref char, which Mono passes as 2 bytes */
+int GetOmrPointInfo(u16 id, int *x, int *y, u16 *ch)
 {
     sub_block *b = typed(id, SUB_OMR_POINT);
     if (!b) return -1;

@@ -229,12 +229,12 @@ namespace Tests.FormatDef
                 BasePicFrm f = Page(out mainFrm m);
                 Fill("numOutid", 3);
                 Define(f, "定义主观题ToolStripMenuItem_Click", new Rectangle(100, 700, 1040, 300));
-                Ui.Answer(d =>
+                Ui.Answer(d => d.BeginInvoke(new Action(() =>
                 {
                     Ui.Get<NumericUpDown>(d, "numOutid").Value = 3;
-                    Ui.Get<Button>(d, "btnOK").PerformClick();
+                    Ui.Get<Button>(d, "btnOK").PerformClick();     // its message box is answered by Ui's timer
                     d.DialogResult = DialogResult.Cancel;
-                });
+                })));
                 Define(f, "定义主观题ToolStripMenuItem_Click", new Rectangle(100, 1000, 1040, 300));
                 Assert.Contains("输出区域号已存在！", Ui.Messages);
                 Assert.Equal(0, LoadDll.GetNextTxtId(1, 1));
@@ -323,7 +323,12 @@ namespace Tests.FormatDef
             Ui.Run(() =>
             {
                 Page(out mainFrm m);
-                Fill("num0", 30, "num1", 2, "num2", 3, "num3", 4, "num4", 5, "num5", 6, "num6", 7, "num7", 8);
+                Ui.Answer(d =>
+                {
+                    var nums = Ui.Get<NumericUpDown[]>(d, "nums");
+                    for (int i = 0; i < 8; i++) nums[i].Value = i == 0 ? 30 : i + 1;
+                    Ui.Get<Button>(d, "btnOK").PerformClick();
+                });
                 Ui.Call(m, "mainFrm_KeyDown", null, new KeyEventArgs(Keys.Control | Keys.P));
                 int[] v = new int[8];
                 LoadDll.GetOmrPara(ref v[0], ref v[1], ref v[2], ref v[3], ref v[4], ref v[5], ref v[6], ref v[7]);

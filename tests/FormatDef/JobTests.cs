@@ -15,7 +15,7 @@ namespace Tests.FormatDef
 
         static JobTests()
         {
-            Directory.CreateDirectory(Dir);
+            Directory.CreateDirectory(Path.Combine(Dir, "empty"));
             Sheet.Make(Front, "DTK-2024-001");
             Sheet.Make(Back, "BACK-2");
             Environment.SetEnvironmentVariable("TEMP", Dir);
@@ -45,13 +45,20 @@ namespace Tests.FormatDef
             Ui.Call(m, "新建格式文件NToolStripMenuItem_Click");
         }
 
+        // Mono's file dialog can deadlock stopping its thumbnails of a folder of images, so it opens in an empty one.
+        static void PickImage(mainFrm m, string image)
+        {
+            Ui.Get<OpenFileDialog>(m, "openFileDialog2").InitialDirectory = Path.Combine(Dir, "empty");
+            Ui.PickFile(image);
+        }
+
         // 打开图像 on the sheet node adds a face, 打开图像 on the face loads the picked image.
         static BasePicFrm Face(mainFrm m, int sheet, string image)
         {
             m.treeView1.SelectedNode = m.treeView1.Nodes[0].Nodes[sheet - 1];
             Ui.Call(m, "打开图像ToolStripMenuItem1_Click");
             m.treeView1.SelectedNode = m.treeView1.SelectedNode.Nodes[m.treeView1.SelectedNode.Nodes.Count - 1];
-            Ui.PickFile(image);
+            PickImage(m, image);
             Ui.Call(m, "打开图像ToolStripMenuItem_Click");
             return (BasePicFrm)GlobalX.GetFormByNode(m.treeView1.SelectedNode);
         }
@@ -120,7 +127,7 @@ namespace Tests.FormatDef
                 Assert.Equal("第1张---A面", f.TabText);
                 Assert.NotNull(f.pictureBox1.Image);
                 Assert.True(LoadDll.GetImgByPageId(1, LoadDll.ImgBuf) > 0);
-                Ui.PickFile(Back);
+                PickImage(m, Back);
                 Ui.Call(m, "打开图像ToolStripMenuItem_Click");
                 Assert.Contains("更换图像后，建议重新识别标记点！", Ui.Messages);
                 Assert.Equal(0, LoadDll.GetNextPageId(mainFrm.Subid, 1));
@@ -150,6 +157,10 @@ namespace Tests.FormatDef
                 LoadDll.GetBlockPos((ushort)LoadDll.GetNextSynId(1, 1), ref x1, ref y1, ref x2, ref y2);
                 Assert.Equal(new[] { 1140, Sheet.H - 80, 1179, Sheet.H - 61 }, new[] { x1, y1, x2, y2 });
                 Assert.Equal(1, LoadDll.BeMainSyn((ushort)LoadDll.GetNextSynId(1, 2)));
+                m.treeView1.SelectedNode = m.treeView1.Nodes[0].Nodes[0].Nodes[0].Nodes[0];
+                Ui.Call(m, "删除信息ToolStripMenuItem_Click");
+                Assert.Equal(0, LoadDll.GetNextSynId(1, 2));
+                Assert.Equal("标记点02", m.treeView1.Nodes[0].Nodes[0].Nodes[0].Nodes[0].Text);
                 Close(m);
             });
         }
@@ -209,6 +220,7 @@ namespace Tests.FormatDef
                 string[] before = Children(m.treeView1.Nodes[0].Nodes[0].Nodes[0]).OrderBy(x => x).ToArray();
                 Ui.Call(m, "toolStripMenuItem1_Click_1");
                 Assert.Empty(m.treeView1.Nodes);
+                Ui.Get<OpenFileDialog>(m, "openFileDialog1").InitialDirectory = Path.Combine(Dir, "empty");
                 Ui.PickFile(sub);
                 Ui.Call(m, "打开格式文件FToolStripMenuItem_Click");
                 Assert.Equal("02_数学", m.treeView1.Nodes[0].Text);
