@@ -65,7 +65,8 @@ int GetNextOmrPointId(u16 omr, int index)
     return 0;
 }
 
-int GetOmrPointInfo(u16 id, int *x, int *y, u8 *ch)
+/* ch is a C# ref char, which Mono passes as 2 bytes */
+int GetOmrPointInfo(u16 id, int *x, int *y, u16 *ch)
 {
     sub_block *b = typed(id, SUB_OMR_POINT);
     if (!b) return -1;
