@@ -1,6 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.Linq;
+using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -10,58 +9,33 @@ namespace Tests.FormatDef
 {
     public class StartTests
     {
-        // Program.Main's start: read db.ini, build mainFrm and run it; the first timer tick asks for a new format.
+        // Program.Main's start: read db.ini, build mainFrm and show it; the first timer tick asks for a new format.
         [Fact]
         public void MainWindowStartsAndAsksForNewFormat()
         {
-            var shown = new List<string>();
-            string menu = null, theme = null;
-            Exception err = null;
-            var done = new ManualResetEvent(false);
-            var t = new Thread(() =>
+            Ui.Run(() =>
             {
-                try
+                string shown = null;
+                typeof(global::FormatDef.mainFrm).Assembly.GetType("FormatDef.getpara").GetMethod("GetIni").Invoke(null, new object[] { 0 });
+                var main = new global::FormatDef.mainFrm();
+                Ui.Answer(f =>
                 {
-                    Assembly asm = typeof(global::FormatDef.mainFrm).Assembly;
-                    asm.GetType("FormatDef.getpara").GetMethod("GetIni").Invoke(null, new object[] { 0 });
-                    var main = new global::FormatDef.mainFrm();
-                    var timer = new System.Windows.Forms.Timer { Interval = 50 };
-                    timer.Tick += (s, e) =>
-                    {
-                        foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
-                        {
-                            if (!f.Modal || !f.Visible) continue;
-                            shown.Add(f.GetType().Name);
-                            f.DialogResult = f.GetType().Name == "newFormat" ? DialogResult.Cancel : DialogResult.No;
-                        }
-                        if (shown.Contains("newFormat") && main.Visible && menu == null)
-                        {
-                            var strip = (MenuStrip)main.MainMenuStrip;
-                            menu = strip.Items["文件ToolStripMenuItem"].Text;
-                            theme = ((WeifenLuo.WinFormsUI.Docking.DockPanel)main.Controls["dockPanel1"]).Theme.GetType().Name;
-                            done.Set();
-                            typeof(global::FormatDef.mainFrm).GetField("bsave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, true);
-                            main.BeginInvoke(new Action(main.Close));
-                        }
-                    };
-                    timer.Start();
-                    Application.Run(main);
-                    timer.Stop();
-                }
-                catch (Exception ex)
+                    shown = f.GetType().Name;
+                    f.DialogResult = DialogResult.Cancel;
+                });
+                main.Show();
+                Stopwatch sw = Stopwatch.StartNew();
+                while (shown == null && sw.ElapsedMilliseconds < 30000)
                 {
-                    err = ex;
-                    done.Set();
+                    Application.DoEvents();
+                    Thread.Sleep(20);
                 }
+                Assert.Equal("newFormat", shown);
+                Assert.Equal("文件(&F)", main.MainMenuStrip.Items["文件ToolStripMenuItem"].Text);
+                Assert.Equal("PlainTheme", ((WeifenLuo.WinFormsUI.Docking.DockPanel)main.Controls["dockPanel1"]).Theme.GetType().Name);
+                typeof(global::FormatDef.mainFrm).GetField("bsave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, true);
+                main.Close();
             });
-            t.SetApartmentState(ApartmentState.STA);
-            t.IsBackground = true;   // under Mono the loop may stay after the close
-            t.Start();
-            Assert.True(done.WaitOne(60000));
-            Assert.Null(err);
-            Assert.Equal("newFormat", shown.First());
-            Assert.Equal("文件(&F)", menu);
-            Assert.Equal("PlainTheme", theme);
         }
     }
 }
