@@ -2,95 +2,12 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
-#include <setjmp.h>
 #include <jpeglib.h>
-#include "../NewFormat_def/subfile.h"
+#include "../RegDll/sheet.h"
 
 typedef unsigned char u8;
-typedef struct { int w, h; u8 *rgb; } image;   /* rows top-down, 3 bytes a pixel */
 
-static u8 *read_all(const char *path, long *n)
-{
-    char p[4096];
-    FILE *f;
-    u8 *d;
-    sub_path(p, path);
-    if (!(f = fopen(p, "rb"))) return NULL;
-    fseek(f, 0, SEEK_END);
-    *n = ftell(f);
-    fseek(f, 0, SEEK_SET);
-    d = malloc(*n > 0 ? *n : 1);
-    if (fread(d, 1, *n, f) != (size_t)*n) { free(d); d = NULL; }
-    fclose(f);
-    return d;
-}
-
-static int rd32(const u8 *p) { return p[0] | p[1] << 8 | p[2] << 16 | (unsigned)p[3] << 24; }
 static void wr32(u8 *p, int v) { p[0] = v; p[1] = v >> 8; p[2] = v >> 16; p[3] = v >> 24; }
-
-/* a BMP of 8, 24 or 32 bits in memory */
-static int bmp_decode(const u8 *d, long n, image *im)
-{
-    int off, w, h, bpp, stride, x, y, flip;
-    if (n < 54 || d[0] != 'B' || d[1] != 'M') return -1;
-    off = rd32(d + 10); w = rd32(d + 18); h = rd32(d + 22); bpp = d[28] | d[29] << 8;
-    flip = h > 0;
-    if (h < 0) h = -h;
-    if (w <= 0 || (bpp != 8 && bpp != 24 && bpp != 32)) return -1;
-    stride = ((w * bpp + 31) / 32) * 4;
-    if (off + (long)stride * h > n) return -1;
-    im->w = w; im->h = h;
-    im->rgb = malloc((size_t)w * h * 3);
-    for (y = 0; y < h; y++) {
-        const u8 *row = d + off + (long)stride * (flip ? h - 1 - y : y);
-        u8 *o = im->rgb + (size_t)y * w * 3;
-        for (x = 0; x < w; x++, o += 3) {
-            const u8 *px = bpp == 8 ? d + 14 + rd32(d + 14) + 4 * row[x] : row + x * (bpp / 8);
-            o[0] = px[2]; o[1] = px[1]; o[2] = px[0];
-        }
-    }
-    return 0;
-}
-
-/* a broken JPEG fails the call instead of ending the process */
-typedef struct { struct jpeg_error_mgr e; jmp_buf jb; } jerr;
-static void jfail(j_common_ptr c) { longjmp(((jerr *)c->err)->jb, 1); }
-
-static int jpg_decode(const u8 *d, long n, image *im)
-{
-    struct jpeg_decompress_struct c;
-    jerr e;
-    if (n < 4 || d[0] != 0xFF || d[1] != 0xD8) return -1;
-    c.err = jpeg_std_error(&e.e);
-    e.e.error_exit = jfail;
-    im->rgb = NULL;
-    if (setjmp(e.jb)) { jpeg_destroy_decompress(&c); free(im->rgb); return -1; }
-    jpeg_create_decompress(&c);
-    jpeg_mem_src(&c, (u8 *)d, n);
-    jpeg_read_header(&c, TRUE);
-    c.out_color_space = JCS_RGB;
-    jpeg_start_decompress(&c);
-    im->w = c.output_width; im->h = c.output_height;
-    im->rgb = malloc((size_t)im->w * im->h * 3);
-    while (c.output_scanline < c.output_height) {
-        u8 *row = im->rgb + (size_t)c.output_scanline * im->w * 3;
-        jpeg_read_scanlines(&c, &row, 1);
-    }
-    jpeg_finish_decompress(&c);
-    jpeg_destroy_decompress(&c);
-    return 0;
-}
-
-static int load_image(const char *path, image *im)
-{
-    long n = 0;
-    u8 *d = read_all(path, &n);
-    int r;
-    if (!d) return -1;
-    r = jpg_decode(d, n, im) == 0 || bmp_decode(d, n, im) == 0 ? 0 : -1;
-    free(d);
-    return r;
-}
 
 /* 24-bit bottom-up BMP file of the part x0..x0+w, y0..y0+h (top-down rows) into out; returns its length */
 static int bmp_encode(const image *im, int x0, int y0, int w, int h, u8 *out)
@@ -145,7 +62,7 @@ int MyJpg2Bmp(const char *filename, u8 *buf)
 {
     image im;
     int n;
-    if (load_image(filename, &im) < 0) return 0;
+    if (img_load(filename, &im) < 0) return 0;
     n = bmp_encode(&im, 0, 0, im.w, im.h, buf);
     free(im.rgb);
     return n;
@@ -157,7 +74,7 @@ int new_ComputeAngle(const char *in, u8 typein, const char *out, u8 typeout)
     image im;
     int r;
     size_t i;
-    if (load_image(in, &im) < 0) return -1;
+    if (img_load(in, &im) < 0) return -1;
     for (i = 0; i < (size_t)im.w * im.h; i++) {
         u8 *q = im.rgb + i * 3;
         q[0] = q[1] = q[2] = (q[0] * 299 + q[1] * 587 + q[2] * 114) / 1000;
@@ -241,7 +158,7 @@ int RegMark(const u8 *bmp, int len, int x1, int y1, int x2, int y2, int dpi)
 {
     image im;
     int n;
-    if (bmp_decode(bmp, len, &im) < 0) return 0;
+    if (img_decode(bmp, len, &im) < 0) return 0;
     n = find_dark(&im, x1, y1, x2, y2, dpi);
     free(im.rgb);
     return n;
@@ -259,7 +176,7 @@ int GetOmrArea(int bmplen, int dpi, int x1, int y1, int x2, int y2, int xcnt, in
 {
     image im;
     int t, n;
-    if (bmp_decode(img, bmplen, &im) < 0) { *omrlen = 0; return -1; }
+    if (img_decode(img, bmplen, &im) < 0) { *omrlen = 0; return -1; }
     n = find_dark(&im, x1, y1, x2, y2, dpi);
     if (x1 > x2) { t = x1; x1 = x2; x2 = t; }
     if (y1 > y2) { t = y1; y1 = y2; y2 = t; }
@@ -284,10 +201,10 @@ int new_setdef(int idef) { regdef = idef; return 1; }
 int new_RegFullFileA(const char *filea, const char *fileb, int dpi, u8 type, int sheet)
 {
     image im;
-    if (load_image(filea, &im) < 0) return -1;
+    if (img_load(filea, &im) < 0) return -1;
     free(im.rgb);
     if (fileb && fileb[0]) {
-        if (load_image(fileb, &im) < 0) return -1;
+        if (img_load(fileb, &im) < 0) return -1;
         free(im.rgb);
     }
     (void)dpi; (void)type; (void)sheet;

@@ -1,4 +1,4 @@
-/* Image work shared by the recognition and scanner stand-ins: JPEG/BMP decoding, JPEG and BMP writing, OMR marks of a template read from a sheet. */
+/* Image work shared by the recognition, scanner and editor image stand-ins: JPEG/BMP decoding, JPEG and BMP writing, OMR marks of a template read from a sheet. */
 #ifndef SHEET_H
 #define SHEET_H
 #include "../NewFormat_def/subfile.h"
