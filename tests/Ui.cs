@@ -122,13 +122,15 @@ namespace Tests
 			});
 		}
 
-		/// <summary>The next font dialog chooses font.</summary>
+		/// <summary>The next font dialog chooses font's family and size in its lists, as a user does.</summary>
 		public static void Font(Font font)
 		{
 			answers.Enqueue(f =>
 			{
 				FontDialog d = (FontDialog)Owner(f);
-				d.Font = font;
+				ListBox family = Get<ListBox>(d, "fontListBox"), size = Get<ListBox>(d, "fontsizeListBox");
+				family.SelectedIndex = family.FindStringExact(font.Name);
+				size.SelectedIndex = size.FindStringExact(font.Size.ToString());
 				Call(d, "OnClickOkButton", null, EventArgs.Empty);
 			});
 		}

@@ -25,7 +25,7 @@ namespace VBprinter40Example
 			d.schemefilename = args.Length > 0 ? args[0] : "";
 			if (d.ShowDialog() == DialogResult.OK)
 			{
-				Console.WriteLine("主标题: " + d.ztitle + "  辅标题: " + d.ftitle);
+				Console.WriteLine("主标题: " + d.ztitle + " " + d.ztitlefont + "  辅标题: " + d.ftitle + " " + d.ftitlefont);
 				Console.WriteLine("纸张: " + d.papername + " " + d.mypaperwidth + "x" + d.mypaperheight + (d.PaperLandscape ? " 横向" : " 纵向"));
 				Console.WriteLine("页边距: " + d.mypapermarign);
 				Console.WriteLine("表格打印样式: " + d.printtype + "  水印: " + d.mywatermarktext + "  装订线: " + d.myisdrawZDX + " " + d.myZDXtype);

@@ -134,13 +134,17 @@ namespace VBprinter40
 				// hold header titles; each list has only its first entry matching the old title
 				// replaced, which relies on titles being unique.
 				this.dgvtoprint.Columns[this.curitem].HeaderText = newTitle;
+				bool check = this.C1.GetItemChecked(this.C1.SelectedIndex);
 				this.C1.Items[this.C1.SelectedIndex] = newTitle;
+				this.C1.SetItemChecked(this.C1.SelectedIndex, check);
 				lastIndex = checked(this.hz.Items.Count - 1);
 				for (int i = 0; i <= lastIndex; i = checked(i + 1))
 				{
 					if (Operators.CompareString(Conversions.ToString(this.hz.Items[i]), oldTitle, false) == 0)
 					{
+						check = this.hz.GetItemChecked(i);
 						this.hz.Items[i] = newTitle;
+						this.hz.SetItemChecked(i, check);
 						break;
 					}
 				}

@@ -142,6 +142,7 @@ namespace VBprinter40
 		{
 			if (Operators.CompareString(curitem, "", false) == 0)
 				return;
+			FontDialog1.Font = columnfont.Font;
 			if (dgvtoprint.Columns[curitem].HasDefaultCellStyle)
 			{
 				try
@@ -359,7 +360,7 @@ namespace VBprinter40
 
 		private void Button5_Click(object sender, EventArgs e)
 		{
-			FontDialog1.Font = mytopfont;
+			FontDialog1.Font = mytopfont ?? tablel.Font;
 			if (FontDialog1.ShowDialog() == DialogResult.OK)
 			{
 				mytopfont = FontDialog1.Font;
@@ -371,7 +372,7 @@ namespace VBprinter40
 
 		private void Button6_Click(object sender, EventArgs e)
 		{
-			FontDialog1.Font = mybottomfont;
+			FontDialog1.Font = mybottomfont ?? tableleft.Font;
 			if (FontDialog1.ShowDialog() == DialogResult.OK)
 			{
 				mybottomfont = FontDialog1.Font;
@@ -383,7 +384,7 @@ namespace VBprinter40
 
 		private void Button8_Click(object sender, EventArgs e)
 		{
-			FontDialog1.Font = myheaderfont;
+			FontDialog1.Font = myheaderfont ?? pagel.Font;
 			if (FontDialog1.ShowDialog() == DialogResult.OK)
 			{
 				myheaderfont = FontDialog1.Font;
@@ -395,7 +396,7 @@ namespace VBprinter40
 
 		private void Button7_Click(object sender, EventArgs e)
 		{
-			FontDialog1.Font = myfooterfont;
+			FontDialog1.Font = myfooterfont ?? pageleft.Font;
 			if (FontDialog1.ShowDialog() == DialogResult.OK)
 			{
 				myfooterfont = FontDialog1.Font;

@@ -176,16 +176,17 @@ namespace VBprinter40
 		}
 
 		/// <summary>
-		/// Fills the column, sum, sort and group lists with the grid's titles in display order.
+		/// Fills the column, sum, sort and group lists with the grid's titles: the columns in first, then the rest in
+		/// display order.
 		/// </summary>
-		private void FillColumnLists()
+		private void FillColumnLists(params DataGridViewColumn[] first)
 		{
 			List<string> hzcolumns = new List<string>(myhzcolumns.Split(','));
 			C1.Items.Clear();
 			hz.Items.Clear();
 			sortcolumn.Items.Clear();
 			groupcolumn.Items.Clear();
-			foreach (DataGridViewColumn col in dgvtoprint.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex))
+			foreach (DataGridViewColumn col in first.Union(dgvtoprint.Columns.Cast<DataGridViewColumn>().OrderBy(c => c.DisplayIndex)))
 			{
 				C1.Items.Add(col.HeaderText, col.Visible);
 				hz.Items.Add(col.HeaderText, hzcolumns.Contains(col.Name));
@@ -324,7 +325,7 @@ namespace VBprinter40
 
 		private void Button1_Click(object sender, EventArgs e)
 		{
-			FontDialog1.Font = ztitlefont;
+			FontDialog1.Font = ztitlefont ?? maintitle.Font;
 			if (FontDialog1.ShowDialog() == DialogResult.OK)
 			{
 				ztitlefont = FontDialog1.Font;
@@ -334,7 +335,7 @@ namespace VBprinter40
 
 		private void Button2_Click(object sender, EventArgs e)
 		{
-			FontDialog1.Font = ftitlefont;
+			FontDialog1.Font = ftitlefont ?? subtitle.Font;
 			if (FontDialog1.ShowDialog() == DialogResult.OK)
 			{
 				ftitlefont = FontDialog1.Font;

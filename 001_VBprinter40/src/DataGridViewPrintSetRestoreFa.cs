@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
@@ -187,6 +188,7 @@ namespace VBprinter40
 			tryset(() => rowheight.Value = Conversions.ToDecimal(r("默认行高[毫米]")));
 
 			int count = C1.Items.Count;
+			List<DataGridViewColumn> order = new List<DataGridViewColumn>();
 			for (int i = 1; i <= count; i++)
 			{
 				setblock = "第" + Conversions.ToString(i) + "列";
@@ -196,6 +198,7 @@ namespace VBprinter40
 					ok = false;
 					continue;
 				}
+				order.Add(col);
 				col.HeaderText = r("显示的文本");
 				col.Visible = rb("是否打印[0-1]");
 				tryset(() => col.DefaultCellStyle.Font = Module1.ConvertStringToFont(r("默认字体")));
@@ -237,7 +240,7 @@ namespace VBprinter40
 			mysortcolumn = r("要排序的列");
 			mygroupcolumne = r("要分组列");
 			curitem = "";
-			FillColumnLists();
+			FillColumnLists(order.ToArray());
 			tryset(() => hzfontshow.Font = myhzfont = Module1.ConvertStringToFont(r("汇总行字体")));
 			tryset(() => hzfontshow.ForeColor = myhzforecolor = Module1.ConvertStringToColor(r("汇总行前景颜色")));
 			tryset(() => hzfontshow.BackColor = myhzbackcolor = Module1.ConvertStringToColor(r("汇总行背景颜色")));

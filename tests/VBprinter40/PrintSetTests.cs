@@ -76,14 +76,17 @@ namespace Tests.VBprinter40
 				Ui.Color(System.Drawing.Color.Red);
 				Call(d, "Button12_Click");
 				Assert.Equal(System.Drawing.Color.Red.ToArgb(), g.Columns["xm"].DefaultCellStyle.ForeColor.ToArgb());
+				Get<CheckedListBox>(d, "hz").SetItemChecked(1, true);
 				Input("学生姓名");
 				Call(d, "Button30_Click");
 				Assert.Equal("学生姓名", g.Columns["xm"].HeaderText);
+				Assert.True(c1.GetItemChecked(1));
 				Call(d, "Button18_Click");
 				Assert.Equal("学生姓名", c1.Items[0]);
 				c1.SetItemChecked(0, false);
 				Call(d, "Button3_Click");
 				Assert.False(g.Columns["xm"].Visible);
+				Assert.Equal("xm", d.myhzcolumns);
 			});
 		}
 
@@ -183,6 +186,11 @@ namespace Tests.VBprinter40
 				Assert.Equal("成绩单", d.ztitle);
 				Assert.Equal(20f, d.ztitlefont.Size);
 				Assert.Equal(12f, d.ftitlefont.Size);
+				using (Graphics gr = Graphics.FromImage(new Bitmap(1, 1)))
+				{
+					gr.DrawString(d.ztitle, d.ztitlefont, Brushes.Black, 0, 0);
+					gr.DrawString(d.ztitle, d.ftitlefont, Brushes.Black, 0, 0);
+				}
 				Assert.Equal(StringAlignment.Far, d.myTableTopLeftTitleAlign);
 				Assert.Equal(System.Drawing.Color.Red.ToArgb(), d.mydefaultcolor.ToArgb());
 				Assert.Equal("第一页", d.mypagel);
@@ -302,6 +310,7 @@ namespace Tests.VBprinter40
 				Ui.PickFile(file);
 				Call(d2, "Button25_Click");
 				Assert.Equal("从文件中读取打印方案成功", Messages[1]);
+				Assert.Equal(Get<CheckedListBox>(d, "C1").Items.Cast<object>(), Get<CheckedListBox>(d2, "C1").Items.Cast<object>());
 				Assert.Equal("期末成绩", Get<TextBox>(d2, "maintitle").Text);
 				Assert.Equal("内部资料", Get<TextBox>(d2, "sytext").Text);
 				Assert.True(Get<RadioButton>(d2, "zdxtype_top").Checked);
