@@ -26,11 +26,6 @@ namespace FormatDef
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            if (numEnd.Value != 0 && numEnd.Value < numBegin.Value)
-            {
-                MessageBox.Show("结束位不能小于起始位！", "提示");
-                return;
-            }
             CodeType = (byte)cmbType.SelectedIndex;
             CodeUse = (byte)(cmbUse.SelectedIndex + 1);
             BeginPos = (byte)numBegin.Value;

@@ -50,11 +50,6 @@ namespace FormatDef
         private void btnOK_Click(object sender, EventArgs e)
         {
             List<OmrGroup> groups = ReadChecked();
-            if (groups.Count == 0)
-            {
-                MessageBox.Show("请先框选要生成的OMR！", "提示");
-                return;
-            }
             for (int i = 1; i <= numCnt.Value; i++)
             {
                 Paste(groups, (int)(i * numDx.Value), -(int)(i * numDy.Value));

@@ -59,21 +59,6 @@ namespace FormatDef
             int lines = byRow ? R : C, len = byRow ? C : R;
             string opts = txtOptions.Text.Trim();
             string[] scores = txtScore.Text.Trim().Split('|');
-            if (len % K != 0)
-            {
-                MessageBox.Show("行列数与每题选项数不符！", "提示");
-                return;
-            }
-            if (opts.Length < K)
-            {
-                MessageBox.Show("选项个数不足！", "提示");
-                return;
-            }
-            if (getpara.iomrdylx == 1 && scores.Length < K)
-            {
-                MessageBox.Show("分值个数与选项数不符！", "提示");
-                return;
-            }
             for (int i = 0; i < DataFormat.Length; i++)
             {
                 DataFormat[i] = i < opts.Length ? opts[i].ToString() : "";

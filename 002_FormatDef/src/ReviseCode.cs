@@ -28,11 +28,6 @@ namespace FormatDef
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            if (numEnd.Value != 0 && numEnd.Value < numBegin.Value)
-            {
-                MessageBox.Show("结束位不能小于起始位！", "提示");
-                return;
-            }
             LoadDll.SetCodeInfo(blockid, (byte)cmbType.SelectedIndex, (byte)(cmbUse.SelectedIndex + 1), (byte)numBegin.Value, (byte)numEnd.Value);
             if (node.Nodes.Count > 0) node.Nodes[0].Text = string.Format("***{0}***", cmbUse.Text);
             DialogResult = DialogResult.OK;

@@ -27,11 +27,6 @@ namespace FormatDef
         private void btnOK_Click(object sender, EventArgs e)
         {
             int x1 = (int)numX1.Value, y1 = (int)numY1.Value, x2 = (int)numX2.Value, y2 = (int)numY2.Value;
-            if (x2 <= x1 || y2 <= y1)
-            {
-                MessageBox.Show("区域坐标有误！", "提示");
-                return;
-            }
             LoadDll.SetBlockPos(blockid, x1, y1, x2, y2);
             BasePicFrm frm = (BasePicFrm)GlobalX.GetFormByNode(node);
             BtnManage bm = BasePicFrm.btnmanage[GlobalX.GetBtnManageIndexByButton(btn)];

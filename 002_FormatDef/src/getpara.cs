@@ -49,7 +49,6 @@ namespace FormatDef
         public static int iomrdylx = 0;
         public static string NOMAX_def="0";
         
-        public static string sdeskey = "";
         public static bool GetIni(int flag)
         {
             StringBuilder str = new StringBuilder(500);
@@ -72,10 +71,6 @@ namespace FormatDef
                 strServerIp = str.ToString();
                 if (strServerIp.Contains("https:"))
                     System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Ssl3 | System.Net.SecurityProtocolType.Tls | System.Net.SecurityProtocolType.Tls11 | System.Net.SecurityProtocolType.Tls12;
-
-                GetPrivateProfileString("CONNECTION",
-                "deskey", "", str, 500, Application.StartupPath + "\\db.ini");
-                sdeskey = str.ToString();
 
                 GetPrivateProfileString("NOMAX",
                 "def", "false", str, 500, Application.StartupPath + "\\db.ini");

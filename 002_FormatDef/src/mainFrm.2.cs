@@ -679,7 +679,7 @@ namespace FormatDef
             int num = 0;
             smysql = string.Format("select count(*) as  JS from {0}.t_{1}_zgtxxb where kmdm = '{2}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
             surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
-            smysql = getpara.DES(smysql, getpara.sdeskey);
+            smysql = getpara.DES(smysql, "CHANGEME");
             spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
@@ -710,7 +710,7 @@ namespace FormatDef
             int num = 0;
             smysql = string.Format("select count(*) as  JS from {0}.t_{1}_txqyxxb where kmdm = '{2}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
             surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
-            smysql = getpara.DES(smysql, getpara.sdeskey);
+            smysql = getpara.DES(smysql, "CHANGEME");
             spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
@@ -748,7 +748,7 @@ namespace FormatDef
 
             smysql = string.Format("select * from {0}.t_{1}_gsdyxxb  where KMDM = '{2}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
             surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
-            smysql = getpara.DES(smysql, getpara.sdeskey);
+            smysql = getpara.DES(smysql, "CHANGEME");
             spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");

@@ -34,7 +34,7 @@ namespace FormatDef
                 smysql = string.Format("select * from db_master.t_dtkxxb  where EWM = '{0}'", sewmsql);
                 surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "KEY_HERE");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
                 webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");

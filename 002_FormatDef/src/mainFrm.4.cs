@@ -179,7 +179,7 @@ namespace FormatDef
             smysql = string.Format("select * from {0}.t_{1}_kgtxxb where kmdm = '{2}' ORDER BY CAST(KGTBH AS SIGNED)", 
                 getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
             surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
-            smysql = getpara.DES(smysql, getpara.sdeskey);
+            smysql = getpara.DES(smysql, "YOUR_KEY");
             spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             bpostData = Encoding.UTF8.GetBytes(spostString);
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");

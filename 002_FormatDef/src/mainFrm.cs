@@ -198,7 +198,7 @@ namespace FormatDef
                           smysql += strSqls[i].ToString() + "@#$#@";
             }
             surl = string.Format(@"{0}/CloudMarking/webService_updates.do",getpara.strServerIp);
-            smysql = getpara.DES(smysql,getpara.sdeskey);
+            smysql = getpara.DES(smysql,"<DESKEY>");
             spostString = string.Format(@"yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             bpostData = Encoding.UTF8.GetBytes(spostString);
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
@@ -224,7 +224,7 @@ namespace FormatDef
                 smysql += strSqls[i].ToString() + "@#$#@";
             }
             surl = string.Format(@"{0}/CloudMarking/webService_updatesForFastServerGsdy.do",getpara.strServerIp);
-            smysql = getpara.DES(smysql,getpara.sdeskey);
+            smysql = getpara.DES(smysql,"<DESKEY>");
             spostString = string.Format(@"yhzh={0}&token={1}&sql={2}&slid={3}&ksdm={4}&kmdm={5}&encryption=1", getpara.strDbUser, getpara.stoken, smysql,getpara.sslid,getpara.scurksdm,getpara.scurkmdm);
             try
             {

@@ -26,11 +26,6 @@ namespace FormatDef
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            if (txtKmdm.Text.Trim() == "" || txtKmmc.Text.Trim() == "")
-            {
-                MessageBox.Show("请输入科目代码和科目名称!", "提示");
-                return;
-            }
             ksdm = txtKsdm.Text.Trim();
             kmdm = txtKmdm.Text.Trim();
             kmmc = txtKmmc.Text.Trim();

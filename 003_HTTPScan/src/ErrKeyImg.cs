@@ -173,11 +173,6 @@ namespace HTTPScan
             string smysql = string.Format("select KSH,XM,ZZDM,BJ,SMZT,BMH from {0}.t_{1}_{2}_kmcjb where ksh = '{3}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, sksh.Replace("\\", "\\\\").Replace("'", "''"));
             string surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
             string spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
-            if (getpara.bencryption)
-            {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
-                spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
-            }
             WebClient webClient = new WebClient();
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
             byte[] bresponseData = webClient.UploadData(surl, "POST", Encoding.UTF8.GetBytes(spostString));

@@ -181,11 +181,6 @@ namespace HTTPScan
         {
             string surl = string.Format("{0}/CloudMarking/{1}", getpara.strServerIp, sservice);
             string spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
-            if (getpara.bencryption)
-            {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
-                spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
-            }
             byte[] bpostData = Encoding.UTF8.GetBytes(spostString);
             WebClient webClient = new WebClient();
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");

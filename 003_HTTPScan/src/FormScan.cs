@@ -550,7 +550,7 @@ namespace HTTPScan
                 spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, getpara.sdeskey);
+                    smysql = getpara.DES(smysql, "KEY_HERE");
                     spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
                 bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -737,7 +737,7 @@ namespace HTTPScan
                 spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, getpara.sdeskey);
+                    smysql = getpara.DES(smysql, "KEY_HERE");
                     spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
               
@@ -804,7 +804,7 @@ namespace HTTPScan
             spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "KEY_HERE");
                 spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
          
@@ -849,11 +849,6 @@ namespace HTTPScan
             smysql = String.Format("select KMDM from {0}.t_{1}_gsdyxxb where DTKEWM = '{2}'", getpara.strDatabase, getpara.scurksdm, EscapeSqlValue(sewm));
             surl = String.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
             spostString = String.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
-            if (getpara.bencryption)
-            {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
-                spostString = String.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
-            }
             bpostData = Encoding.UTF8.GetBytes(spostString);
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
             bresponseData = webClient.UploadData(surl, "POST", bpostData);

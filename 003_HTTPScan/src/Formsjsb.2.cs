@@ -236,7 +236,7 @@ namespace HTTPScan
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
                     if (getpara.bencryption)
                     {
-                        smysql = getpara.DES(smysql, getpara.sdeskey);
+                        smysql = getpara.DES(smysql, "YOUR_KEY");
                         spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                     }
                     bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
@@ -352,7 +352,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "YOUR_KEY");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
@@ -445,7 +445,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql_1);
             if (getpara.bencryption)
             {
-                smysql_1 = getpara.DES(smysql_1, getpara.sdeskey);
+                smysql_1 = getpara.DES(smysql_1, "YOUR_KEY");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql_1);
             }
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
@@ -504,7 +504,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql_1);
             if (getpara.bencryption)
             {
-                smysql_1 = getpara.DES(smysql_1, getpara.sdeskey);
+                smysql_1 = getpara.DES(smysql_1, "YOUR_KEY");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql_1);
             }
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
@@ -663,7 +663,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "YOUR_KEY");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);

@@ -67,7 +67,7 @@ namespace HTTPScan
             //为了保证查询语句密文传输，这里加密后由服务器解密，加密解密密钥，两端应相同
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "<deskey>");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -160,7 +160,7 @@ namespace HTTPScan
             //为了保证查询语句密文传输，这里加密后由服务器解密，加密解密密钥，两端应相同
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "<deskey>");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 

@@ -94,7 +94,7 @@ namespace HTTPScan
 			spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
 			if (getpara.bencryption)
 			{
-				smysql = getpara.DES(smysql, getpara.sdeskey);
+				smysql = getpara.DES(smysql, "YOUR_KEY");
 				spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
 			}
 			bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -138,7 +138,7 @@ namespace HTTPScan
 			spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
 			if (getpara.bencryption)
 			{
-				smysql = getpara.DES(smysql, getpara.sdeskey);
+				smysql = getpara.DES(smysql, "YOUR_KEY");
 				spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
 			}
 			bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -190,7 +190,7 @@ namespace HTTPScan
 			spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
 			if (getpara.bencryption)
 			{
-				smysql = getpara.DES(smysql, getpara.sdeskey);
+				smysql = getpara.DES(smysql, "YOUR_KEY");
 				spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
 			}
 			bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -255,7 +255,7 @@ namespace HTTPScan
 			spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
 			if (getpara.bencryption)
 			{
-				smysql = getpara.DES(smysql, getpara.sdeskey);
+				smysql = getpara.DES(smysql, "YOUR_KEY");
 				spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
 			}
 			bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -327,7 +327,7 @@ namespace HTTPScan
 			spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
 			if (getpara.bencryption)
 			{
-				smysql = getpara.DES(smysql, getpara.sdeskey);
+				smysql = getpara.DES(smysql, "YOUR_KEY");
 				spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
 			}
 			bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -520,7 +520,7 @@ namespace HTTPScan
 			spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
 			if (getpara.bencryption)
 			{
-				smysql = getpara.DES(smysql, getpara.sdeskey);
+				smysql = getpara.DES(smysql, "YOUR_KEY");
 				spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
 			}
 			bpostData = Encoding.UTF8.GetBytes(spostString);
@@ -557,7 +557,7 @@ namespace HTTPScan
 				spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
 				if (getpara.bencryption)
 				{
-					smysql = getpara.DES(smysql, getpara.sdeskey);
+					smysql = getpara.DES(smysql, "YOUR_KEY");
 					spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
 				}
 				bpostData = Encoding.UTF8.GetBytes(spostString);

@@ -15,7 +15,7 @@ namespace HTTPScan
 {
     public partial class Formtxjc : Form
     {
-        private static string sdeskey { get { return getpara.sdeskey; } }
+        private const string sdeskey = "CHANGEME";
 
         private void dataGridView1_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)
         {

@@ -30,7 +30,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "CHANGEME");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
@@ -195,7 +195,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "CHANGEME");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
@@ -389,7 +389,7 @@ namespace HTTPScan
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "CHANGEME");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
             bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);
@@ -499,7 +499,7 @@ namespace HTTPScan
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, getpara.sdeskey);
+                    smysql = getpara.DES(smysql, "CHANGEME");
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
                 bpostData = System.Text.Encoding.UTF8.GetBytes(spostString);

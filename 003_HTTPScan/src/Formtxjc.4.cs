@@ -99,7 +99,7 @@ namespace HTTPScan
 
             if (getpara.bencryption == true)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "CHANGEME");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -213,7 +213,7 @@ namespace HTTPScan
 
             if (getpara.bencryption == true)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "CHANGEME");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -643,7 +643,7 @@ namespace HTTPScan
 
                 if (getpara.bencryption == true)
                 {
-                    smysql = getpara.DES(smysql, getpara.sdeskey);
+                    smysql = getpara.DES(smysql, "CHANGEME");
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
 
@@ -701,7 +701,7 @@ namespace HTTPScan
 
             if (getpara.bencryption == true)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "CHANGEME");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -746,7 +746,7 @@ namespace HTTPScan
 
             if (getpara.bencryption == true)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "CHANGEME");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 

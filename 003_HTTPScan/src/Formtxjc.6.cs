@@ -408,7 +408,7 @@ namespace HTTPScan
 
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "KEY_HERE");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 

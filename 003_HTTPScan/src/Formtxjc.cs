@@ -83,7 +83,7 @@ namespace HTTPScan
 
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, getpara.sdeskey);
+                    smysql = getpara.DES(smysql, "YOUR_KEY");
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
 
@@ -281,7 +281,7 @@ namespace HTTPScan
 
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "YOUR_KEY");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -336,7 +336,7 @@ namespace HTTPScan
 
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, getpara.sdeskey);
+                    smysql = getpara.DES(smysql, "YOUR_KEY");
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
 
@@ -496,7 +496,7 @@ namespace HTTPScan
 
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "YOUR_KEY");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
             }
 
@@ -906,7 +906,7 @@ namespace HTTPScan
 
                 if (getpara.bencryption)
                 {
-                    smysql = getpara.DES(smysql, getpara.sdeskey);
+                    smysql = getpara.DES(smysql, "YOUR_KEY");
                     spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
                 }
 
@@ -985,11 +985,6 @@ namespace HTTPScan
             smysql = ssql;
             surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);
             spostString = string.Format("yhzh={0}&token={1}&sql={2}", getpara.strDbUser, getpara.stoken, smysql);
-            if (getpara.bencryption)
-            {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
-                spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser, getpara.stoken, smysql);
-            }
             bpostData = Encoding.UTF8.GetBytes(spostString);
             webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
             bresponseData = webClient.UploadData(surl, "POST", bpostData);

@@ -37,7 +37,7 @@ namespace HTTPScan
                       getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "YOUR_KEY");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser,
                             getpara.stoken, smysql);
             }
@@ -108,7 +108,7 @@ namespace HTTPScan
                       getpara.stoken, smysql);
             if (getpara.bencryption)
             {
-                smysql = getpara.DES(smysql, getpara.sdeskey);
+                smysql = getpara.DES(smysql, "YOUR_KEY");
                 spostString = string.Format("yhzh={0}&token={1}&sql={2}&encryption=1", getpara.strDbUser,
                             getpara.stoken, smysql);
             }

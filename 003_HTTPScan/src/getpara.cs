@@ -389,7 +389,6 @@ namespace HTTPScan
         public static List<string> lsseversname = new List<string>();
         public static List<string> lsseversnaip = new List<string>();
         public static int serversindex = 0;
-        public static string sdeskey = "";
         public static bool GetIni(int flag)
         {
             lsseversname.Clear();
@@ -413,8 +412,6 @@ namespace HTTPScan
                 }
                 GetPrivateProfileString("CONNECTION", "SaveScanUserPass", "false", temp, 500, Application.StartupPath + "\\" + "db.ini");
                 SaveScanUserPass = temp.ToString();
-                GetPrivateProfileString("CONNECTION", "deskey", "", temp, 500, Application.StartupPath + "\\" + "db.ini");
-                sdeskey = temp.ToString();
 
 
                 GetPrivateProfileString("SCAN", "ScanFilePath", "false", temp, 500, Application.StartupPath + "\\" + "db.ini");

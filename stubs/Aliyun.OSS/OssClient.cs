@@ -30,7 +30,7 @@ namespace Aliyun.OSS
             string path = ObjectPath(bucketName, key);
             if (!File.Exists(path))
                 throw new Common.OssException("NoSuchKey: " + key);
-            return new OssObject { Key = key, BucketName = bucketName, Content = File.OpenRead(path) };
+            return new OssObject { Content = File.OpenRead(path) };
         }
 
         public bool DoesObjectExist(string bucketName, string key)
@@ -41,8 +41,6 @@ namespace Aliyun.OSS
 
     public class OssObject
     {
-        public string Key { get; set; }
-        public string BucketName { get; set; }
         public Stream Content { get; set; }
     }
 }

@@ -41,13 +41,6 @@ int GetSubKm(u8 sub, char *code, char *name)
 
 int GetSubSheetCnt(u8 sub) { sub_subject *s = subj(sub); return s ? s->sheets : -1; }
 
-int GetSubPageCnt(u8 sub)
-{
-    int i, n = 0;
-    for (i = 0; i < M.npage; i++) n += M.page[i].sub == sub;
-    return n;
-}
-
 int AddPage(u8 sub, u8 sheet, u8 face, u8 number)
 {
     sub_page *g;
@@ -295,8 +288,6 @@ int SetOcrInfoA(u16 id, u8 regcnt, u8 used, u8 score)
     return 1;
 }
 
-int SetOcrInfo(u16 id, u8 regcnt) { sub_block *b = typed(id, SUB_OCR); if (!b) return -1; b->regcnt = regcnt; return 1; }
-
 int GetOcrInfoA(u16 id, u8 *regcnt, u8 *used, u8 *score)
 {
     sub_block *b = typed(id, SUB_OCR);
@@ -375,12 +366,6 @@ static int count(int sub, u8 type, int used)
 
 int bDefQK(u8 sub) { return count(sub, SUB_OMR_INFO, 1) > 0; }
 int bDefWj(u8 sub) { return count(sub, SUB_OMR_INFO, 2) > 0; }
-int bDefOtherMark(u8 sub) { return count(sub, SUB_OMR_INFO, -1) > count(sub, SUB_OMR_INFO, 1) + count(sub, SUB_OMR_INFO, 2) + count(sub, SUB_OMR_INFO, 3) + count(sub, SUB_OMR_INFO, 4); }
-int GetOmrInfoCnt(u8 sub) { return count(sub, SUB_OMR_INFO, -1); }
-int GetOmrKeyCnt(u8 sub) { return count(sub, SUB_OMR_INFO, 3); }
-int GetCodeKeyCnt(u8 sub) { return count(sub, SUB_CODE, -1); }
-int GetTxtCnt(u8 sub) { return count(sub, SUB_TXT, -1); }
-int GetSynCnt(u8 sub) { return count(sub, SUB_SYN, -1); }
 
 /* ---- parameters ---- */
 
@@ -395,13 +380,6 @@ int SetOmrPara(int a, int b, int c, int d, int e, int f, int g, int h)
 {
     int v[8] = { a, b, c, d, e, f, g, h };
     memcpy(M.omrpara, v, sizeof v);
-    return 1;
-}
-
-int SetOutDpi(u8 table, u8 dpi)
-{
-    if (table >= 16) return -1;
-    M.outdpi[table] = dpi;
     return 1;
 }
 

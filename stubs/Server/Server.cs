@@ -154,19 +154,22 @@ namespace Server
             if (Get(f, "encryption") != "1") return s;
             byte[] b = new byte[s.Length / 2];
             for (int i = 0; i < b.Length; i++) b[i] = Convert.ToByte(s.Substring(i * 2, 2), 16);
-            //deskey 是和客户端 db.ini 里 deskey 相同的密钥
-            try
+            //deskey 列出客户端代码里的密钥，用能解密出文本的那个
+            foreach (string k in Set("deskey", "").Split(','))
             {
-                DESCryptoServiceProvider des = new DESCryptoServiceProvider();
-                des.Mode = CipherMode.ECB;
-                des.Key = Encoding.UTF8.GetBytes(Set("deskey", ""));
-                des.IV = des.Key;
-                return new UTF8Encoding(false, true).GetString(des.CreateDecryptor().TransformFinalBlock(b, 0, b.Length));
+                try
+                {
+                    DESCryptoServiceProvider des = new DESCryptoServiceProvider();
+                    des.Mode = CipherMode.ECB;
+                    des.Key = Encoding.UTF8.GetBytes(k);
+                    des.IV = des.Key;
+                    return new UTF8Encoding(false, true).GetString(des.CreateDecryptor().TransformFinalBlock(b, 0, b.Length));
+                }
+                catch (Exception)
+                {
+                }
             }
-            catch (Exception)
-            {
-                throw new Exception("SQL解密失败");
-            }
+            throw new Exception("SQL解密失败");
         }
 
         static JObject Res(bool ok, string msg)

@@ -9,7 +9,6 @@ namespace ZBar
     public class Symbol
     {
         public string Data { get; set; }
-        public string Type { get; set; }
     }
 
     public class ImageScanner : IDisposable
@@ -25,7 +24,7 @@ namespace ZBar
             if (results != null)
             {
                 foreach (Result r in results)
-                    symbols.Add(new Symbol { Data = r.Text, Type = r.BarcodeFormat.ToString() });
+                    symbols.Add(new Symbol { Data = r.Text });
             }
             return symbols;
         }

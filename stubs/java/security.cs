@@ -25,25 +25,13 @@ namespace java.security
         public void setSeed(byte[] seed)
         {
             using (SHA1 sha = SHA1.Create())
-            {
-                if (state == null)
-                    state = sha.ComputeHash(seed);
-                else
-                {
-                    byte[] all = new byte[state.Length + seed.Length];
-                    Buffer.BlockCopy(state, 0, all, 0, state.Length);
-                    Buffer.BlockCopy(seed, 0, all, state.Length, seed.Length);
-                    state = sha.ComputeHash(all);
-                }
-            }
+                state = sha.ComputeHash(seed);
             remCount = 0;
         }
 
         // Java's SHA1PRNG: each output block is SHA1(state), then state += block + 1.
         public void nextBytes(byte[] result)
         {
-            if (state == null)
-                setSeed(Guid.NewGuid().ToByteArray());
             int index = 0;
             while (remCount > 0 && index < result.Length)
             {
@@ -111,7 +99,7 @@ namespace javax.crypto
         public SecretKey generateKey()
         {
             byte[] key = new byte[keysize / 8];
-            (random ?? new java.security.SecureRandom()).nextBytes(key);
+            random.nextBytes(key);
             return new SecretKeySpec(key);
         }
     }

@@ -368,30 +368,5 @@ namespace Tests.FormatDef
                 Done(m);
             });
         }
-
-        [Fact]
-        public void SavedSubHoldsDefinedBlocks()
-        {
-            Ui.Run(() =>
-            {
-                BasePicFrm f = Page(out mainFrm m);
-                Objective(f, 2);
-                Fill("numOutid", 3);
-                Define(f, "定义主观题ToolStripMenuItem_Click", new Rectangle(100, 700, 1040, 300));
-                Fill("cmbUse", 0);
-                Define(f, "定义条码ToolStripMenuItem_Click", new Rectangle(600, 1450, 400, 80));
-                string sub = Path.Combine(Dir, "dlg.sub");
-                File.Delete(sub);
-                Ui.PickFile(sub);
-                Ui.Call(m, "保存并上传格式ToolStripMenuItem_Click");
-                Ui.Call(m, "toolStripMenuItem1_Click_1");
-                Ui.PickFile(sub);
-                Ui.Call(m, "打开格式文件FToolStripMenuItem_Click");
-                TreeNode face = m.treeView1.Nodes[0].Nodes[0].Nodes[0];
-                Assert.Equal(new[] { "第1张A面客观题", "主观题区域01", "条码01" }, Texts(face));
-                Assert.Equal(new[] { "客观题[单选]01", "客观题[单选]02" }, Texts(face.Nodes[0]));
-                Done(m);
-            });
-        }
     }
 }

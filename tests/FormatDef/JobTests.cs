@@ -24,7 +24,6 @@ namespace Tests.FormatDef
         static mainFrm Main()
         {
             getpara.sslid = "";
-            getpara.sdeskey = "12345678";
             var m = new mainFrm();
             Ui.Get<Timer>(m, "timer1").Enabled = false;
             m.Show();

@@ -42,7 +42,7 @@ namespace Tests.FormatDef
             File.WriteAllText(Path.Combine(Application.StartupPath, "para.ini"), "[connect]\nip=127.0.0.1\nport=" + port + "\nfwqlx=1\n");
             for (int i = 1; i <= 2; i++)
                 File.Copy(Path.Combine(Root, "stubs", "Server", "seedstore", "dtk", "DTK001", "DTK001_" + i + ".jpg"), Path.Combine(Tmp, "sample_full_" + i + ".jpg"), true);
-            getpara.strServerIp = "http://127.0.0.1:8080"; getpara.strDatabase = "db_1001"; getpara.strDbUser = "scan01"; getpara.sdeskey = "cmdeskey";
+            getpara.strServerIp = "http://127.0.0.1:8080"; getpara.strDatabase = "db_1001"; getpara.strDbUser = "scan01";
             getpara.sslid = "1001"; getpara.scurksdm = "24001"; getpara.scurkmdm = km; getpara.scurkmmc = "数学"; getpara.istxsl = 1;
             getpara.slzxms = mode; getpara.sqyyhms = sqyyhms; getpara.byzxml = false; getpara.sdtkewm = "";
             global::HTTPScan.getpara.scurksdm = "24001";

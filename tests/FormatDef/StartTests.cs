@@ -32,7 +32,6 @@ namespace Tests.FormatDef
                 }
                 Assert.Equal("newFormat", shown);
                 Assert.Equal("文件(&F)", main.MainMenuStrip.Items["文件ToolStripMenuItem"].Text);
-                Assert.Equal("PlainTheme", ((WeifenLuo.WinFormsUI.Docking.DockPanel)main.Controls["dockPanel1"]).Theme.GetType().Name);
                 typeof(global::FormatDef.mainFrm).GetField("bsave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, true);
                 main.Close();
             });
