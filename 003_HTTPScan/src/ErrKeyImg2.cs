@@ -6,6 +6,8 @@ namespace HTTPScan
     //导入图像时人工输入考生号，考生库中没有时可新增考生或强制提交
     public partial class ErrKeyImg2 : ErrKeyImg
     {
+        public string kc = "";
+
         public ErrKeyImg2(string bmh, string imgurl) : base(bmh, imgurl)
         {
         }
@@ -23,7 +25,7 @@ namespace HTTPScan
             if (dr == DialogResult.Yes)
             {
                 string sksh2 = sksh.Replace("\\", "\\\\").Replace("'", "''");
-                getpara.pstrSqls.Add(string.Format("insert {0}.t_{1}_{2}_kmcjb (KSID,KSH,XM,ZZDM,SMZT) values ('{3}','{3}','','{4}','0')", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, sksh2, getpara.scuruserzzdm.Replace("'", "''")));
+                getpara.pstrSqls.Add(string.Format("insert {0}.t_{1}_{2}_kmcjb (KSID,KSH,XM,ZZDM,KC,SMZT) values ('{3}','{3}','','{4}','{5}','0')", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, sksh2, getpara.scuruserzzdm.Replace("'", "''"), kc.Replace("'", "''")));
                 return true;
             }
             if (dr == DialogResult.No)

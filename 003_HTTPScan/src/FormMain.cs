@@ -174,7 +174,7 @@ namespace HTTPScan
         private void button4_Click(object sender, EventArgs e)
         {
             pformatdef = Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FormatDef.exe"), string.Format("{0} {1} {2} \"{3}\" {4} {5}",
-                getpara.sslid, getpara.scurksdm, getpara.scurkmdm, getpara.scurkmmc, getgsxx(), getpara.slzxms));
+                getpara.sslid, getpara.scurksdm, getpara.scurkmdm, getpara.scurkmmc, getjs(string.Format("select IFNULL(MAX(TXZS),0) as JS from {0}.t_{1}_gsdyxxb where KMDM = '{2}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm.Replace("\\", "\\\\").Replace("'", "''"))), getpara.slzxms));
         }
 
         private static JObject postsql(string sservice, string smysql)

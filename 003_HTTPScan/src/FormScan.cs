@@ -926,6 +926,8 @@ namespace HTTPScan
         //加载本科目格式文件到识别模块
         private void FormScan_Load(object sender, EventArgs e)
         {
+            using (Formsjsb fsjsb = new Formsjsb())
+                fsjsb.getkmxx();
             string ssubfile = string.Format("{0}\\tmpimg\\{1}_{2}.sub", Application.StartupPath, getpara.scurksdm, getpara.scurkmdm);
             LoadDll.InitDll();
             if (LoadDll.ReadSubFile(ssubfile) < 0 || LoadDll.SendSubFile(ssubfile) < 0)

@@ -483,7 +483,7 @@ namespace HTTPScan
         private void button16_Click(object sender, EventArgs e)
         {
             string s1 = string.Format("sample_full_{0}.jpg", 1);
-            string spng = System.Windows.Forms.Application.StartupPath + "\\tmpimg\\" + s1;
+            string spng = (System.Windows.Forms.Application.StartupPath + "\\tmpimg\\" + s1).Replace('\\', System.IO.Path.DirectorySeparatorChar);
             Bitmap im = new Bitmap(spng);
 
             using (Bitmap bmp = im.Clone(new Rectangle(0, 0, im.Width, im.Height), System.Drawing.Imaging.PixelFormat.Format24bppRgb))
@@ -508,7 +508,7 @@ namespace HTTPScan
                     }
                 }
 
-                string simagefile1 = System.Windows.Forms.Application.StartupPath + "\\tmpimg\\FontMark.jpg";
+                string simagefile1 = (System.Windows.Forms.Application.StartupPath + "\\tmpimg\\FontMark.jpg").Replace('\\', System.IO.Path.DirectorySeparatorChar);
                 bmp.Save(simagefile1, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
 

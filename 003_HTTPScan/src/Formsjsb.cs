@@ -548,7 +548,7 @@ namespace HTTPScan
 			return itxsl;
 		}
 
-		private string getkmxx()
+		internal string getkmxx()
 		{
 			try
 			{

@@ -136,13 +136,10 @@ namespace HTTPScan
             TextRenderer.DrawText(e.Graphics, (e.RowIndex + 1).ToString(), dataGridView2.RowHeadersDefaultCellStyle.Font, rectangle, dataGridView2.RowHeadersDefaultCellStyle.ForeColor, TextFormatFlags.Right | TextFormatFlags.VerticalCenter);
             try
             {
-                if (dataGridView2.Rows[e.RowIndex].Cells[6].Value.ToString() == "1")
+                bool bvisible = dataGridView2.Rows[e.RowIndex].Cells[6].Value.ToString() != "1";
+                if (dataGridView2.Rows[e.RowIndex].Visible != bvisible)
                 {
-                    dataGridView2.Rows[e.RowIndex].Visible = false;
-                }
-                else
-                {
-                    dataGridView2.Rows[e.RowIndex].Visible = true;
+                    dataGridView2.Rows[e.RowIndex].Visible = bvisible;
                 }
             }
             catch (Exception ee)
@@ -158,6 +155,7 @@ namespace HTTPScan
             string surl = dataGridView1.Rows[i].Cells[1].Value.ToString();
             ErrKeyImg2 errkeyfm = new ErrKeyImg2(sksh, surl);
             errkeyfm.errkey = view[0];
+            errkeyfm.kc = dataGridView2.RowCount > 0 ? dataGridView2.Rows[0].Cells[2].Value.ToString() : "";
             errkeyfm.vvalue = ipavval;
             errkeyfm.hvalue = ipahval;
             getpara.ierrshowflag = 1;

@@ -98,7 +98,7 @@ namespace Tests.HTTPScan
                 Assert.Equal("学校:", Ui.Get<Label>(open.OfType<Formtxjc>().Single(), "label2").Text);
                 Ui.Get<Button>(m, "button4").PerformClick();
                 Process p = Ui.Get<Process>(m, "pformatdef");
-                Assert.Equal("1001 24001 002 \"数学\" 2 1", p.StartInfo.Arguments);
+                Assert.Equal("1001 24001 002 \"数学\" 1 1", p.StartInfo.Arguments);
                 if (!p.HasExited) p.Kill();
                 foreach (Form f in open) f.Dispose();
             });

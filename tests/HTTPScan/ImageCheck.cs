@@ -468,7 +468,7 @@ namespace Tests.HTTPScan
         private static Formtxjc OpenForImport()
         {
             Formtxjc f = Open();
-            Sql("update " + db + "001_kmcjb set SMZT = '0',BMH = NULL where KC = '01'", "delete from " + db + "001_smb where SMYH = 'scan01'");
+            Sql("update " + db + "001_kmcjb set SMZT = '0',BMH = NULL where KC = '01'", "delete from " + db + "001_smb where SMYH = 'scan01'", "delete from " + db + "001_kmcjb where KSH = '2400198'");
             Sheets.Template(Path.Combine(Application.StartupPath, "tmpimg", "24001_001.sub"));
             FormScan s = new FormScan();
             s.Show();
@@ -483,24 +483,27 @@ namespace Tests.HTTPScan
             return Grid(f).Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[col].Value)).ToArray();
         }
 
-        // button6 imports sheets from a folder: copied under the scan folder, recognised and matched; a number outside the room
-        // is put right through ErrKeyImg2; button3 submits them (list file, smb rows, kmcjb smzt 2)
+        // button6 imports sheets from a folder (the roster shown, as on the image server): copied under the scan folder, recognised
+        // and matched; numbers outside the room are put right through ErrKeyImg2, one as a candidate of the room, one added to it;
+        // button3 submits them (list file, smb rows, kmcjb smzt 2)
         [Fact]
         public void ImportAndSubmit()
         {
             Ui.Run(() =>
             {
+                Set("Listener", "gdir", store);
                 Formtxjc f = OpenForImport();
-                PickFolder(Sheets.Batch("2400102", "2400199"));
+                PickFolder(Sheets.Batch("2400102", "2400199", "2400198"));
                 Ui.Answer(d =>
                 {
                     Ui.Get<TextBox>(d, "textBox1").Text = "2400101";
                     Ui.Call(d, "button1_Click");
                 });
+                Ui.Answer(d => d.BeginInvoke(new Action(() => Ui.Call(d, "button1_Click"))));
                 Ui.Call(f, "button6_Click");
-                Assert.Equal(new[] { "2400102", "2400101" }, Cells(f, "sbksh"));
-                Assert.Equal(new[] { "9", "9" }, Cells(f, "sbbz"));
-                Assert.Equal(new[] { "李四", "张三" }, Cells(f, "xm"));
+                Assert.Equal(new[] { "2400102", "2400101", "2400198" }, Cells(f, "sbksh"));
+                Assert.Equal(new[] { "9", "9", "9" }, Cells(f, "sbbz"));
+                Assert.Equal(new[] { "李四", "张三", "" }, Cells(f, "xm"));
                 string front = Grid(f).Rows[1].Cells[1].Value.ToString(), key = Grid(f).Rows[1].Cells[0].Value.ToString();
                 Assert.Equal(Path.Combine(work, "scan") + "\\1001\\24001\\001\\" + key + "\\" + key + "_full_1.jpg", front);
                 Assert.Equal(File.ReadAllBytes(Path.Combine(Path.GetTempPath(), "scanbatch", "01a.jpg")), File.ReadAllBytes(front));
@@ -511,10 +514,12 @@ namespace Tests.HTTPScan
                 MethodInfo m = typeof(FormMain).GetMethod("postsql", BindingFlags.NonPublic | BindingFlags.Static);
                 Newtonsoft.Json.Linq.JObject jo = (Newtonsoft.Json.Linq.JObject)m.Invoke(null, new object[] { "webService_select.do",
                     "select a.KSH,a.SMZT,b.SBKSH,b.DYBZ from " + db + "001_kmcjb a," + db + "001_smb b where a.BMH = b.BMH and a.KC = '01' order by a.KSH" });
-                Assert.Equal("2400101,2,2400101,1|2400102,2,2400102,1", string.Join("|", jo["result"].Select(r => r["KSH"] + "," + r["SMZT"] + "," + r["SBKSH"] + "," + r["DYBZ"])));
+                Assert.Equal("2400101,2,2400101,1|2400102,2,2400102,1|2400198,2,2400198,1", string.Join("|", jo["result"].Select(r => r["KSH"] + "," + r["SMZT"] + "," + r["SBKSH"] + "," + r["DYBZ"])));
                 f.Dispose();
+                Sql("delete from " + db + "001_kmcjb where KSH = '2400198'");
+                Set("Listener", "gdir", "");
             });
-            Assert.Equal(new[] { "未扫描列表中有3条记录未扫描，确定缺扫并提交吗？" }, Ui.Messages);
+            Assert.Equal(new[] { "考生号2400198不在考生库中。\r\n是：新增该考生  否：强制以此考号提交", "未扫描列表中有4条记录未扫描，确定缺扫并提交吗？" }, Ui.Messages);
         }
 
         // a row left unmatched: submitting is refused; 删除 removes it but keeps a matched row

@@ -158,12 +158,14 @@ namespace Tests.HTTPScan
             });
         }
 
-        // 提交: smb and kmcjb rows as the SQL sets them, and the list file names every image
+        // 提交: smb and kmcjb rows as the SQL sets them, and the list file names the image server (read by FormScan's load) and every image
         [Fact]
         public void SubmitWritesTheTablesAndTheList()
         {
             Ui.Run(() =>
             {
+                Set("txfwqip", "");
+                Set("txfwqdk", "");
                 FormScan f = Open("2400101", "2400102");
                 Ui.Call(f, "button1_Click");
                 string[] keys = { Cell(f, 0, "bmh"), Cell(f, 1, "bmh") };
@@ -179,7 +181,7 @@ namespace Tests.HTTPScan
                 JArray cj = Select("select KSH,BMH,SMZT,SJZS from db_1001.t_24001_001_kmcjb where SMZT<>'0' and KC='01' order by KSH");
                 Assert.Equal(new[] { "2400101:" + keys[0] + ":2:1", "2400102:" + keys[1] + ":2:1" }, cj.Select(r => string.Join(":", r["KSH"], r["BMH"], r["SMZT"], r["SJZS"])));
                 string list = Path.Combine(Application.StartupPath, "data", string.Format("1001_24001_001_{0}_1.list", keys[0]));
-                Assert.Equal(pages.Select(p => "1001 24001 001 " + p), File.ReadAllLines(list).Skip(1));
+                Assert.Equal(new[] { "127.0.0.1 9000 http://127.0.0.1:8080 1" }.Concat(pages.Select(p => "1001 24001 001 " + p)), File.ReadAllLines(list));
                 f.Dispose();
             });
         }
