@@ -486,7 +486,7 @@ namespace HTTPScan
             string spng = (System.Windows.Forms.Application.StartupPath + "\\tmpimg\\" + s1).Replace('\\', System.IO.Path.DirectorySeparatorChar);
             Bitmap im = new Bitmap(spng);
 
-            using (Bitmap bmp = im.Clone(new Rectangle(0, 0, im.Width, im.Height), System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            using (Bitmap bmp = new Bitmap(im))
             {
                 if (indexedPixelFormats.Contains(bmp.PixelFormat))
                 {

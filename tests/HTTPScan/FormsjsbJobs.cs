@@ -448,6 +448,22 @@ namespace Tests.HTTPScan
             });
         }
 
+        // 水印测试 (button16) writes the watermark over the first sample page, gray as the format definition leaves it, to FontMark.jpg.
+        [Fact]
+        public void WatermarkTest()
+        {
+            Ui.Run(() =>
+            {
+                Formsjsb f = Open();
+                string tmp = Path.Combine(Application.StartupPath, "tmpimg");
+                Page("B1").Save(Path.Combine(dir, "page.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
+                global::FormatDef.LoadDll.new_ComputeAngle(Path.Combine(dir, "page.jpg"), 3, Path.Combine(tmp, "sample_full_1.jpg"), 3);
+                Ui.Call(f, "button16_Click");
+                Assert.True(Red(Path.Combine(tmp, "FontMark.jpg"), 100, 20, 300, 50));
+                f.Dispose();
+            });
+        }
+
         // button4 keeps the chosen scan folder in db.ini.
         [Fact]
         public void ScanFolderIsSaved()
