@@ -10,7 +10,7 @@ namespace FormatDef
     public class DefDll
     {
         //由答题卡信息和下载的页面图像 tmpimg\{dtkid}_{n}.jpg 生成格式文件 outSubPath,
-        //并写出格式定义读取的 tmpimg\dtkxx.tmp 和制卡样张 dtk_sample_full_{n}.jpg; <0 失败
+        //并写出格式定义读取的 tmpimg\dtkxx.tmp 和制卡样张 dtk_sample_full_{n}.jpg(没有扫描样张 sample_full_{n}.jpg 时也作样张); <0 失败
         public static int readjson(string dtkxxJson, string dtkid, string outSubPath)
         {
             string[] lines = (dtkxxJson ?? "").Replace("\r", "").Split('\n');
@@ -36,6 +36,10 @@ namespace FormatDef
             {
                 string simg = string.Format("{0}{1}_{2}.jpg", sdir, dtkid, i);
                 File.Copy(simg, string.Format("{0}dtk_sample_full_{1}.jpg", sdir, i), true);
+                if (!File.Exists(string.Format("{0}sample_full_{1}.jpg", sdir, i)))
+                {
+                    File.Copy(simg, string.Format("{0}sample_full_{1}.jpg", sdir, i));
+                }
                 int h, w;
                 using (FileStream fs = File.OpenRead(simg))
                 using (Image img = Image.FromStream(fs))

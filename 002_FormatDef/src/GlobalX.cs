@@ -83,7 +83,7 @@ namespace FormatDef
         // check.
         index = GetNoUsedIndex();
         mainFrm.NTF[index].nodename = nodname;
-        mainFrm.NTF[index].frm = frm;
+        mainFrm.NTF[index].frm = (BasePicFrm)frm;
         mainFrm.NTF[index].pageid = pageid;
         mainFrm.NTF[index].node = node;
         mainFrm.NTF[index].NodeType = NodeType; 

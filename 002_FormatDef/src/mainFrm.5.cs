@@ -681,7 +681,7 @@ namespace FormatDef
         /// Tree depth decides behaviour: 0 is a sub-file, 1 a sheet, 2 a side, 3 a region and 4 an
         /// OMR group item. The checks on node text must match the names built in opensubfile.
         /// </summary>
-        private void treeView1_MouseDown(object sender, System.Windows.Forms.TreeNodeMouseClickEventArgs e)
+        private void treeView1_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (ActiveMdiChild != null)
             {

@@ -648,6 +648,13 @@ namespace FormatDef
                             y1 = temp;
 
                         }
+                        if (ireadflag == 1 && iregflag >= 0)
+                        {
+                            x1 = LoadDll.new_GetX(x1, y1, ipage);
+                            x2 = LoadDll.new_GetX(x2, y2, ipage);
+                            y1 = LoadDll.new_GetY(x1, y1, ipage);
+                            y2 = LoadDll.new_GetY(x2, y2, ipage);
+                        }
                         sValue = keys.Substring(j,1); ;
                         int index = fd.omrcnt + 1;
          
@@ -794,15 +801,14 @@ namespace FormatDef
                                 }
 
 
-                                // Only the registered path maps through the library. The
-                                // registration input uses the sheet height from getpara rather
-                                // than the image height.
+                                // Only the registered path maps through the library, which takes
+                                // and gives the bottom-left y.
                                 if (ireadflag == 1 && iregflag >= 0)
                                 {
-                                    iw1 = LoadDll.new_GetX(iw1, (idtkh - ih1), ipage);
-                                    iw2 = LoadDll.new_GetX(iw2, (idtkh - ih2), ipage);
-                                    ih1 = cimgh - LoadDll.new_GetY(iw1, (idtkh - ih1), ipage);
-                                    ih2 = cimgh - LoadDll.new_GetY(iw2, (idtkh - ih2), ipage);
+                                    iw1 = LoadDll.new_GetX(iw1, ih1, ipage);
+                                    iw2 = LoadDll.new_GetX(iw2, ih2, ipage);
+                                    ih1 = LoadDll.new_GetY(iw1, ih1, ipage);
+                                    ih2 = LoadDll.new_GetY(iw2, ih2, ipage);
                                 }
 
 

@@ -51,7 +51,8 @@ namespace FormatDef
         public static BmpBuffManage[] BmpBuffM = new BmpBuffManage[6];
         public static SelManage[] SelManage = new SelManage[1024];
         public static TreeNode LastClickNode = null;
-        public new Form ActiveMdiChild { get { return dockPanel1.ActiveDocument as Form; } }
+        //文档窗格当前的页面(Mono 下 DockPanel 不跟踪焦点, ActiveDocument 要到下次布局才更新)
+        public new Form ActiveMdiChild { get { return dockPanel1.ActiveDocumentPane == null ? null : dockPanel1.ActiveDocumentPane.ActiveContent as Form; } }
 
         public static string surl, spostString, srcString, jsonStr, sres, smsg, smysql;
         public static System.Net.WebClient webClient = new System.Net.WebClient();
@@ -309,7 +310,7 @@ namespace FormatDef
                         if (ireadflag == 0)
                             ss = string.Format("xml_sample_full_{0}.jpg", (i * 2 + 1));
                     }
-                    if(getpara.slzxms == "5")
+                    if(getpara.slzxms == "4" || getpara.slzxms == "5")
                     {
                         if (ireadflag == 0)
                             ss = string.Format("dtk_sample_full_{0}.jpg", (i * 2 + 1));
@@ -324,7 +325,7 @@ namespace FormatDef
                         if (ireadflag == 0)
                             ss = string.Format("xml_sample_full_{0}.jpg", (i * 2 + 2));
                     }
-                    if (getpara.slzxms == "5")
+                    if (getpara.slzxms == "4" || getpara.slzxms == "5")
                     {
                         if (ireadflag == 0)
                             ss = string.Format("dtk_sample_full_{0}.jpg", (i * 2 + 2));

@@ -1,4 +1,4 @@
-/* Stands in for ImgReg.dll, the editor's image work: JPEG/BMP decoding, area cuts, dark marks and bubbles found in an area; deskew and registration are one to one. */
+/* Stands in for ImgReg.dll, the editor's image work: JPEG/BMP decoding, area cuts, dark marks and bubbles found in an area; deskew is one to one, registration maps by the positioning marks. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -101,57 +101,10 @@ int new_ComputeAngle(const char *in, u8 typein, const char *out, u8 typeout)
 static int regn;
 static int reg[MAXREG][5];   /* x1, y1, x2, y2 bottom-up, type */
 
-/* area x1..x2, y1..y2 in bottom-up pixels; dark connected parts filling at least half their box */
-static int find_dark(const image *im, int x1, int y1, int x2, int y2, int dpi)
+/* area x1..x2, y1..y2 in bottom-up pixels; dark connected parts filling at least half their box, with rings also outlined boxes */
+static int find_dark(const image *im, int x1, int y1, int x2, int y2, int dpi, int rings)
 {
-    int t, w, h, x, y, minside = dpi > 0 ? dpi / 15 : 10;
-    u8 *seen;
-    int *stack;
-    if (x1 > x2) { t = x1; x1 = x2; x2 = t; }
-    if (y1 > y2) { t = y1; y1 = y2; y2 = t; }
-    if (x1 < 0) x1 = 0;
-    if (y1 < 0) y1 = 0;
-    if (x2 > im->w - 1) x2 = im->w - 1;
-    if (y2 > im->h - 1) y2 = im->h - 1;
-    regn = 0;
-    if (x1 > x2 || y1 > y2) return 0;
-    w = x2 - x1 + 1; h = y2 - y1 + 1;
-    seen = calloc((size_t)w * h, 1);
-    stack = malloc(sizeof(int) * 2 * (size_t)w * h);
-#define DARK(X, Y) ({ const u8 *q = im->rgb + ((size_t)(im->h - 1 - (Y)) * im->w + (X)) * 3; (q[0] * 299 + q[1] * 587 + q[2] * 114) / 1000 < 128; })
-    for (y = h - 1; y >= 0; y--)          /* top row first */
-        for (x = 0; x < w; x++) {
-            int sp = 0, cnt = 0, bx1 = x, bx2 = x, by1 = y, by2 = y;
-            if (seen[y * w + x] || !DARK(x1 + x, y1 + y)) continue;
-            seen[y * w + x] = 1;
-            stack[sp++] = x; stack[sp++] = y;
-            while (sp) {
-                int cy = stack[--sp], cx = stack[--sp], dx, dy;
-                cnt++;
-                if (cx < bx1) bx1 = cx;
-                if (cx > bx2) bx2 = cx;
-                if (cy < by1) by1 = cy;
-                if (cy > by2) by2 = cy;
-                for (dy = -1; dy <= 1; dy++)
-                    for (dx = -1; dx <= 1; dx++) {
-                        int nx = cx + dx, ny = cy + dy;
-                        if (nx < 0 || ny < 0 || nx >= w || ny >= h || seen[ny * w + nx]) continue;
-                        if (!DARK(x1 + nx, y1 + ny)) continue;
-                        seen[ny * w + nx] = 1;
-                        stack[sp++] = nx; stack[sp++] = ny;
-                    }
-            }
-            if (bx2 - bx1 + 1 < minside || by2 - by1 + 1 < minside) continue;
-            if (cnt * 2 < (bx2 - bx1 + 1) * (by2 - by1 + 1) || regn >= MAXREG) continue;
-            reg[regn][0] = x1 + bx1; reg[regn][1] = y1 + by1;
-            reg[regn][2] = x1 + bx2; reg[regn][3] = y1 + by2;
-            reg[regn][4] = 5;        /* a full rectangle */
-            regn++;
-        }
-#undef DARK
-    free(seen);
-    free(stack);
-    return regn;
+    return regn = img_parts(im, x1, y1, x2, y2, dpi > 0 ? dpi / 15 : 10, rings, reg, MAXREG);
 }
 
 int RegMark(const u8 *bmp, int len, int x1, int y1, int x2, int y2, int dpi)
@@ -159,7 +112,7 @@ int RegMark(const u8 *bmp, int len, int x1, int y1, int x2, int y2, int dpi)
     image im;
     int n;
     if (img_decode(bmp, len, &im) < 0) return 0;
-    n = find_dark(&im, x1, y1, x2, y2, dpi);
+    n = find_dark(&im, x1, y1, x2, y2, dpi, 0);
     free(im.rgb);
     return n;
 }
@@ -171,13 +124,13 @@ int GetRegOmrPointPosY1(int i) { return regat(i, 1); }
 int GetRegOmrPointPosX2(int i) { return regat(i, 2); }
 int GetRegOmrPointPosY2(int i) { return regat(i, 3); }
 
-/* GetOmrArea: the area as a whole BMP file in omrbuf, and its dark bubbles as the found regions */
+/* GetOmrArea: the area as a whole BMP file in omrbuf, and its bubbles, filled or outlined, as the found regions */
 int GetOmrArea(int bmplen, int dpi, int x1, int y1, int x2, int y2, int xcnt, int ycnt, const u8 *img, u8 *omrbuf, int *omrlen)
 {
     image im;
     int t, n;
     if (img_decode(img, bmplen, &im) < 0) { *omrlen = 0; return -1; }
-    n = find_dark(&im, x1, y1, x2, y2, dpi);
+    n = find_dark(&im, x1, y1, x2, y2, dpi, 1);
     if (x1 > x2) { t = x1; x1 = x2; x2 = t; }
     if (y1 > y2) { t = y1; y1 = y2; y2 = t; }
     if (x1 < 0) x1 = 0;
@@ -190,26 +143,35 @@ int GetOmrArea(int bmplen, int dpi, int x1, int y1, int x2, int y2, int xcnt, in
     return n;
 }
 
-/* ---- registration of a filled sheet against the template: one to one ---- */
+/* ---- registration of a filled sheet against the template: by the positioning marks of its pages ---- */
 
 static sub_model tmpl = { .nextid = 1 };
 static int regdef;
+static double regt[256][4];     /* template page id: x' = [0] x + [1], y' = [2] y + [3] */
 
-int new_LoadSubFile(const char *file) { return sub_load(&tmpl, file); }
+int new_LoadSubFile(const char *file)
+{
+    int i;
+    for (i = 0; i < 256; i++) { regt[i][0] = regt[i][2] = 1; regt[i][1] = regt[i][3] = 0; }
+    return sub_load(&tmpl, file);
+}
 int new_setdef(int idef) { regdef = idef; return 1; }
 
+/* the sheet's faces A and B on the template's pages of that sheet; -1 when a page's marks are not found */
 int new_RegFullFileA(const char *filea, const char *fileb, int dpi, u8 type, int sheet)
 {
+    const char *file[2] = { filea, fileb };
     image im;
-    if (img_load(filea, &im) < 0) return -1;
-    free(im.rgb);
-    if (fileb && fileb[0]) {
-        if (img_load(fileb, &im) < 0) return -1;
+    int i, k, r = 1;
+    for (k = 0; k < 2 && file[k] && file[k][0]; k++) {
+        if (img_load(file[k], &im) < 0) return -1;
+        for (i = 0; i < tmpl.npage; i++)
+            if (tmpl.page[i].sheet == sheet && tmpl.page[i].face == "AB"[k] && reg_page(&tmpl, tmpl.page[i].id, &im, regt[tmpl.page[i].id]) < 0) r = -1;
         free(im.rgb);
     }
-    (void)dpi; (void)type; (void)sheet;
-    return 1;
+    (void)dpi; (void)type;
+    return r;
 }
 
-int new_GetX(int x, int y, int pageid) { (void)y; (void)pageid; return x; }
-int new_GetY(int x, int y, int pageid) { (void)x; (void)pageid; return y; }
+int new_GetX(int x, int y, int pageid) { (void)y; return (int)(regt[pageid & 255][0] * x + regt[pageid & 255][1] + 0.5); }
+int new_GetY(int x, int y, int pageid) { (void)x; return (int)(regt[pageid & 255][2] * y + regt[pageid & 255][3] + 0.5); }

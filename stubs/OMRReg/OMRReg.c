@@ -27,7 +27,7 @@ int LoadOmrJpgFile(const u16 *file)
     if (im.w != F.page[0].w || im.h != F.page[0].h) { img_free(&im); return -2; }
     for (i = 0; i < F.nblock && n < (int)sizeof res - 1; i++)
         if (F.block[i].type == SUB_OMR_INFO && F.block[i].page == F.page[0].id)
-            res[n++] = omr_read(&F, F.block[i].id, &im, s, sizeof s, &unsure) > 1 ? '*' : s[0];
+            res[n++] = omr_read(&F, F.block[i].id, &im, NULL, s, sizeof s, &unsure) > 1 ? '*' : s[0];
     res[n] = 0;
     img_free(&im);
     return 20299;

@@ -1,4 +1,4 @@
-/* Stands for RegDll.dll, the sheet recognition: a sheet pair read against the template (table, pages, OMR marks, code images, credibility); registration is one to one. */
+/* Stands for RegDll.dll, the sheet recognition: a sheet pair read against the template (table, pages, OMR marks, code images, credibility), registered by the pages' positioning marks. */
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -9,6 +9,7 @@ typedef unsigned short u16;
 
 static sub_model T = { .nextid = 1 };
 static image A, B;
+static double ta[4], tb[4];         /* template to sheet, as reg_page gives */
 static int pa, pb, nsheet, bw, bh, lswy;
 
 int SendSubFile(const u16 *path)
@@ -19,7 +20,7 @@ int SendSubFile(const u16 *path)
     return sub_load(&T, p);
 }
 
-int SetLswy(int v) { lswy = v; return 1; }   /* error correction has nothing to correct with one-to-one registration */
+int SetLswy(int v) { lswy = v; return 1; }   /* error correction is not done here */
 int GetScanIndex(void) { return nsheet; }
 int GetRegTable(char face) { return face == 'A' ? pa : face == 'B' ? pb : 0; }
 
@@ -70,12 +71,14 @@ int RegFullFile(const u16 *fa, const u16 *fb, int dpi, u8 type)
     pa = T.page[best].id;
     for (i = 0; i < T.npage; i++)
         if (T.page[i].sub == T.page[best].sub && T.page[i].sheet == T.page[best].sheet && T.page[i].face == 'B') pb = T.page[i].id;
+    if (reg_page(&T, pa, &A, ta) < 0 || reg_page(&T, pb, &B, tb) < 0) return -1;
     if (!bw) { bw = A.w; bh = A.h; }
     nsheet++;
     return 0;
 }
 
 static const image *face_of(int page) { return page == pa ? &A : page == pb ? &B : NULL; }
+static const double *reg_of(int page) { return page == pa ? ta : tb; }
 
 int GetRegResult(char *out, const char *var)
 {
@@ -84,7 +87,7 @@ int GetRegResult(char *out, const char *var)
     int unsure = 0;
     out[0] = 0;
     if (!im) return -1;
-    if (b->type == SUB_OMR_INFO) return omr_read(&T, b->id, im, out, 16, &unsure);
+    if (b->type == SUB_OMR_INFO) return omr_read(&T, b->id, im, reg_of(b->page), out, 16, &unsure);
     return 0;                           /* codes and OCR are read by the caller from GetBlockImg */
 }
 
@@ -92,7 +95,10 @@ int GetBlockImg(u8 *buf, const char *var)
 {
     sub_block *b = sub_find(&T, (u16)atoi(var));
     const image *im = b ? face_of(b->page) : NULL;
-    return im ? img_bmp(im, b->x1, b->y1, b->x2, b->y2, buf, 3 * 1024 * 1024) : -1;
+    int x1, y1, x2, y2;
+    if (!im) return -1;
+    reg_box(reg_of(b->page), b, &x1, &y1, &x2, &y2);
+    return img_bmp(im, x1, y1, x2, y2, buf, 3 * 1024 * 1024);
 }
 
 /* 100 less 10 for each OMR group with a point neither clearly filled nor blank */
@@ -105,7 +111,7 @@ int GetCredibility(char face)
     for (i = 0; i < T.nblock; i++)
         if (T.block[i].type == SUB_OMR_INFO && T.block[i].page == page) {
             int unsure = 0;
-            omr_read(&T, T.block[i].id, im, s, sizeof s, &unsure);
+            omr_read(&T, T.block[i].id, im, reg_of(page), s, sizeof s, &unsure);
             n += unsure > 0;
         }
     return n * 10 > 100 ? 0 : 100 - n * 10;

@@ -19,14 +19,6 @@ namespace Tests.FormatDef
         {
             Directory.CreateDirectory(Dir);
             Sheet.Make(Img, "DTK-1");
-            // every bubble printed solid, as the recognition looks for dark boxes
-            using (var bmp = new Bitmap(Image.FromStream(new MemoryStream(File.ReadAllBytes(Img)))))
-            {
-                using (var g = Graphics.FromImage(bmp))
-                    for (int i = 0; i < 5; i++)
-                        for (int j = 0; j < 4; j++) g.FillEllipse(Brushes.Black, 150 + j * 60, 450 + i * 40, 30, 18);
-                bmp.Save(Img, System.Drawing.Imaging.ImageFormat.Jpeg);
-            }
             Environment.SetEnvironmentVariable("TEMP", Dir);
         }
 

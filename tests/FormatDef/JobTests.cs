@@ -112,6 +112,20 @@ namespace Tests.FormatDef
                 Assert.Equal(1, LoadDll.GetNextPageId(mainFrm.Subid, 0));
                 Assert.Equal(2, LoadDll.GetNextPageId(mainFrm.Subid, 1));
                 Assert.Equal(Sheet.H, ((BasePicFrm)GlobalX.GetFormByPageid(2)).pictureBox1.Image.Height);
+                // a right press gives each node its own menu; a left press on a face brings its page forward, where the tool strip zooms
+                TreeNode sheet = m.treeView1.Nodes[0].Nodes[0];
+                foreach (TreeNode n in new[] { sheet, sheet.Nodes[0], sheet.Nodes[1] })
+                {
+                    Ui.Call(m.treeView1, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, n.Bounds.X + 2, n.Bounds.Y + 2, 0));
+                    Assert.Same(n == sheet ? m.contextMenuStrip_page : m.contextMenuStrip_Face, m.treeView1.ContextMenuStrip);
+                }
+                foreach (TreeNode n in sheet.Nodes)
+                {
+                    Ui.Call(m.treeView1, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, n.Bounds.X + 2, n.Bounds.Y + 2, 0));
+                    Assert.Same(GlobalX.GetFormByNode(n), m.ActiveMdiChild);
+                }
+                Ui.Call(m, "toolStripButton1_Click");
+                Assert.True(((BasePicFrm)GlobalX.GetFormByPageid(2)).rate > ((BasePicFrm)GlobalX.GetFormByPageid(1)).rate);
                 Close(m);
             });
         }

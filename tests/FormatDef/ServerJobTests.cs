@@ -14,6 +14,7 @@ namespace Tests.FormatDef
     {
         static readonly string Root = FindRoot(), Tmp = Path.Combine(Application.StartupPath, "tmpimg");
         static readonly string Store = Path.Combine(Root, "stubs", "Server", "data", "store", "1001", "24001");
+        const int Shift = 24;
 
         static string FindRoot()
         {
@@ -35,13 +36,26 @@ namespace Tests.FormatDef
             return s;
         }
 
-        // FormatDef started for subject km of exam 24001 (instance 1001) in a mode, the sample pages in tmpimg, the image server on port
+        // FormatDef started for subject km of exam 24001 (instance 1001) in a mode, the sample pages in tmpimg (none in mode 4, in mode 5 the front only, scanned 4 mm off), the image server on port
         static mainFrm Start(string km, string mode, string sqyyhms = "0", int port = 9000)
         {
             Directory.CreateDirectory(Tmp);
             File.WriteAllText(Path.Combine(Application.StartupPath, "para.ini"), "[connect]\nip=127.0.0.1\nport=" + port + "\nfwqlx=1\n");
             for (int i = 1; i <= 2; i++)
-                File.Copy(Path.Combine(Root, "stubs", "Server", "seedstore", "dtk", "DTK001", "DTK001_" + i + ".jpg"), Path.Combine(Tmp, "sample_full_" + i + ".jpg"), true);
+            {
+                string page = Path.Combine(Root, "stubs", "Server", "seedstore", "dtk", "DTK001", "DTK001_" + i + ".jpg"), sample = Path.Combine(Tmp, "sample_full_" + i + ".jpg");
+                File.Delete(sample);
+                if (mode == "5" && i == 1)
+                    using (var src = new System.Drawing.Bitmap(page))
+                    using (var b = new System.Drawing.Bitmap(src.Width, src.Height))
+                    using (var g = System.Drawing.Graphics.FromImage(b))
+                    {
+                        g.Clear(System.Drawing.Color.White);
+                        g.DrawImage(src, Shift, Shift, src.Width, src.Height);
+                        b.Save(sample, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    }
+                else if (mode != "4" && mode != "5") File.Copy(page, sample);
+            }
             getpara.strServerIp = "http://127.0.0.1:8080"; getpara.strDatabase = "db_1001"; getpara.strDbUser = "scan01"; getpara.sdeskey = "cmdeskey";
             getpara.sslid = "1001"; getpara.scurksdm = "24001"; getpara.scurkmdm = km; getpara.scurkmmc = "数学"; getpara.istxsl = 1;
             getpara.slzxms = mode; getpara.sqyyhms = sqyyhms; getpara.byzxml = false; getpara.sdtkewm = "";
@@ -76,10 +90,15 @@ namespace Tests.FormatDef
                 "<page width=\"2480\" height=\"3508\" sheetIndex=\"1\" hasHeader=\"0\">" + marks + "</page></subject>");
         }
 
-        // Mode 4 fetches the subject's answer sheet by its QR code and builds the format; saving uploads the .sub and writes the rows.
+        // Mode 4 fetches the subject's answer sheet by its QR code and builds the format from its pages, with a clean TEMP; saving uploads the .sub and writes the rows.
         [Fact]
         public void AnswerSheetStartThenSaveUploadsAndWritesRows()
         {
+            foreach (string app in new[] { "002_FormatDef", "003_HTTPScan" })
+                Assert.True(Directory.Exists(Path.Combine(Root, app, "bin", "Debug", "tmpimg")), app);
+            string temp = Path.Combine(Path.GetTempPath(), "fd_clean");
+            if (Directory.Exists(temp)) Directory.Delete(temp, true);
+            Environment.SetEnvironmentVariable("TEMP", Directory.CreateDirectory(temp).FullName);
             Sql("update t_24001_gsdyxxb set DTKEWM = 'DTK-24001-002', GSDY = NULL where KMDM = '002'; delete from t_24001_kgtxxb where KMDM = '002'; delete from t_24001_zgtxxb where KMDM = '002'; delete from t_24001_txqyxxb where KMDM = '002';");
             string up = Path.Combine(Store, "002", "sample", "24001_002.sub");
             File.Delete(up);
@@ -197,6 +216,17 @@ namespace Tests.FormatDef
                 Assert.Equal(new[] { "A面", "B面" }, m.treeView1.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text));
                 if (label != null) Assert.Contains(label, Face(m, 0));
                 Assert.NotNull(GlobalX.GetFormByPageid(2));
+                if (mode == "5")
+                {
+                    // the first objective and key bubbles, designed at (149,1286)-(177,1300) and (716,1583)-(738,1597), where the shifted front has them
+                    foreach (int[] p in new[] { new[] { 2, 149, 1286, 177, 1300 }, new[] { 27, 716, 1583, 738, 1597 } })
+                    {
+                        int x1 = 0, y1 = 0, x2 = 0, y2 = 0;
+                        LoadDll.GetBlockPos((ushort)p[0], ref x1, ref y1, ref x2, ref y2);
+                        Assert.Equal(new[] { p[1] + Shift, p[2] - Shift, p[3] + Shift, p[4] - Shift }, new[] { x1, y1, x2, y2 });
+                    }
+                    Assert.NotEqual(LoadDll.GetImgByPageId(1, LoadDll.ImgBuf), LoadDll.GetImgByPageId(2, LoadDll.ImgBuf));
+                }
                 Close(m);
             });
             Assert.True(written == null || File.Exists(Path.Combine(Tmp, written)));

@@ -74,13 +74,14 @@ namespace Tests.HTTPScan
             });
         }
 
-        // the candidate number from the key bubbles, the subject from the QR code (gsdyxxb.DTKEWM), pages and credibility from the table
+        // the candidate number from the key bubbles, the subject from the QR code (gsdyxxb.DTKEWM), pages and credibility from the table, on a front scanned 3 mm off
         [Fact]
         public void RecognitionReadsKeyAndSubject()
         {
             Ui.Run(() =>
             {
                 FormScan f = Open("2400102");
+                Sheets.Make(Path.Combine(Path.GetTempPath(), "scanbatch", "00a.jpg"), "2400102", shift: 18);
                 Ui.Call(f, "button1_Click");
                 Assert.Equal("2400102", Cell(f, 0, "sbksh"));
                 Assert.Equal(Sheets.Ewm, Cell(f, 0, "KMEWM"));

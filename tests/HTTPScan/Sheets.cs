@@ -17,13 +17,14 @@ namespace Tests.HTTPScan
         private static Rectangle Ans(int q, int opt) { return new Rectangle(330 + opt * 30, 100 + q * 24, 18, 12); }
         private static readonly Rectangle Qr = new Rectangle(380, 420, 160, 160);
 
-        // key "" draws a blank sheet (the template's image); answers one letter a question
-        public static void Make(string path, string key, string answers = "ABCDA")
+        // key "" draws a blank sheet (the template's image); answers one letter a question; shift moves the print right and down
+        public static void Make(string path, string key, string answers = "ABCDA", int shift = 0)
         {
             using (Bitmap b = new Bitmap(W, H))
             using (Graphics g = Graphics.FromImage(b))
             {
                 g.Clear(Color.White);
+                g.TranslateTransform(shift, shift);
                 g.FillRectangle(Brushes.Black, 20, 20, 30, 15);
                 g.FillRectangle(Brushes.Black, W - 50, H - 35, 30, 15);
                 for (int c = 0; c < 7; c++)
@@ -57,7 +58,7 @@ namespace Tests.HTTPScan
             return Convert.ToInt32(L.GetMethod(name, BindingFlags.Public | BindingFlags.Static).Invoke(null, args));
         }
 
-        // the template: subject 001, one sheet (pages A and B), key OMR (used 3), answers OMR (used 4), QR code block
+        // the template: subject 001, one sheet (pages A and B) with their two marks, key OMR (used 3), answers OMR (used 4), QR code block
         public static void Template(string subpath)
         {
             string img = Path.Combine(Path.GetTempPath(), "sheet_blank.jpg");
@@ -67,7 +68,11 @@ namespace Tests.HTTPScan
             int sub = Def("AddSub", "001", "语文", (byte)1, (byte)0);
             int pa = Def("AddPage", (byte)sub, (byte)1, (byte)'A', (byte)1), pb = Def("AddPage", (byte)sub, (byte)1, (byte)'B', (byte)2);
             foreach (int p in new[] { pa, pb })
+            {
                 Def("AddImg", (byte)p, 150, jpg, jpg.Length, (byte)0, H, W);
+                Def("AddSynInfo", (byte)p, 20, H - 35, 50, H - 20, (byte)5);
+                Def("AddSynInfo", (byte)p, W - 50, 20, W - 20, 35, (byte)5);
+            }
             for (int c = 0; c < 7; c++)
             {
                 ushort id = (ushort)Def("AddOmrInfo", (byte)pa, (byte)3, (byte)1);
