@@ -935,12 +935,20 @@ namespace FormatDef
               
 
                 // The bottom-right mark is 60 px from the right edge and 43 px from the bottom. It
-                // is not mapped through registration.
+                // is mapped through registration like the others.
                 x2 = cimgw-60;
                 x1 = x2 - 24;
 
                 y2 = cimgh-43;
                 y1 = y2 -24;
+
+                if (ireadflag == 1 && iregflag >= 0)
+                {
+                    x1 = LoadDll.new_GetX(x1, (idtkh - y1), cpageno);
+                    x2 = LoadDll.new_GetX(x2, (idtkh - y2), cpageno);
+                    y1 = cimgh - LoadDll.new_GetY(x1, (idtkh - y1), cpageno);
+                    y2 = cimgh - LoadDll.new_GetY(x2, (idtkh - y2), cpageno);
+                }
 
                 ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, 5);
 

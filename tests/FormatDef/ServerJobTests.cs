@@ -218,8 +218,8 @@ namespace Tests.FormatDef
                 Assert.NotNull(GlobalX.GetFormByPageid(2));
                 if (mode == "5")
                 {
-                    // the first objective and key bubbles, designed at (149,1286)-(177,1300) and (716,1583)-(738,1597), where the shifted front has them
-                    foreach (int[] p in new[] { new[] { 2, 149, 1286, 177, 1300 }, new[] { 27, 716, 1583, 738, 1597 } })
+                    // the first objective and key bubbles and the bottom-right mark as designed, moved to where the shifted front has them
+                    foreach (int[] p in new[] { new[] { 2, 149, 1286, 177, 1300 }, new[] { 27, 716, 1583, 738, 1597 }, new[] { 72, 1156, 67, 1180, 43 } })
                     {
                         int x1 = 0, y1 = 0, x2 = 0, y2 = 0;
                         LoadDll.GetBlockPos((ushort)p[0], ref x1, ref y1, ref x2, ref y2);
