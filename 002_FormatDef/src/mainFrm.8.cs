@@ -648,6 +648,13 @@ namespace FormatDef
                             y1 = temp;
 
                         }
+                        if (ireadflag == 1 && iregflag >= 0)
+                        {
+                            x1 = LoadDll.new_GetX(x1, y1, ipage);
+                            x2 = LoadDll.new_GetX(x2, y2, ipage);
+                            y1 = LoadDll.new_GetY(x1, y1, ipage);
+                            y2 = LoadDll.new_GetY(x2, y2, ipage);
+                        }
                         sValue = keys.Substring(j,1); ;
                         int index = fd.omrcnt + 1;
          
@@ -794,15 +801,14 @@ namespace FormatDef
                                 }
 
 
-                                // Only the registered path maps through the library. The
-                                // registration input uses the sheet height from getpara rather
-                                // than the image height.
+                                // Only the registered path maps through the library, which takes
+                                // and gives the bottom-left y.
                                 if (ireadflag == 1 && iregflag >= 0)
                                 {
-                                    iw1 = LoadDll.new_GetX(iw1, (idtkh - ih1), ipage);
-                                    iw2 = LoadDll.new_GetX(iw2, (idtkh - ih2), ipage);
-                                    ih1 = cimgh - LoadDll.new_GetY(iw1, (idtkh - ih1), ipage);
-                                    ih2 = cimgh - LoadDll.new_GetY(iw2, (idtkh - ih2), ipage);
+                                    iw1 = LoadDll.new_GetX(iw1, ih1, ipage);
+                                    iw2 = LoadDll.new_GetX(iw2, ih2, ipage);
+                                    ih1 = LoadDll.new_GetY(iw1, ih1, ipage);
+                                    ih2 = LoadDll.new_GetY(iw2, ih2, ipage);
                                 }
 
 
@@ -929,12 +935,20 @@ namespace FormatDef
               
 
                 // The bottom-right mark is 60 px from the right edge and 43 px from the bottom. It
-                // is not mapped through registration.
+                // is mapped through registration like the others.
                 x2 = cimgw-60;
                 x1 = x2 - 24;
 
                 y2 = cimgh-43;
                 y1 = y2 -24;
+
+                if (ireadflag == 1 && iregflag >= 0)
+                {
+                    x1 = LoadDll.new_GetX(x1, (idtkh - y1), cpageno);
+                    x2 = LoadDll.new_GetX(x2, (idtkh - y2), cpageno);
+                    y1 = cimgh - LoadDll.new_GetY(x1, (idtkh - y1), cpageno);
+                    y2 = cimgh - LoadDll.new_GetY(x2, (idtkh - y2), cpageno);
+                }
 
                 ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, 5);
 
