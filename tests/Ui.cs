@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -17,6 +18,13 @@ namespace Tests
 		private static readonly Queue<Action<Form>> answers = new Queue<Action<Form>>();
 		public static readonly List<string> Messages = new List<string>();
 		private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+		// Mono's file dialogs open in the folder kept in ~/.mono/mwf_config; where an earlier run's folder is gone,
+		// the dialog stops on a message box while the answer runs, so every run starts without that file.
+		static Ui()
+		{
+			File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), ".mono", "mwf_config"));
+		}
 
 		public static void Run(Action body)
 		{
