@@ -44,10 +44,13 @@ namespace Tests.FormatDef
             Ui.Call(m, "新建格式文件NToolStripMenuItem_Click");
         }
 
-        // Mono's file dialog can deadlock stopping its thumbnails of a folder of images, so it opens in an empty one.
+        // Mono's file dialog can deadlock stopping its thumbnails of a folder of images, so it opens in an empty one;
+        // a full path left in FileName from the last pick would open the dialog in that path's folder instead.
         static void PickImage(mainFrm m, string image)
         {
-            Ui.Get<OpenFileDialog>(m, "openFileDialog2").InitialDirectory = Path.Combine(Dir, "empty");
+            OpenFileDialog d = Ui.Get<OpenFileDialog>(m, "openFileDialog2");
+            d.InitialDirectory = Path.Combine(Dir, "empty");
+            d.FileName = "";
             Ui.PickFile(image);
         }
 
