@@ -615,7 +615,10 @@ namespace VBprinter40
 			// PIXELSPERINCHX is read only after InitializeComponent so the form's handle and
 			// Graphics exist; the two conversion methods divide by it, so they must not run before
 			// the constructor ends.
-			this.PIXELSPERINCHX = this.CreateGraphics().DpiX;
+			using (Graphics g = this.CreateGraphics())
+			{
+				this.PIXELSPERINCHX = g.DpiX;
+			}
 		}
 
 		private void ComputerWidth()
