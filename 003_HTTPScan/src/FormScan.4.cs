@@ -280,7 +280,7 @@ namespace HTTPScan
                    
                     if (getpara.iomrdtk == 1)
                     {
-                        sOMRvalue = dataGridView1.Rows[i].Cells["OMR"].Value.ToString();
+                        sOMRvalue = EscapeSqlValue(dataGridView1.Rows[i].Cells["OMR"].Value.ToString());
                         if (sOMRvalue == "")
                         {
                             sOMRvalue = "*";
@@ -340,8 +340,8 @@ namespace HTTPScan
 
                         string skks = string.Format("{0} {1} {2} {3}",
                             getpara.sslid, getpara.scurksdm, skmdm, sfilename1);
-                        string skoukuang = dataGridView1.Rows[i].Cells["sbksh"].Value.ToString();
-                        string sjzzjbz = dataGridView1.Rows[i].Cells["gjzzjbz"].Value.ToString();
+                        string skoukuang = EscapeSqlValue(dataGridView1.Rows[i].Cells["sbksh"].Value.ToString());
+                        string sjzzjbz = EscapeSqlValue(dataGridView1.Rows[i].Cells["gjzzjbz"].Value.ToString());
                         lslist.Add(skks);
                         skks = string.Format("{0} {1} {2} {3}",
                             getpara.sslid, getpara.scurksdm, skmdm, sfilename2);
@@ -401,8 +401,8 @@ namespace HTTPScan
                             sfilename2 = getpara.GetFilePath(smlmlj, smldid, 2);
                         }
 
-                        sfilename1 = sfilename1.Replace(@"\", @"\\");
-                        sfilename2 = sfilename2.Replace(@"\", @"\\");
+                        sfilename1 = sfilename1.Replace(@"\", @"\\").Replace("'", "''");
+                        sfilename2 = sfilename2.Replace(@"\", @"\\").Replace("'", "''");
                         if (getpara.icurkmsheetcnt >= 2)
                         {
                             sfilename11 = sfilename1.Replace("_1.jpg", "_3.jpg");
@@ -760,6 +760,8 @@ namespace HTTPScan
                     fw00.Close();
                     System.IO.File.Delete(stmpfile);
                     MessageBox.Show("提交数据库失败：" + smsg);
+                    getpara.bclring = false;
+                    getpara.bmain2tjflag = true;
                     return;
                 }
 
