@@ -306,11 +306,7 @@ namespace HTTPScan
 								FormVermm formVermm = new FormVermm();
 								formVermm.StartPosition=FormStartPosition.CenterParent;
 								formVermm.ShowDialog();
-								if (formVermm.bLogin)
-								{
-									result = true;
-								}
-								else
+								if (!formVermm.bLogin)
 								{
 									result = false;
 								}
