@@ -170,7 +170,6 @@ namespace HTTPScan
                             LoadDll.Save_File("c:\\code.jpg", bImgBuf, ibuflength);
                             System.IO.MemoryStream stream = new System.IO.MemoryStream(bImgBuf);                          
                             System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(stream);
-                            stream.Close();
 
                             try
                             {
@@ -203,6 +202,7 @@ namespace HTTPScan
                             {                             
 
                             }
+                            stream.Close();
 
                         }
 
@@ -542,6 +542,8 @@ namespace HTTPScan
             for (int j = 0; j < listkmdm.Count; j++)
             {         
                 sbkm = listkmdm[j].ToString();
+                zzdm = "";
+                kc = "";
 
                 smysql = String.Format("select ZZDM,KC from {0}.t_{1}_{2}_kmcjb where ksh = '{3}'",
                                               getpara.strDatabase, getpara.scurksdm, sbkm, EscapeSqlValue(sksh));
