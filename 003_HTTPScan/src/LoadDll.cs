@@ -192,10 +192,10 @@ namespace HTTPScan
         public static extern int OmrS([MarshalAs(UnmanagedType.BStr)] string sbcmd);
 
         [DllImport("MOmrComU.dll")]
-        public static extern int OmrG([MarshalAs(UnmanagedType.BStr)] StringBuilder sbcmd);
+        public static extern int OmrG([MarshalAs(UnmanagedType.LPWStr)] StringBuilder sbcmd);
 
         [DllImport("MOmrComU.dll")]
-        public static extern int GetOmrResult([MarshalAs(UnmanagedType.BStr)] StringBuilder sbcmd);
+        public static extern int GetOmrResult([MarshalAs(UnmanagedType.LPWStr)] StringBuilder sbcmd);
 
         [DllImport("MOmrComU.dll")]
         public static extern int SetOutMode(int imode);
