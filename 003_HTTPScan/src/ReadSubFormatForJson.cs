@@ -302,18 +302,18 @@ namespace HTTPScan
                                         sint = String.Format("{0}{1},", sint, svalue);
                                         jj++;
                                     }
-                                    paraobj.Add("sjlx", 1);
-                                    paraobj.Add("sjlxOption", sint.Substring(0,sint.Length-1));
+                                    paraobj["sjlx"] = 1;
+                                    paraobj["sjlxOption"] = sint.Substring(0,sint.Length-1);
                                 }
                                 else if (GetUsedByOmrinfoId(blockid) == USED_QK)
                                 {
                                     dbkcount++;
-                                    paraobj.Add("qk", 1);                                  
+                                    paraobj["qk"] = 1;                                  
                                 }
                                 else if (GetUsedByOmrinfoId(blockid) == USED_WJ)//无基点情况用OMR块替代
                                 {
                                     dbkcount++;
-                                    paraobj.Add("wj", 1);
+                                    paraobj["wj"] = 1;
                                 }
                                 else if (GetUsedByOmrinfoId(blockid) == USED_OMR || GetUsedByOmrinfoId(blockid) == USED_XZT)
                                 {
@@ -411,6 +411,7 @@ namespace HTTPScan
                     if(omrKhNo>0)
                     {
                         page.Add("omrKh",omrKhList);
+                        omrKhList = new JArray();
                         omrKhNo=0;
                     }
                     gsdy.Add(page);
