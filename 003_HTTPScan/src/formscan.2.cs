@@ -135,12 +135,12 @@ namespace HTTPScan
                     String szh = obj["ZH"].ToString();
                     String sSmzt = "0";
                     sZzdm = obj["ZZDM"].ToString();
-                    sbkm = obj["KMDM"].ToString();
+                    sbkm = obj["KMDM"] == null ? sbkm : obj["KMDM"].ToString();
                     int lvrow = dataGridView2.Rows.Add();
                     dataGridView2.Rows[lvrow].Cells[0].Value = srowksh;
                     dataGridView2.Rows[lvrow].Cells[1].Value = sxm;
                     dataGridView2.Rows[lvrow].Cells[2].Value = getzzmc(sZzdm);
-                    dataGridView2.Rows[lvrow].Cells[3].Value = sKC;
+                    dataGridView2.Rows[lvrow].Cells[3].Value = obj["KC"].ToString();
                     dataGridView2.Rows[lvrow].Cells[5].Value = sSmzt;
                     dataGridView2.Rows[lvrow].Cells[6].Value = sSmzt;
                     dataGridView2.Rows[lvrow].Cells["KMDM2"].Value = sbkm;
@@ -761,7 +761,9 @@ namespace HTTPScan
                         listindex.RemoveAt(0);
                     }
                     catch (Exception e)
-                    {}
+                    {
+                        listindex.RemoveAt(0);
+                    }
                 }
                 else
                 {
