@@ -245,8 +245,8 @@ namespace HTTPScan
             }
             catch (Exception ex)
             {
-                // A failed read only goes to writelog, and the method still returns true.
                 writelog("读数据失败" + ex.Message);
+                return false;
             }
             writelog("连接服务器成功");            
 
@@ -317,6 +317,7 @@ namespace HTTPScan
             catch (Exception ex)
             {
                 writelog("读数据失败" + ex.Message);
+                return false;
             }
             writelog("连接服务器成功");           
 
@@ -365,8 +366,8 @@ namespace HTTPScan
             byte[] bytlen = new byte[4];
             int i = 0;
             bool isok = false;
-            // Runs until the last queued file is acknowledged. Each Read is one reply, and only
-            // its first byte selects the command.
+            // Runs until the last queued file is acknowledged or the connection fails. Each Read
+            // is one reply, and only its first byte selects the command.
             while (true)
             {                
                 if(isok==true)
@@ -382,19 +383,18 @@ namespace HTTPScan
                     try
                     {
                         i = _nws.Read(cmd, 0, cmd.Length);
-                        // Zero bytes means the peer closed. The loop sleeps and reads again
-                        // instead of exiting.
+                        // Zero bytes means the peer closed, so the loop ends.
                         if (i == 0)
                         {                            
-                            Thread.Sleep(300);
-                            continue;
+                            break;
                         }
                     }
                     catch (Exception ex)
                     {
-                        // After a read error the switch still runs on the zeroed buffer.
+                        // A read error ends the loop.
                         string msg = "读数据失败" + ex.Message;
                         writelog(msg);
+                        break;
                     }
 
                     switch (cmd[0])
