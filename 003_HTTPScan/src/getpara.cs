@@ -242,7 +242,7 @@ namespace HTTPScan
             }
             if (lwordFiles.Count > 0)
             {
-                bstart = lwordFiles[0].Contains(curwordfile);
+                bstart = lwordFiles[0] != null && lwordFiles[0].Contains(curwordfile);
             }
             return bstart;
         }
@@ -715,10 +715,12 @@ namespace HTTPScan
             {
                 if (str2.IsReady == true)
                 {
-                    sdriver = str2.Name;
                     ulong tempdr = System.Convert.ToUInt64(str2.TotalFreeSpace.ToString());
-                    sdriver = str2.Name;
-                    iFreeBytesAvailable = tempdr;
+                    if (tempdr > iFreeBytesAvailable)
+                    {
+                        sdriver = str2.Name;
+                        iFreeBytesAvailable = tempdr;
+                    }
                 }
             }
 
