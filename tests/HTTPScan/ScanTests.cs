@@ -10,12 +10,13 @@ using HTTPScan;
 namespace Tests.HTTPScan
 {
     // FormScan's jobs on the server stand-in (exam 24001, subject 001 语文; roster of room 01: 2400101 张三, 2400102 李四, 2400103 王五):
-    // sheets from the scanner stand-in's folder, recognised against a template written by FormatDef's template store.
+    // sheets from the scanner stand-in's folder, recognised against a template written by FormatDef's template store;
+    // the scans are kept under a folder whose name holds a quote, as the submitted SQL carries it.
     [Collection("Server")]
     public class ScanTests
     {
         private static readonly Type P = typeof(FormScan).Assembly.GetType("HTTPScan.getpara");
-        private static readonly string Scans = Path.Combine(Path.GetTempPath(), "scanfiles");
+        private static readonly string Scans = Path.Combine(Path.GetTempPath(), "scan'files");
 
         private static void Set(string name, object v) { P.GetField(name).SetValue(null, v); }
 
@@ -159,6 +160,32 @@ namespace Tests.HTTPScan
             });
         }
 
+        // fjgk 1 takes the roster from ksxxb: by school (ismkzfw 1) each candidate keeps his own room
+        [Fact]
+        public void FjgkSchoolRosterKeepsEachRoom()
+        {
+            Ui.Run(() =>
+            {
+                object mkzfw = P.GetField("ismkzfw").GetValue(null);
+                try
+                {
+                    FormScan f = Open("2400104");
+                    Set("fjgk", "1");
+                    Set("ismkzfw", 1);
+                    Ui.Call(f, "button1_Click");
+                    DataGridView g = Ui.Get<DataGridView>(f, "dataGridView2");
+                    Assert.Equal(new[] { "2400101:01", "2400102:01", "2400103:01", "2400104:02", "2400105:02" },
+                        g.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ":" + r.Cells[3].Value).Where(x => x.StartsWith("240010")).OrderBy(x => x));
+                    f.Dispose();
+                }
+                finally
+                {
+                    Set("fjgk", "0");
+                    Set("ismkzfw", mkzfw);
+                }
+            });
+        }
+
         // 提交: smb and kmcjb rows as the SQL sets them, and the list file names the image server (read by FormScan's load) and every image
         [Fact]
         public void SubmitWritesTheTablesAndTheList()
@@ -228,6 +255,62 @@ namespace Tests.HTTPScan
                 Assert.Empty(Select(string.Format("select BMH from db_1001.t_24001_001_smb where BMH in ('{0}','{1}')", Cell(f, 0, "bmh"), Cell(f, 1, "bmh"))));
                 f.Dispose();
             });
+        }
+
+        // three sheets a candidate: a set missing pages 3-4 stays refused after its shortness is confirmed with the password
+        [Fact]
+        public void SetMissingAPageStaysRefusedWhenShortIsConfirmed()
+        {
+            Ui.Run(() =>
+            {
+                object[] old = { P.GetField("stydkt").GetValue(null), P.GetField("icurkmsheetcnt").GetValue(null), P.GetField("icurkmkeycnt").GetValue(null) };
+                string dir = Path.Combine(Path.GetTempPath(), "shortset");
+                Directory.CreateDirectory(dir);
+                FormScan f = new FormScan();
+                foreach (string page in new[] { "1,2,", "5,6," })
+                {
+                    string a = Path.Combine(dir, page[0] + "_1.jpg"), b = Path.Combine(dir, page[0] + "_2.jpg");
+                    File.WriteAllText(a, "");
+                    File.WriteAllText(b, "");
+                    Grid(f).Rows.Add("1", a, b, "2400101", "张三", "", "", "", "9", page, "0", "0", "100", "1", "", "001", "语文", "", "");
+                }
+                int asked = 0;
+                Ui.Answer(v => { asked++; Ui.Get<TextBox>(v, "textBox1").Text = (string)P.GetField("strDbUser").GetValue(null); Ui.Get<TextBox>(v, "textBox2").Text = (string)P.GetField("strDbPass").GetValue(null); Ui.Call(v, "button1_Click"); });
+                Set("stydkt", "2");
+                Set("icurkmsheetcnt", 3);
+                Set("icurkmkeycnt", 3);
+                try
+                {
+                    Assert.False((bool)Ui.Call(f, "checkmpage", true));
+                }
+                finally
+                {
+                    Set("stydkt", old[0]);
+                    Set("icurkmsheetcnt", old[1]);
+                    Set("icurkmkeycnt", old[2]);
+                }
+                Assert.Equal(1, asked);
+                Assert.Equal("第1行扫描不完整1,2,5,6,", Ui.Messages[0]);
+                f.Dispose();
+            });
+        }
+
+        // a template with key bubbles on both pages and an absence block on each reads to JSON, each page with its own key blocks
+        [Fact]
+        public void TemplateJsonKeepsEachPagesKeyBlocks()
+        {
+            string sub = Path.Combine(Path.GetTempPath(), "twopages.sub");
+            Sheets.Template(sub);
+            Type l = typeof(global::FormatDef.mainFrm).Assembly.GetType("FormatDef.LoadDll");
+            Func<string, object[], int> def = (n, a) => Convert.ToInt32(l.GetMethod(n, BindingFlags.Public | BindingFlags.Static).Invoke(null, a));
+            foreach (byte page in new byte[] { 1, 2 })
+                def("AddOmrInfo", new object[] { page, (byte)1, (byte)1 });
+            ushort key = (ushort)def("AddOmrInfo", new object[] { (byte)2, (byte)3, (byte)1 });
+            def("AddOmrPoint", new object[] { key, (byte)'0', 0, 0, 60, 680, 78, 692 });
+            def("SaveSubFile", new object[] { sub });
+            JObject j = JObject.Parse((string)typeof(FormScan).Assembly.GetType("HTTPScan.ReadSubFormatForJson").GetMethod("ReadSubFormat").Invoke(null, new object[] { sub }));
+            Assert.Equal(new[] { 7, 1 }, j["gsdy"].Select(p => p["omrKh"].Count()));
+            Assert.Equal(1, (int)j["qk"]);
         }
     }
 }
