@@ -716,7 +716,7 @@ namespace HTTPScan
                 if (str2.IsReady == true)
                 {
                     ulong tempdr = System.Convert.ToUInt64(str2.TotalFreeSpace.ToString());
-                    if (tempdr > iFreeBytesAvailable)
+                    if (tempdr >= iFreeBytesAvailable)
                     {
                         sdriver = str2.Name;
                         iFreeBytesAvailable = tempdr;
