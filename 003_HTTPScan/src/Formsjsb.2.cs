@@ -173,9 +173,8 @@ namespace HTTPScan
                 }
                 pstrSqls.Clear();
                 this.ErrKeyImgShow(ik);
-                if (pstrSqls.Count > 0)
+                if (pstrSqls.Count > 0 && this.updateres())
                 {
-                    this.updateres();
                     bxg = true;
                     dataGridView1.Rows.RemoveAt(ik);
                 }
@@ -220,7 +219,7 @@ namespace HTTPScan
 
 
 
-        private void updateres()
+        private bool updateres()
         {
             if (pstrSqls.Count > 0)
             {
@@ -251,7 +250,7 @@ namespace HTTPScan
                     if (sres != "True")
                     {
                         MessageBox.Show(smsg);
-                        return;
+                        return false;
                     }
 
 
@@ -259,10 +258,12 @@ namespace HTTPScan
                 catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message);
+                    return false;
                 }
 
                 
             }
+            return true;
         }
 
 
@@ -609,9 +610,8 @@ namespace HTTPScan
                     }
 
                 }
-                if (pstrSqls.Count > 0)
+                if (pstrSqls.Count > 0 && this.updateres())
                 {
-                    this.updateres();
                     string scmd = string.Format("REG,{0},{1},{2},4", getpara.sslid, getpara.scurksdm, getpara.scurkmdm);
                     bool bt;
                     bt = gvar.sendcmdtoserver(scmd);

@@ -386,7 +386,17 @@ namespace HTTPScan
                     string smysql = "";
                     List<string> strSqls = new List<string>();
                     strSqls.Clear();
-                    if (comboBox1.SelectedIndex == 0)
+                    string curzz = "";
+                    if (comboBox1.SelectedIndex > 0)
+                    {
+                        curzz = getpara.scuruserzzdm == "" && getpara.zzdmofxq.Count > 0 ? getpara.zzdmofxq[comboBox1.SelectedIndex - 1] : getpara.zzdm[comboBox1.SelectedIndex - 1];
+                        curzz = "= '" + curzz + "'";
+                    }
+                    else if (getpara.scuruserzzdm == "" && getpara.zzdmofxq.Count > 0)
+                    {
+                        curzz = "in " + FormMain2.szzdmofxq;
+                    }
+                    if (curzz == "")
                     {
                         if (comboBox2.Text == "客观题必检")
                         {
@@ -406,24 +416,22 @@ namespace HTTPScan
                     }
                     else if (comboBox2.Text == "客观题必检")
                     {
-                        string curzz = getpara.zzdm[comboBox1.SelectedIndex - 1];
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb set smzt = '2',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0',QKBZ ='0',QKZJR=null,QKZJSJ=null where smzt = '1' and omrzjbz > '0' and zzdm ='{3}'",
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb set smzt = '2',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0',QKBZ ='0',QKZJR=null,QKZJSJ=null where smzt = '1' and omrzjbz > '0' and zzdm {3}",
                           getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
 
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set pp.sbbz = '0' where pp.sbbz <'3' and p.bmh = pp.bmh and  p.zzdm = '{3}'",
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set pp.sbbz = '0' where pp.sbbz <'3' and p.bmh = pp.bmh and  p.zzdm {3}",
                            getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
 
                     }
                     else
                     {
-                        string curzz = getpara.zzdm[comboBox1.SelectedIndex - 1];
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb set smzt = '2',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0',QKBZ ='0',QKZJR=null,QKZJSJ=null where smzt = '1' and zzdm ='{3}'",
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb set smzt = '2',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0',QKBZ ='0',QKZJR=null,QKZJSJ=null where smzt = '1' and zzdm {3}",
                           getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
 
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set pp.sbbz = '0' where pp.sbbz <'3' and p.bmh = pp.bmh and  p.zzdm = '{3}'",
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set pp.sbbz = '0' where pp.sbbz <'3' and p.bmh = pp.bmh and  p.zzdm {3}",
                            getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
                     }
@@ -484,13 +492,12 @@ namespace HTTPScan
         {
             string s1 = string.Format("sample_full_{0}.jpg", 1);
             string spng = (System.Windows.Forms.Application.StartupPath + "\\tmpimg\\" + s1).Replace('\\', System.IO.Path.DirectorySeparatorChar);
-            Bitmap im = new Bitmap(spng);
-
+            using (Bitmap im = new Bitmap(spng))
             using (Bitmap bmp = new Bitmap(im))
             {
                 if (indexedPixelFormats.Contains(bmp.PixelFormat))
                 {
-                    Bitmap bmp2 = new Bitmap(bmp.Width, bmp.Height);
+                    using (Bitmap bmp2 = new Bitmap(bmp.Width, bmp.Height))
                     using (Graphics gp = Graphics.FromImage(bmp2))
                         gp.DrawImage(bmp, 0, 0);
                 }
@@ -536,7 +543,17 @@ namespace HTTPScan
                     string smysql = "";
                     List<string> strSqls = new List<string>();
                     strSqls.Clear();
-                    if (comboBox1.SelectedIndex == 0)
+                    string curzz = "";
+                    if (comboBox1.SelectedIndex > 0)
+                    {
+                        curzz = getpara.scuruserzzdm == "" && getpara.zzdmofxq.Count > 0 ? getpara.zzdmofxq[comboBox1.SelectedIndex - 1] : getpara.zzdm[comboBox1.SelectedIndex - 1];
+                        curzz = "= '" + curzz + "'";
+                    }
+                    else if (getpara.scuruserzzdm == "" && getpara.zzdmofxq.Count > 0)
+                    {
+                        curzz = "in " + FormMain2.szzdmofxq;
+                    }
+                    if (curzz == "")
                     {
                         smysql = string.Format("update {0}.t_{1}_{2}_kmcjb set smzt = '0',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0' ",
                                 getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
@@ -549,33 +566,36 @@ namespace HTTPScan
                     }
                     else
                     {
-                        string curzz = getpara.zzdm[comboBox1.SelectedIndex - 1];
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb set smzt = '0',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0' where zzdm ='{3}'",
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb set smzt = '0',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0' where zzdm {3}",
                            getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
 
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set pp.sbbz = '3' where pp.sbbz <'3' and p.bmh = pp.bmh and  p.zzdm = '{3}'",
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set pp.sbbz = '3' where pp.sbbz <'3' and p.bmh = pp.bmh and  p.zzdm {3}",
                            getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
                     }
 
 
+                    if (curzz != "")
+                    {
+                        curzz = " and p.zzdm " + curzz;
+                    }
                     if (comboBox2.Text == "未识别")
                     {
                         strSqls.Clear();
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set pp.sbbz = '3' where pp.sbbz <'3' and p.bmh = pp.bmh and  p.smzt = '2'",
-                             getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set pp.sbbz = '3' where pp.sbbz <'3' and p.bmh = pp.bmh and  p.smzt = '2'{3}",
+                             getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
 
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb set smzt = '0',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0' where smzt = '2'",
-                                 getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p set smzt = '0',QKZJR=null,QKZJSJ=null,OMRZJBZ='0',OMRZJR=null,OMRZJSJ=null,OCR='',OCRKXD='',OCRZJR=null,OCRZJSJ=null,OCRCJR=null,OCRCJSJ=null,OCRCJBZ='0',OCRZJBZ='0' where smzt = '2'{3}",
+                                 getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
                     }
                     else if (comboBox2.Text == "未上传")
                     {
                         strSqls.Clear();
-                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set p.smzt = '0',pp.sbbz = '3' where pp.sbbz <'3' and p.bmh = pp.bmh and  pp.csbz = '0'",
-                             getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
+                        smysql = string.Format("update {0}.t_{1}_{2}_kmcjb p,{0}.t_{1}_{2}_smb pp set p.smzt = '0',pp.sbbz = '3' where pp.sbbz <'3' and p.bmh = pp.bmh and  pp.csbz = '0'{3}",
+                             getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, curzz);
                         strSqls.Add(smysql);
                     }
 

@@ -486,7 +486,7 @@ namespace HTTPScan
         }
         private void pysj()
         {
-            dataGridView2.Rows.Clear();
+            dataGridView3.Rows.Clear();
             if (comboBox1.SelectedIndex == 0)
             {
                 smysql = string.Format("SELECT a.KSH,a.XM,b.STBH,c.STMC,b.PYCJ_1,b.PYCJ_2 from {0}.t_{1}_{2}_kmcjb a,{0}.t_{1}_{2}_pyrw b,{0}.t_{1}_zgtxxb c where a.ksh = b.ksh and c.stbh = b.stbh and c.kmdm = '{2}' order by a.ksh,b.stbh ", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm);
@@ -494,6 +494,10 @@ namespace HTTPScan
             else
             {
                 string zzdmtmp = getpara.zzdm[comboBox1.SelectedIndex - 1];
+                if (getpara.scuruserzzdm == "" && getpara.zzdmofxq.Count > 0)
+                {
+                    zzdmtmp = getpara.zzdmofxq[comboBox1.SelectedIndex - 1];
+                }
                 smysql = string.Format("SELECT a.KSH,a.XM,b.STBH,c.STMC,b.PYCJ_1,b.PYCJ_2 from {0}.t_{1}_{2}_kmcjb a,{0}.t_{1}_{2}_pyrw b,{0}.t_{1}_zgtxxb c where a.ksh = b.ksh and c.stbh = b.stbh and c.kmdm = '{2}' and a.zzdm = '{3}' order by a.ksh,b.stbh ", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, zzdmtmp);
             }
             surl = string.Format("{0}/CloudMarking/webService_select.do", getpara.strServerIp);

@@ -71,7 +71,7 @@ namespace Tests.HTTPScan
         private static void Batch()
         {
             Sql("delete from " + T + "smb", "delete from " + T + "pyrw", "delete from " + T + "kmcjb where ksh > '2400105'",
-                "update " + T + "kmcjb set smzt = '0',bmh = null,smyh = null,gjzzjbz = '0',omrzjbz = '0',qfbz = '1',kmcj = 0,zgtcj = 0,zgt_1 = null",
+                "update " + T + "kmcjb set smzt = '0',bmh = null,smyh = null,gjzzjbz = '0',omrzjbz = '0',qfbz = '1',kmcj = 0,zgtcj = 0,zgt_1 = null,zzdm = '101'",
                 "delete from db_1001.t_24001_zgtxxb where kmdm = '002'", "update db_1001.t_24001_gsdyxxb set TXSL = 2,TXZS = 1 where KMDM = '002'",
                 "update db_1001.t_24001_kskm set ZGTPYFS = '1' where KMDM = '002'", "delete from db_1001.t_24001_txqyxxb where kmdm = '002'",
                 "insert db_1001.t_24001_zgtxxb (KMDM,STBH,STMC,STMF,TXQY) values ('002','1','第1题',10,'1')",
@@ -262,13 +262,23 @@ namespace Tests.HTTPScan
             });
         }
 
-        // button2: the unmatched sheet B3 is given candidate 2400103 in ErrKeyImg; the rows and REG 4 reach the server.
+        // button2: the unmatched sheet B3 is given candidate 2400103 in ErrKeyImg; the rows and REG 4 reach the server;
+        // while the server cannot be reached the sheet stays in the list.
         [Fact]
         public void UnmatchedSheetIsMatchedByHand()
         {
             Ui.Run(() =>
             {
                 Formsjsb f = Open();
+                Ui.Answer(d =>
+                {
+                    Ui.Get<TextBox>(d, "textBox1").Text = "2400103";
+                    Ui.Call(d, "button1_Click");
+                    P("strServerIp", "http://127.0.0.1:1");
+                });
+                Ui.Call(f, "button2_Click");
+                P("strServerIp", "http://127.0.0.1:8080");
+                Assert.Equal(new[] { "B3" }, Col(Grid(f, 1), 0));
                 Key("2400103");
                 Ui.Call(f, "button2_Click");
                 Assert.Equal("B3", Val("select bmh from " + T + "kmcjb where ksh = '2400103'"));
@@ -340,6 +350,54 @@ namespace Tests.HTTPScan
                 Assert.Equal("3", Val("select count(*) as JS from " + T + "smb where sbbz = '3'"));
                 f.Dispose();
             });
+        }
+
+        // button17 on one school and 未上传 resets only that school's candidates.
+        [Fact]
+        public void ClearOneSchoolNotUploaded()
+        {
+            Ui.Run(() =>
+            {
+                Formsjsb f = Open();
+                Sql("update " + T + "kmcjb set zzdm = '102' where ksh = '2400102'");
+                Ui.Get<ComboBox>(f, "comboBox1").SelectedIndex = 2;
+                Ui.Get<ComboBox>(f, "comboBox2").SelectedItem = "未上传";
+                Pass("123456");
+                Ui.Call(f, "button17_Click");
+                Assert.Equal("1", Val("select smzt from " + T + "kmcjb where ksh = '2400101'"));
+                Assert.Equal("0", Val("select smzt from " + T + "kmcjb where ksh = '2400102'"));
+                f.Dispose();
+            });
+        }
+
+        // A user of a district (no own school, zzdmofxq given) lists and recognises again within the district's schools.
+        [Fact]
+        public void DistrictUserKeepsToItsSchools()
+        {
+            P("zzdmofxq", new System.Collections.Generic.List<string> { "102" });
+            P("zzmcofxq", new System.Collections.Generic.List<string> { "第二中学" });
+            try
+            {
+                Ui.Run(() =>
+                {
+                    Formsjsb f = Open();
+                    Sql("update " + T + "kmcjb set zzdm = '102',omrzjbz = '1' where ksh = '2400102'", "update " + T + "kmcjb set omrzjbz = '1' where ksh = '2400101'");
+                    Ui.Get<ComboBox>(f, "comboBox1").SelectedIndex = 1;
+                    List(f, "评阅数据");
+                    Assert.Equal(0, Grid(f, 3).RowCount);
+                    Ui.Get<ComboBox>(f, "comboBox1").SelectedIndex = 0;
+                    Pass("123456");
+                    Ui.Call(f, "button14_Click");
+                    Assert.Equal("1", Val("select omrzjbz from " + T + "kmcjb where ksh = '2400101'"));
+                    Assert.Equal("0", Val("select omrzjbz from " + T + "kmcjb where ksh = '2400102'"));
+                    f.Dispose();
+                });
+            }
+            finally
+            {
+                ((System.Collections.Generic.List<string>)P("zzdmofxq")).Clear();
+                ((System.Collections.Generic.List<string>)P("zzmcofxq")).Clear();
+            }
         }
 
         // button15 (FormLogin) and button14 (FormVermm) have the server recognise the subject again (REG 5);
