@@ -434,7 +434,7 @@ namespace HTTPScan
                 FormVermm fm = new FormVermm();
                 fm.StartPosition = FormStartPosition.CenterParent;
                 fm.ShowDialog();
-                if (fm.bLogin)
+                if (fm.bLogin && dataGridView1.SelectedRows.Count > 0)
                 {
                     string sbmhs = "(";
                     foreach (DataGridViewRow dr in dataGridView1.SelectedRows)

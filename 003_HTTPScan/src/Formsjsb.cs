@@ -650,8 +650,9 @@ namespace HTTPScan
 					}
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				MessageBox.Show(ex.Message);
 			}
 			return sdtklx;
 		}
