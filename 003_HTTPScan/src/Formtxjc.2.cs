@@ -273,10 +273,14 @@ namespace HTTPScan
                     dgvwj.Rows[i].Cells[1].Value = xm1;
                 }
             }
+            else
+            {
+                return;
+            }
             int jzsfmimgcnt = 1;
             string[] sipadress = getpara.getIPAddress().Split('.');
             System.DateTime currentTime = System.DateTime.Now;
-            string newTime1 = currentTime.ToString("yyyy-MM-dd-hh-mm-ss ").Replace("-", "").Substring(2, 12);
+            string newTime1 = currentTime.ToString("yyyy-MM-dd-HH-mm-ss ").Replace("-", "").Substring(2, 12);
             string iptmp2 = (sipadress[3] + newTime1).Trim();
             string iptmp3 = iptmp2 + jzsfmimgcnt.ToString("0000");
             int isfm = 0;

@@ -182,8 +182,9 @@ namespace HTTPScan
                
 
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
                 return sdtklx;
             }
 
@@ -787,7 +788,7 @@ namespace HTTPScan
             ls.Clear();
             string[] ips = getpara.getIPAddress().Split('.');
             string s2;
-            s2 = DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss ").Replace("-", "").Substring(2, 12);
+            s2 = DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss ").Replace("-", "").Substring(2, 12);
             string sfilename = string.Format("{0}_{1}_{2}_{3}", getpara.sslid, getpara.scurksdm,
                 getpara.scurkmdm, s2);
 
@@ -924,6 +925,7 @@ namespace HTTPScan
                 if (sres != "True")
                 {
                     MessageBox.Show(smsg);
+                    bclring = false;
                     return;
                 }
 
@@ -938,9 +940,9 @@ namespace HTTPScan
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show("提交失败！" + ex.Message);
             }
             bclring = false;
         }

@@ -542,6 +542,26 @@ namespace Tests.HTTPScan
             Assert.Equal(new[] { "请处理完毕扫描表中的异常再提交！", "您确定删除选中的行吗?", "识别正常的行不允许单张删除" }, Ui.Messages);
         }
 
+        // button6 with the folder choice cancelled adds nothing; a submit that cannot reach the server is reported and keeps the rows
+        [Fact]
+        public void CancelledImportAndFailedSubmit()
+        {
+            Ui.Run(() =>
+            {
+                Formtxjc f = OpenForImport();
+                PickFolder(Sheets.Batch("2400102"));
+                Ui.Call(f, "button6_Click");
+                Ui.Call(f, "button6_Click");
+                Assert.Equal(new[] { "2400102" }, Cells(f, "sbksh"));
+                Set("getpara", "strServerIp", "http://127.0.0.1:1");
+                Ui.Call(f, "button3_Click");
+                Set("getpara", "strServerIp", "http://127.0.0.1:8080");
+                Assert.Equal(1, Grid(f).RowCount);
+                f.Dispose();
+            });
+            Assert.StartsWith("提交失败！", Ui.Messages.Last());
+        }
+
         // button1 chooses the scanner (its folder from db.ini); closing the window closes it
         [Fact]
         public void ChooseAndCloseTheScanner()
