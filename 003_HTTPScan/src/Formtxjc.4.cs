@@ -337,9 +337,9 @@ namespace HTTPScan
                                 if (File.Exists(surl))
                                 {
                                     File.Copy(surl, sfont, true);
-                                    Bitmap img = new Bitmap(sfont);
-                                    var imageformat = img.Clone(new Rectangle(0, 0, img.Width, img.Height), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-
+                                    using (Bitmap img = new Bitmap(sfont))
+                                    using (var imageformat = img.Clone(new Rectangle(0, 0, img.Width, img.Height), System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+                                    {
                                     if (indexedPixelFormats.Contains(imageformat.PixelFormat))
                                     {
                                         Bitmap copyBitmap = new Bitmap(imageformat.Width, imageformat.Height);
@@ -458,9 +458,11 @@ namespace HTTPScan
                                                     Font font1 = new System.Drawing.Font("黑体", 40f);
                                                     if (szqz.Contains("-")|| szqz.Contains("+"))
                                                     {
+                                                        font1.Dispose();
                                                         font1 = new System.Drawing.Font("黑体", 24f);
                                                     }
                                                     gn.DrawString(szqz, font1, FBrush, (float)ijwz, (float)ijhz);
+                                                    font1.Dispose();
 
                                                 }
 
@@ -542,9 +544,11 @@ namespace HTTPScan
                                                             Font font1 = new System.Drawing.Font("黑体", 100f);
                                                             if (szqz.Contains("-") || szqz.Contains("+"))
                                                             {
+                                                                font1.Dispose();
                                                                 font1 = new System.Drawing.Font("黑体", 24f);
                                                             }
                                                             gn.DrawString(szqz, font1, FBrush, (float)ijwz, (float)ijhz);
+                                                            font1.Dispose();
                                                         }
                                                     }
                                                 }
@@ -555,8 +559,7 @@ namespace HTTPScan
                                         }
                                     }
                                     imageformat.Save(jpgname.Replace('\\', Path.DirectorySeparatorChar), ImageFormat.Jpeg);
-                                    imageformat.Dispose();
-                                    img.Dispose();
+                                    }
                                 }
 
 

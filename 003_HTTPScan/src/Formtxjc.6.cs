@@ -104,6 +104,7 @@ namespace HTTPScan
                                 }
                                 catch
                                 {
+                                    ierr++;
                                     string serr = string.Format("copy err:{0},{1}",surl,sname);
                                     Log trlog = new Log(System.Windows.Forms.Application.StartupPath + @"\log\亳州学考" + Log.logfilename + DateTime.Now.Date.ToString("yyyyMMdd") + "log.txt");
                                     trlog.log(serr);
@@ -163,6 +164,7 @@ namespace HTTPScan
                                     }
                                     catch
                                     {
+                                        ierr++;
                                         sname = string.Format("copy err:{0},{1}", surl, sname3);
                                         Log trlog = new Log(System.Windows.Forms.Application.StartupPath + @"\log\亳州学考" + Log.logfilename + DateTime.Now.Date.ToString("yyyyMMdd") + "log.txt");
                                         trlog.log(sname);
@@ -276,6 +278,7 @@ namespace HTTPScan
                                     }
                                     catch
                                     {
+                                        ierr++;
                                         sname = string.Format("copy err:{0},{1}", surl, sname3);
                                         Log trlog = new Log(System.Windows.Forms.Application.StartupPath + @"\log\亳州学考" + Log.logfilename + DateTime.Now.Date.ToString("yyyyMMdd") + "log.txt");
                                         trlog.log(sname);

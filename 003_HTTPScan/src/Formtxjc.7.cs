@@ -143,6 +143,7 @@ namespace HTTPScan
 									}
 									catch
 									{
+										errorCount++;
 										string logText = string.Format("copy err:{0},{1}", this.surl, destFile);
 										new Log(Application.StartupPath + "\\log\\亳州学考" + Log.logfilename + DateTime.Now.Date.ToString("yyyyMMdd") + "log.txt").log(logText);
 									}
@@ -222,6 +223,7 @@ namespace HTTPScan
 										}
 										catch
 										{
+											errorCount++;
 											string logText = string.Format("copy err:{0},{1}", this.surl, cutFile);
 											new Log(Application.StartupPath + "\\log\\亳州学考" + Log.logfilename + DateTime.Now.Date.ToString("yyyyMMdd") + "log.txt").log(logText);
 										}
@@ -355,6 +357,7 @@ namespace HTTPScan
 										}
 										catch
 										{
+											errorCount++;
 											string logText = string.Format("copy err:{0},{1}", this.surl, cutFile);
 											new Log(Application.StartupPath + "\\log\\亳州学考" + Log.logfilename + DateTime.Now.Date.ToString("yyyyMMdd") + "log.txt").log(logText);
 										}
