@@ -951,7 +951,7 @@ namespace HTTPScan
                 return;
             }
             string[] sipadress = getpara.getIPAddress().Split('.');
-            sTime = DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss ").Replace("-", "").Substring(2, 12);
+            sTime = DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss ").Replace("-", "").Substring(2, 12);
             int jzsfmimgcnt = dataGridView1.RowCount + 1;
             string stxdir = string.Format("{0}\\{1}\\{2}\\{3}\\", getpara.ScanFilePath, getpara.sslid, getpara.scurksdm, getpara.scurkmdm);
             getpara.bscanning = true;
