@@ -1005,9 +1005,7 @@ namespace FormatDef
                         if (btnmanage[i].mark)
                         {
                             btnmanage[i].btn.Top = btnmanage[i].btn.Top - 1;
-                            // The stored coordinate is taken from the displayed Top, so it is not
-                            // divided by rate here.
-                            btnmanage[i].y1 = btnmanage[i].btn.Top;
+                            btnmanage[i].y1 = (int)(btnmanage[i].btn.Top / btnmanage[i].Frm.rate);
                             BasePicFrm.SendMessage(btnmanage[i].btn.Handle, 0x2A3, 0, 0);
                         }
                     }
@@ -1021,7 +1019,7 @@ namespace FormatDef
                         if (btnmanage[i].mark)
                         {
                             btnmanage[i].btn.Left = btnmanage[i].btn.Left - 1;
-                            btnmanage[i].x1 = btnmanage[i].btn.Left;
+                            btnmanage[i].x1 = (int)(btnmanage[i].btn.Left / btnmanage[i].Frm.rate);
                             BasePicFrm.SendMessage(btnmanage[i].btn.Handle, 0x2A3, 0, 0);
                         }
                     }
@@ -1035,7 +1033,7 @@ namespace FormatDef
                         if (btnmanage[i].mark)
                         {
                             btnmanage[i].btn.Top = btnmanage[i].btn.Top + 1;
-                            btnmanage[i].y1 = btnmanage[i].btn.Top;
+                            btnmanage[i].y1 = (int)(btnmanage[i].btn.Top / btnmanage[i].Frm.rate);
                             BasePicFrm.SendMessage(btnmanage[i].btn.Handle, 0x2A3, 0, 0);
                         }
                     }
@@ -1049,7 +1047,7 @@ namespace FormatDef
                         if (btnmanage[i].mark)
                         {
                             btnmanage[i].btn.Left = btnmanage[i].btn.Left + 1;
-                            btnmanage[i].x1 = btnmanage[i].btn.Left;
+                            btnmanage[i].x1 = (int)(btnmanage[i].btn.Left / btnmanage[i].Frm.rate);
                             BasePicFrm.SendMessage(btnmanage[i].btn.Handle, 0x2A3, 0, 0);
                         }
                     }

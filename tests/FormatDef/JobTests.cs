@@ -203,6 +203,12 @@ namespace Tests.FormatDef
                 Ui.Call(m, "toolStripButton1_Click");
                 Assert.True(f.rate > 1f);
                 Assert.InRange(head.Width, (int)(Sheet.Header.Width * f.rate) - 2, (int)(Sheet.Header.Width * f.rate) + 2);
+                // an arrow key moves the marked area on screen and keeps its image position
+                int hi = GlobalX.GetBtnManageIndexByButton(head);
+                BasePicFrm.btnmanage[hi].mark = true;
+                Ui.Call(f, "ProcessDialogKey", Keys.Right);
+                BasePicFrm.btnmanage[hi].mark = false;
+                Assert.InRange(BasePicFrm.btnmanage[hi].x1, Sheet.Header.Left, Sheet.Header.Left + 1);
                 TreeNode face = m.treeView1.Nodes[0].Nodes[0].Nodes[0];
                 Ui.Call(m, "treeView1_MouseDown", null, new TreeNodeMouseClickEventArgs(face.Nodes[1], MouseButtons.Left, 1, face.Nodes[1].Bounds.X + 2, face.Nodes[1].Bounds.Y + 2));
                 Assert.Same(face.Nodes[1], m.treeView1.SelectedNode);
