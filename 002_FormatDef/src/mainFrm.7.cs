@@ -382,14 +382,13 @@ namespace FormatDef
                 y1 = System.Convert.ToInt32(pnode.Attributes["y1"].Value.ToString()) / 2;
                 y2 = System.Convert.ToInt32(pnode.Attributes["y2"].Value.ToString()) / 2;
                 if (ireadflag == 1 && iregflag >= 0) {
+                    int xs1 = x1, xs2 = x2;
                     x1 = LoadDll.new_GetX(x1, ih / 2 - y1, pageid);
                     x2 = LoadDll.new_GetX(x2, ih / 2 - y2, pageid);
                     // new_GetX and new_GetY take a bottom-up y (ih/2 - y1), and the result is
-                    // flipped back with ww1 - …. Here x1 has already been replaced by its mapped
-                    // value before it is passed to new_GetY, so the y mapping depends on the order
-                    // of these four lines.
-                    y1 = ww1 - LoadDll.new_GetY(x1, ih / 2 - y1, pageid);
-                    y2 = ww1 - LoadDll.new_GetY(x2, ih / 2 - y2, pageid);
+                    // flipped back with ww1 - …. new_GetY is given the source x, kept in xs1/xs2.
+                    y1 = ww1 - LoadDll.new_GetY(xs1, ih / 2 - y1, pageid);
+                    y2 = ww1 - LoadDll.new_GetY(xs2, ih / 2 - y2, pageid);
                 } else if (ireadflag == 1 && iregflag < 0) {
                     // Without a registration result, coordinates are scaled linearly from the XML
                     // page size to the loaded image. For example, x1=500 (half of 1000), ww2=1200
@@ -453,10 +452,11 @@ namespace FormatDef
                 y1 = System.Convert.ToInt32(pnode.Attributes["y1"].Value.ToString()) / 2 - 8;
                 y2 = System.Convert.ToInt32(pnode.Attributes["y2"].Value.ToString()) / 2 + 8;
                 if (ireadflag == 1 && iregflag >= 0) {
+                    int xs1 = x1, xs2 = x2;
                     x1 = LoadDll.new_GetX(x1, ih / 2 - y1, pageid);
                     x2 = LoadDll.new_GetX(x2, ih / 2 - y2, pageid);
-                    y1 = ww1 - LoadDll.new_GetY(x1, ih / 2 - y1, pageid);
-                    y2 = ww1 - LoadDll.new_GetY(x2, ih / 2 - y2, pageid);
+                    y1 = ww1 - LoadDll.new_GetY(xs1, ih / 2 - y1, pageid);
+                    y2 = ww1 - LoadDll.new_GetY(xs2, ih / 2 - y2, pageid);
                 } else if (ireadflag == 1 && iregflag < 0) {
                     x1 = x1 * ww2 * 2 / iw;
                     x2 = x2 * ww2 * 2 / iw;
@@ -514,10 +514,11 @@ namespace FormatDef
                 y1 = System.Convert.ToInt32(pnode.Attributes["y1"].Value.ToString()) / 2;
                 y2 = System.Convert.ToInt32(pnode.Attributes["y2"].Value.ToString()) / 2;
                 if (ireadflag == 1 && iregflag >= 0) {
+                    int xs1 = x1, xs2 = x2;
                     x1 = LoadDll.new_GetX(x1, ih / 2 - y1, pageid);
                     x2 = LoadDll.new_GetX(x2, ih / 2 - y2, pageid);
-                    y1 = ww1 - LoadDll.new_GetY(x1, ih / 2 - y1, pageid);
-                    y2 = ww1 - LoadDll.new_GetY(x2, ih / 2 - y2, pageid);
+                    y1 = ww1 - LoadDll.new_GetY(xs1, ih / 2 - y1, pageid);
+                    y2 = ww1 - LoadDll.new_GetY(xs2, ih / 2 - y2, pageid);
                 } else if (ireadflag == 1 && iregflag < 0) {
                     x1 = x1 * ww2 * 2 / iw;
                     x2 = x2 * ww2 * 2 / iw;
@@ -590,10 +591,11 @@ namespace FormatDef
                 y1 = System.Convert.ToInt32(pnode.Attributes["y1"].Value.ToString()) / 2;
                 y2 = System.Convert.ToInt32(pnode.Attributes["y2"].Value.ToString()) / 2;
                 if (ireadflag == 1 && iregflag >= 0) {
+                    int xs1 = x1, xs2 = x2;
                     x1 = LoadDll.new_GetX(x1, ih / 2 - y1, pageid);
                     x2 = LoadDll.new_GetX(x2, ih / 2 - y2, pageid);
-                    y1 = ww1 - LoadDll.new_GetY(x1, ih / 2 - y1, pageid);
-                    y2 = ww1 - LoadDll.new_GetY(x2, ih / 2 - y2, pageid);
+                    y1 = ww1 - LoadDll.new_GetY(xs1, ih / 2 - y1, pageid);
+                    y2 = ww1 - LoadDll.new_GetY(xs2, ih / 2 - y2, pageid);
                 } else if (ireadflag == 1 && iregflag < 0) {
                     x1 = x1 * ww2 * 2 / iw;
                     x2 = x2 * ww2 * 2 / iw;
@@ -649,10 +651,11 @@ namespace FormatDef
                         y1 = System.Convert.ToInt32(relatedXNode.Attributes["y1"].Value.ToString()) / 2;
                         y2 = System.Convert.ToInt32(relatedXNode.Attributes["y2"].Value.ToString()) / 2;
                         if (ireadflag == 1 && iregflag >= 0) {
+                            int xs1 = x1, xs2 = x2;
                             x1 = LoadDll.new_GetX(x1, ih / 2 - y1, pg);
                             x2 = LoadDll.new_GetX(x2, ih / 2 - y2, pg);
-                            y1 = ww1 - LoadDll.new_GetY(x1, ih / 2 - y1, pg);
-                            y2 = ww1 - LoadDll.new_GetY(x2, ih / 2 - y2, pg);
+                            y1 = ww1 - LoadDll.new_GetY(xs1, ih / 2 - y1, pg);
+                            y2 = ww1 - LoadDll.new_GetY(xs2, ih / 2 - y2, pg);
                         } else if (ireadflag == 1 && iregflag < 0) {
                             x1 = x1 * ww2 * 2 / iw;
                             x2 = x2 * ww2 * 2 / iw;

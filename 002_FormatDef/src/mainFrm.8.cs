@@ -148,11 +148,11 @@ namespace FormatDef
                         // library transform. The transform is given a bottom-left y (ih/2 - y).
                         if(ireadflag==1 && iregflag>=0)
                         {
-
+                            int xs1 = xw1, xs2 = xw2;
                             xw1 = LoadDll.new_GetX(xw1, ih/2-yw1, pageid);
                             xw2 = LoadDll.new_GetX(xw2, ih/2-yw2, pageid);
-                            yw1 = rh - LoadDll.new_GetY(xw1, ih/2-yw1, pageid);
-                            yw2 = rh - LoadDll.new_GetY(xw2, ih/2-yw2, pageid);
+                            yw1 = rh - LoadDll.new_GetY(xs1, ih/2-yw1, pageid);
+                            yw2 = rh - LoadDll.new_GetY(xs2, ih/2-yw2, pageid);
                         }
                         else if(ireadflag==1 && iregflag<0)           
                         {
@@ -650,10 +650,11 @@ namespace FormatDef
                         }
                         if (ireadflag == 1 && iregflag >= 0)
                         {
+                            int xs1 = x1, xs2 = x2;
                             x1 = LoadDll.new_GetX(x1, y1, ipage);
                             x2 = LoadDll.new_GetX(x2, y2, ipage);
-                            y1 = LoadDll.new_GetY(x1, y1, ipage);
-                            y2 = LoadDll.new_GetY(x2, y2, ipage);
+                            y1 = LoadDll.new_GetY(xs1, y1, ipage);
+                            y2 = LoadDll.new_GetY(xs2, y2, ipage);
                         }
                         sValue = keys.Substring(j,1); ;
                         int index = fd.omrcnt + 1;
@@ -805,10 +806,11 @@ namespace FormatDef
                                 // and gives the bottom-left y.
                                 if (ireadflag == 1 && iregflag >= 0)
                                 {
+                                    int xs1 = iw1, xs2 = iw2;
                                     iw1 = LoadDll.new_GetX(iw1, ih1, ipage);
                                     iw2 = LoadDll.new_GetX(iw2, ih2, ipage);
-                                    ih1 = LoadDll.new_GetY(iw1, ih1, ipage);
-                                    ih2 = LoadDll.new_GetY(iw2, ih2, ipage);
+                                    ih1 = LoadDll.new_GetY(xs1, ih1, ipage);
+                                    ih2 = LoadDll.new_GetY(xs2, ih2, ipage);
                                 }
 
 
@@ -944,10 +946,11 @@ namespace FormatDef
 
                 if (ireadflag == 1 && iregflag >= 0)
                 {
+                    ix = x1; ix2 = x2;
                     x1 = LoadDll.new_GetX(x1, (idtkh - y1), cpageno);
                     x2 = LoadDll.new_GetX(x2, (idtkh - y2), cpageno);
-                    y1 = cimgh - LoadDll.new_GetY(x1, (idtkh - y1), cpageno);
-                    y2 = cimgh - LoadDll.new_GetY(x2, (idtkh - y2), cpageno);
+                    y1 = cimgh - LoadDll.new_GetY(ix, (idtkh - y1), cpageno);
+                    y2 = cimgh - LoadDll.new_GetY(ix2, (idtkh - y2), cpageno);
                 }
 
                 ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, 5);
