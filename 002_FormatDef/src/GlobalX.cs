@@ -79,9 +79,12 @@ namespace FormatDef
     public static int AddNodeInfo(Form frm,string nodname,Byte pageid,TreeNode node,Byte NodeType, Label BlockBtn = null)
     {
         int index;
-        // GetNoUsedIndex returns -1 when the table is full, and that index is used here without a
-        // check.
+        // GetNoUsedIndex returns -1 when the table is full; the node is then not recorded.
         index = GetNoUsedIndex();
+        if (index < 0)
+        {
+            return 0;
+        }
         mainFrm.NTF[index].nodename = nodname;
         mainFrm.NTF[index].frm = (BasePicFrm)frm;
         mainFrm.NTF[index].pageid = pageid;
@@ -105,12 +108,12 @@ namespace FormatDef
        return null;
    }
 
-   public static TreeNode GetSheetNodeByNodeName(string name)
+   public static TreeNode GetSheetNodeByNodeName(string name, TreeNode parent)
    {
        int i;
        for (i = 0; i < mainFrm.NTF.Length; i++)
        {
-           if (mainFrm.NTF[i].nodename.Equals(name))
+           if (mainFrm.NTF[i].nodename.Equals(name) && mainFrm.NTF[i].node.Parent == parent)
            {
                return mainFrm.NTF[i].node;
            }
@@ -190,9 +193,9 @@ namespace FormatDef
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
 
-                 // Drawn at the source size with no scaling, so the copy has the same width and
-                 // height as the input.
-                 g.DrawImage(img, 0, 0);
+                 // Drawn at the source size in pixels whatever its resolution, so the copy has the
+                 // same width and height as the input.
+                 g.DrawImage(img, 0, 0, img.Width, img.Height);
             }
 
         return bmp;
@@ -268,8 +271,8 @@ namespace FormatDef
             }
        
       
-        // A pageid that is not found also yields 0, the same index as a match in the first slot.
-        return 0;
+        // -1: the page has no image buffer.
+        return -1;
     }
 
     /// <summary>

@@ -78,6 +78,7 @@ namespace FormatDef
                 System.Windows.Forms.TreeNode node1 = treeView1.Nodes.Add(newFormat.kmdm + "_" + newFormat.kmmc);
                 treeView1.ExpandAll();
 
+                pc = 0;
                 while (((pageid = LoadDll.GetNextPageId((byte)subfileid, pc)) > 0))
                 {
                     // The shared image buffer is cleared before each page, so a shorter image does
@@ -85,8 +86,7 @@ namespace FormatDef
                     LoadDll.memset(LoadDll.ImgBuf, 0, LoadDll.ImgBuf.Length);
                     width = LoadDll.GetImgByPageId((byte)pageid, LoadDll.ImgBuf);
                     // A page whose image width is not positive gets no window and no sheet or side
-                    // node. The region loops below still run for it and look up its window through
-                    // GetFormByPageid.
+                    // node, and its regions are not shown.
                     if (width > 0)
                     {
                         // The temp file name comes from the page id. For page 3 it is
@@ -141,11 +141,11 @@ namespace FormatDef
                         // dpi.
                         newFormat.dpi = top;
 
-                        // Sheets are keyed by their display text, for example "第2张". The sides of
-                        // one sheet share a single sheet node, and it is created only the first
-                        // time that sheet index appears.
+                        // Sheets are keyed by their display text, for example "第2张", under their
+                        // sub-file node. The sides of one sheet share a single sheet node, and it is
+                        // created only the first time that sheet index appears.
                         spages = string.Format("第{0}张", (object)page_index);
-                        if ((root_node = GlobalX.GetSheetNodeByNodeName(spages)) == null)
+                        if ((root_node = GlobalX.GetSheetNodeByNodeName(spages, node1)) == null)
                         {
                             root_node = node1.Nodes.Add(spages);
                             GlobalX.AddNodeInfo(null, spages, 0, root_node, 2, null);
@@ -164,6 +164,11 @@ namespace FormatDef
                         // text. The tree click handler rebuilds the same key from Parent.Text +
                         // Text to find the window to activate.
                         GlobalX.AddNodeInfo(frm, string.Format("第{0}张", (object)page_index) + spages, (byte)pageid, root_node, 1, null);
+                    }
+                    else
+                    {
+                        pc = pc + 1;
+                        continue;
                     }
 
                     // OMR点处理

@@ -99,8 +99,8 @@ namespace FormatDef
                 newFormat.kmmc = sp.ToString();
                 TreeNode nk = this.treeView1.Nodes.Add(newFormat.kmdm + "_" + newFormat.kmmc);
                 treeView1.ExpandAll();
-                // Page ordinal k is set once before the subject loop and only incremented, so it
-                // keeps counting across subjects.
+                // Page ordinal k starts again at 0 for each subject.
+                k = 0;
                 while ((iPageId = LoadDll.GetNextPageId((byte)isubcnt, k)) > 0)
                 {
                     // The shared buffer is zeroed before each page, so a shorter image does not
@@ -157,7 +157,7 @@ namespace FormatDef
                         // The sheet node is looked up by name before it is added. The two faces of
                         // one sheet share a single "第N张" node.
                         sfilepath = System.String.Format("第{0}张", pageNo);
-                        if ((tempNode = GlobalX.GetSheetNodeByNodeName(sfilepath)) == null)
+                        if ((tempNode = GlobalX.GetSheetNodeByNodeName(sfilepath, nk)) == null)
                         {
                             tempNode = nk.Nodes.Add(sfilepath);
                             GlobalX.AddNodeInfo(null, sfilepath, 0, tempNode, 2);
@@ -177,6 +177,11 @@ namespace FormatDef
                         frm.TabText = string.Format("第{0}张", pageNo) + "---" + sfilepath;
 
                         GlobalX.AddNodeInfo(frm, string.Format("第{0}张", pageNo) + sfilepath, (byte)iPageId, tempNode, 1);
+                    }
+                    else
+                    {
+                        k++;
+                        continue;
                     }
 
                     j = 0;
