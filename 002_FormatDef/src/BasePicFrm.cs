@@ -803,6 +803,11 @@ namespace FormatDef
 
             pageid = GlobalX.GetPageidByForm(this);
             buff_idx = GlobalX.GetBuffManageIndex(pageid);
+            if (buff_idx < 0)
+            {
+                MessageBox.Show("该页图像未载入缓存,无法识别!", "提示");
+                return;
+            }
             bmplen = mainFrm.BmpBuffM[buff_idx].imglen;
 
             cnt = LoadDll.RegMark(mainFrm.BmpBuffM[buff_idx].ImgBuf, bmplen, (int)(g_start.X / rate), (int)((g_srcH * this.rate - g_end.Y) / this.rate), (int)(g_end.X / rate), (int)((g_srcH * this.rate - g_start.Y) / this.rate), newFormat.dpi);
@@ -1266,6 +1271,11 @@ namespace FormatDef
 
             pageid = GlobalX.GetPageidByForm(this);
             buff_idx = GlobalX.GetBuffManageIndex(pageid);
+            if (buff_idx < 0)
+            {
+                MessageBox.Show("该页图像未载入缓存,无法识别!", "提示");
+                return;
+            }
             bmplen = mainFrm.BmpBuffM[buff_idx].imglen;
 
             cnt = LoadDll.RegMark(mainFrm.BmpBuffM[buff_idx].ImgBuf, bmplen, (int)(g_start.X / rate), (int)((g_srcH * this.rate - g_end.Y) / this.rate), (int)(g_end.X / rate), (int)((g_srcH * this.rate - g_start.Y) / this.rate), newFormat.dpi);
@@ -1431,6 +1441,11 @@ namespace FormatDef
                 float g_Srch = g_srcH;
 
                 int buff_idx = GlobalX.GetBuffManageIndex(cpageid);
+                if (buff_idx < 0)
+                {
+                    MessageBox.Show("该页图像未载入缓存,无法识别!", "提示");
+                    return;
+                }
                 // Extracts the dragged area of the page image into omrbuf as an image, with omrlen
                 // receiving its length.
                 LoadDll.GetOmrArea(mainFrm.BmpBuffM[buff_idx].imglen, newFormat.dpi, (int)(g_StartX / rate), (int)((g_Srch * rate - g_EndY) / rate), (int)(g_EndX / rate),

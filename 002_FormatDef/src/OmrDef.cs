@@ -96,9 +96,9 @@ namespace FormatDef
             int ay1 = (int)((frm.g_srcH * frm.rate - y2) / frm.rate), ay2 = (int)((frm.g_srcH * frm.rate - y1) / frm.rate);
             Rectangle[] rs = new Rectangle[rows * cols];
             int idx = GlobalX.GetBuffManageIndex(GlobalX.GetPageidByForm(frm));
-            byte[] omrbuf = new byte[mainFrm.BmpBuffM[idx].imglen + 1024];
+            byte[] omrbuf = new byte[(idx < 0 ? 0 : mainFrm.BmpBuffM[idx].imglen) + 1024];
             int omrlen = 0;
-            int n = LoadDll.GetOmrArea(mainFrm.BmpBuffM[idx].imglen, newFormat.dpi, ax1, ay1, ax2, ay2, cols, rows, mainFrm.BmpBuffM[idx].ImgBuf, omrbuf, ref omrlen);
+            int n = idx < 0 ? 0 : LoadDll.GetOmrArea(mainFrm.BmpBuffM[idx].imglen, newFormat.dpi, ax1, ay1, ax2, ay2, cols, rows, mainFrm.BmpBuffM[idx].ImgBuf, omrbuf, ref omrlen);
             if (n == rows * cols)
             {
                 List<Rectangle> found = new List<Rectangle>();
