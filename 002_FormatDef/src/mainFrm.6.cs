@@ -221,10 +221,8 @@ namespace FormatDef
              * 加载图像到缓冲区,并处理标记. 
              */
             Image img=null;                        
-            // Only the three characters after the last dot are taken, so "JPEG" is seen as "JPE"
-            // and matches neither branch; then new_ComputeAngle is not called and the temp file
-            // from an earlier load is the one read.
-            String ftype = filename[0].Substring(filename[0].LastIndexOf(".") + 1, 3);
+            // The whole extension after the last dot; "JPEG" is read as a JPG.
+            String ftype = filename[0].Substring(filename[0].LastIndexOf(".") + 1);
             /*格式传入进来的必须是大写  */
             ftype = ftype.ToUpper();
             
@@ -233,13 +231,19 @@ namespace FormatDef
 			// previous one; from here on filename[0] refers to that temp copy rather than to the
 			// user's file.
 			picpath = temppath + "\\tmpRato.jpg";
-			if (ftype.IndexOf("JPG") >= 0)
+			if (ftype.IndexOf("JPG") >= 0 || ftype.IndexOf("JPEG") >= 0)
 			{
 				LoadDll.new_ComputeAngle(filename[0], 3, picpath, 3);
 			}
 			else if (ftype.IndexOf("BMP") >= 0)
 			{
 				LoadDll.new_ComputeAngle(filename[0], 1, picpath, 3);
+			}
+			else
+			{
+				MessageBox.Show("只能打开JPG或BMP格式的图像!", "提示");
+				frm.Dispose();
+				return;
 			}
 
 			ms = ReadFile(picpath);
