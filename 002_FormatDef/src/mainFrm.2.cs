@@ -506,14 +506,14 @@ namespace FormatDef
 
                         if (count == 0)
                         {
-                            Thread.Sleep(300);
-                            continue;
+                            break;
                         }
                     }
                     catch (Exception ex)
                     {
                         string s1 = "读数据失败" + ex.Message;
                         gvar.writelog(s1);
+                        break;
                     }
 
                     switch (data[0])

@@ -50,6 +50,7 @@ namespace FormatDef
                 if (sres != "True")
                 {
                     MessageBox.Show(smsg);
+                    return -1;
                 }
                 else
                 {

@@ -43,6 +43,7 @@ namespace FormatDef
             string mystring = string.Format(sfmt, getpara.sslid, getpara.scurksdm, getpara.scurkmdm, src);
             filepaths.Clear();
             filepaths.Add(mystring);
+            iwait = 0;
             gvar.GetIni(0);
             if (aloss.sfwqlx == "1")//本地服务器
             {
@@ -171,6 +172,7 @@ namespace FormatDef
 
             ipkgtsl2 = 0;
             bbd = false;
+            dataGridView1.Rows.Clear();
             //客观题信息
             dataGridView1.ColumnHeadersDefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
             dataGridView1.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
