@@ -147,8 +147,29 @@ namespace Tests.FormatDef
                 Ui.Call(m, "打开图像ToolStripMenuItem_Click");
                 Assert.Contains("更换图像后，建议重新识别标记点！", Ui.Messages);
                 Assert.Equal(0, LoadDll.GetNextPageId(mainFrm.Subid, 1));
+                // a .jpeg image is read as a JPG, not left to the last image's temp copy
+                string jpeg = Path.Combine(Dir, "half.jpeg");
+                using (var s = new System.Drawing.Bitmap(Front))
+                using (var h = new System.Drawing.Bitmap(s, Sheet.W / 2, Sheet.H / 2))
+                    h.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+                PickImage(m, jpeg);
+                Ui.Call(m, "打开图像ToolStripMenuItem_Click");
+                Assert.Equal(Sheet.H / 2, f.pictureBox1.Image.Height);
                 Close(m);
             });
+        }
+
+        // an image of another resolution is copied whole, not scaled by its dpi
+        [Fact]
+        public void ChangeImgTypeKeepsEveryPixel()
+        {
+            using (var src = new System.Drawing.Bitmap(40, 40))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(src)) g.Clear(System.Drawing.Color.White);
+                src.SetResolution(300, 300);
+                using (var c = GlobalX.ChangeImgType(src))
+                    Assert.Equal(System.Drawing.Color.White.ToArgb(), c.GetPixel(39, 39).ToArgb());
+            }
         }
 
         [Fact]
@@ -177,6 +198,23 @@ namespace Tests.FormatDef
                 Ui.Call(m, "删除信息ToolStripMenuItem_Click");
                 Assert.Equal(0, LoadDll.GetNextSynId(1, 2));
                 Assert.Equal("标记点02", m.treeView1.Nodes[0].Nodes[0].Nodes[0].Nodes[0].Text);
+                Close(m);
+            });
+        }
+
+        // the seventh page has no image buffer of its own, so its marks are not looked for in another page's image
+        [Fact]
+        public void MarksNeedThePagesOwnImage()
+        {
+            Ui.Run(() =>
+            {
+                var m = Main();
+                NewFormat(m, 4);
+                BasePicFrm f = null;
+                for (int i = 0; i < 7; i++) f = Face(m, i / 2 + 1, i == 6 ? Back : Front);
+                Define(f, "定义标记点", new System.Drawing.Rectangle(0, 30, Sheet.W, 80));
+                Assert.Contains("该页图像未载入缓存,无法识别!", Ui.Messages);
+                Assert.Equal(0, LoadDll.GetNextSynId(7, 0));
                 Close(m);
             });
         }
@@ -251,6 +289,32 @@ namespace Tests.FormatDef
                 Ui.PickFile(sub);
                 Ui.Call(m, "打开格式文件FToolStripMenuItem_Click");
                 Assert.Contains("请先关闭当前格式文件!", Ui.Messages);
+                Close(m);
+            });
+        }
+
+        // A file of two sub-files, each with its own sheet 1; the second one's face B has a mark but no image.
+        [Fact]
+        public void OpenShowsEachSubFileWithItsOwnSheets()
+        {
+            Ui.Run(() =>
+            {
+                var m = Main();
+                NewFormat(m, 1);
+                Face(m, 1, Front);
+                byte sub = (byte)LoadDll.AddSub("03", "英语", 1, 0);
+                byte a = (byte)LoadDll.AddPage(sub, 1, (byte)'A', 1), b = (byte)LoadDll.AddPage(sub, 1, (byte)'B', 2);
+                LoadDll.AddImg(a, newFormat.dpi, LoadDll.ImgBuf, LoadDll.Read_File(Back, LoadDll.ImgBuf), 0, Sheet.H, Sheet.W);
+                LoadDll.AddSynInfo(b, 60, 60, 100, 80, 1);
+                string file = Path.Combine(Dir, "two.sub");
+                LoadDll.SaveSubFile(file);
+                Ui.Call(m, "toolStripMenuItem1_Click_1");
+                Ui.Get<OpenFileDialog>(m, "openFileDialog1").InitialDirectory = Path.Combine(Dir, "empty");
+                Ui.PickFile(file);
+                Ui.Call(m, "打开格式文件FToolStripMenuItem_Click");
+                Assert.Equal(new[] { "02_数学", "03_英语" }, m.treeView1.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(new[] { "A面" }, Children(m.treeView1.Nodes[0].Nodes[0]));
+                Assert.Equal(new[] { "A面" }, Children(m.treeView1.Nodes[1].Nodes[0]));
                 Close(m);
             });
         }

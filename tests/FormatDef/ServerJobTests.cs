@@ -111,6 +111,9 @@ namespace Tests.FormatDef
                 Assert.True(File.Exists(Path.Combine(Tmp, "24001_002_dtk.sub")));
                 Ui.Call(m, "保存格式文件SToolStripMenuItem_Click");
                 Assert.Contains("保存格式文件成功!", Ui.Messages);
+                // saving again reads the objective questions afresh, once each
+                for (int i = 0; i < 2; i++) Ui.Call(m, "保存格式文件SToolStripMenuItem_Click");
+                Assert.Equal(5, Ui.Get<DataGridView>(m, "dataGridView1").Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
                 Close(m);
             });
             Assert.Equal(File.ReadAllBytes(Path.Combine(Tmp, "24001_002.sub")), File.ReadAllBytes(up));
