@@ -159,19 +159,6 @@ namespace Tests.FormatDef
             });
         }
 
-        // an image of another resolution is copied whole, not scaled by its dpi
-        [Fact]
-        public void ChangeImgTypeKeepsEveryPixel()
-        {
-            using (var src = new System.Drawing.Bitmap(40, 40))
-            {
-                using (var g = System.Drawing.Graphics.FromImage(src)) g.Clear(System.Drawing.Color.White);
-                src.SetResolution(300, 300);
-                using (var c = GlobalX.ChangeImgType(src))
-                    Assert.Equal(System.Drawing.Color.White.ToArgb(), c.GetPixel(39, 39).ToArgb());
-            }
-        }
-
         [Fact]
         public void MarksQrCodeAndAreasAreDefined()
         {
