@@ -164,8 +164,8 @@ namespace FormatDef
             if (!r.Contains(p))
                 return;
             // The wheel scrolls the panel vertically by the wheel delta, but only when the pointer
-            // is over the panel.
-            this.panel1.AutoScrollPosition = new Point(0, this.panel1.VerticalScroll.Value-e.Delta);
+            // is over the panel; the horizontal position is kept.
+            this.panel1.AutoScrollPosition = new Point(this.panel1.HorizontalScroll.Value, this.panel1.VerticalScroll.Value-e.Delta);
         }
         private void panel1_MouseWheel(object sender, MouseEventArgs e)
         {
@@ -232,6 +232,7 @@ namespace FormatDef
             {
                 // Drawing uses a Graphics made at drag start. The preview rectangle is drawn over
                 // the image, not kept.
+                if (g != null) g.Dispose();
                 g = pictureBox1.CreateGraphics();
                 g_start.X = e.X;
                 g_start.Y = e.Y;
@@ -256,6 +257,7 @@ namespace FormatDef
                 Pen p = new Pen(Color.SkyBlue, 3);
 
                 g.DrawRectangle(p, g_start.X, g_start.Y, (g_end.X - g_start.X), (g_end.Y - g_start.Y));
+                p.Dispose();
 
                 for (int i = 0; i < btnmanage.Length; i++)
                 {
@@ -300,6 +302,7 @@ namespace FormatDef
                 g_blnDraw = false;
                 Pen p = new Pen(Color.SkyBlue, 3);
                 g.DrawRectangle(p, g_start.X, g_start.Y, (e.X - g_start.X), (e.Y - g_start.Y));
+                p.Dispose();
 
                 // Each drag replaces the previous selection rather than adding to it.
                 checkedbtn = new ArrayList();
@@ -963,7 +966,9 @@ namespace FormatDef
             pictureBox1.Update();
             Graphics g = pictureBox1.CreateGraphics();
             DrawSyn();
-            g.DrawRectangle(new Pen(Color.SkyBlue, 3), g_start.X, g_start.Y, (g_end.X - g_start.X), (g_end.Y - g_start.Y));
+            using (Pen p = new Pen(Color.SkyBlue, 3))
+                g.DrawRectangle(p, g_start.X, g_start.Y, (g_end.X - g_start.X), (g_end.Y - g_start.Y));
+            g.Dispose();
         }
 
         /// <summary>
@@ -1243,6 +1248,7 @@ namespace FormatDef
                 }
                 synid2++;
             }
+            p.Dispose();
             g.Dispose();
         }
 
@@ -1473,7 +1479,6 @@ namespace FormatDef
                 MemoryStream ms = new MemoryStream(omrbuf);
                 // The image is decoded from the whole buffer, not only omrlen bytes.
                 Bitmap readBmp = (Bitmap)Image.FromStream(ms);
-                ms.Close();
                 //新建BarcodeReader对象,用于读取BMP图像.
                 BarcodeReader read;
                 Result result;
@@ -1490,6 +1495,7 @@ namespace FormatDef
                     MessageBox.Show("二维码无法识别");
                 }
                 readBmp.Dispose();
+                ms.Close();
 
                 string nodestr = string.Format("二维码{0:D2} ", code8Cnt = (short)(code8Cnt + 1));
                 tn = tn.Nodes.Add(nodestr);

@@ -562,6 +562,8 @@ namespace FormatDef
                             pd.Y = bottom;
                             g.DrawLine(p, po, pd);
                         }
+                        p.Dispose();
+                        g.Dispose();
 
                         // Marks flagged by BeMainSyn are numbered separately from ordinary marks,
                         // through synm_counter and er_counter. Both node names contain "标记点", so

@@ -42,7 +42,7 @@ namespace FormatDef
             Point p1 = new Point(0, 0);
             Point p2 = new Point(0, 0);
             // cicle picks which three sides of the block box, or all four for value 5, are drawn;
-            // any other value draws nothing and only the Graphics object is disposed.
+            // any other value draws nothing and only the Graphics object and pen are disposed.
             if (cicle == 1)
             {
                 p1.X = left;
@@ -140,6 +140,7 @@ namespace FormatDef
                 p2.Y = bottom;
                 g.DrawLine(p, p1, p2);
             }
+            p.Dispose();
             g.Dispose();
         }
         

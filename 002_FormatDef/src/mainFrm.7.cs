@@ -560,7 +560,7 @@ namespace FormatDef
             int x1 = 0, y1 = 0, x2 = 0, y2 = 0;
 
             int hlrell_id = 0;
-            int hlrell_id_zs = 1;
+            int hlrell_id_zs = 0;
             System.Xml.XmlNodeList pnodelist = node.ChildNodes;
             BasePicFrm basefrm = (BasePicFrm)GlobalX.GetFormByPageid(pageid);
 
@@ -683,8 +683,6 @@ namespace FormatDef
 
                             DefTxt.selectid = zgtid;
 
-                            // The counter starts at 1 and is pre-incremented, so the first
-                            // subjective area shown here is numbered 02.
                             nodetext = String.Format("主观题{0:D2}", hlrell_id_zs = hlrell_id_zs + 1);
                             relatednode = GlobalX.GetFaceNodeByPageid(pg);
                             relatednode = relatednode.Nodes.Add(nodetext);

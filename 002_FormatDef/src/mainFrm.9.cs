@@ -451,6 +451,8 @@ namespace FormatDef
                             pt2.Y = x;
                             images.DrawLine(dpen, pt1, pt2);
                         }
+                        dpen.Dispose();
+                        images.Dispose();
 
                         // Main markers and ordinary markers are numbered separately, by iSyn and
                         // iOmrIndex, and both counters start at 1 for each page.
@@ -554,11 +556,13 @@ namespace FormatDef
             Close();
         }
 
+        private ToolTip tip;
+
         private void button2_MouseEnter(object sender, EventArgs e)
         {
             // 信息提示
 
-            ToolTip tip = new ToolTip();
+            if (tip == null) tip = new ToolTip(this.components);
             tip.ShowAlways = true;
             tip.IsBalloon = true;
             tip.SetToolTip(this.button2, "关闭");
@@ -568,7 +572,7 @@ namespace FormatDef
         {
             // 软件信息提示
 
-            ToolTip tip = new ToolTip();
+            if (tip == null) tip = new ToolTip(this.components);
             tip.ShowAlways = true;
             tip.IsBalloon = true;
 
