@@ -441,6 +441,10 @@ namespace HTTPScan
                     }
                 }
             }
+            else
+            {
+                return;
+            }
             str2 = string.Format("{0})", str2.Substring(0, str2.Length-1));
             if (iiscc == 0)
             {
@@ -750,9 +754,11 @@ namespace HTTPScan
             this.Close();
         }
 
+        private ToolTip tipContent;
+
         private void button11_MouseEnter(object sender, EventArgs e)
         {
-            ToolTip tipContent = new ToolTip();
+            if (tipContent == null) tipContent = new ToolTip();
             tipContent.ShowAlways = true; tipContent.IsBalloon = true;
             tipContent.SetToolTip(button11, "关闭");
         }
