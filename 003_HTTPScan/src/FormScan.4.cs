@@ -141,7 +141,7 @@ namespace HTTPScan
                     if (dataGridView2.Rows[i].Cells["sbbz2"].Value.ToString() != "1")
                     {
                         sqsks += string.Format("{0}:{1};", dataGridView2.Rows[i].Cells[0].Value.ToString(), dataGridView2.Rows[i].Cells[1].Value.ToString());
-                        sqskc = dataGridView2.Rows[i].Cells[3].Value.ToString();
+                        sqskc = dataGridView2.Rows[i].Cells["kc2"].Value.ToString();
                         icnt++;
                     }
                 }

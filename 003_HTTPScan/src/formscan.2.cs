@@ -139,10 +139,10 @@ namespace HTTPScan
                     int lvrow = dataGridView2.Rows.Add();
                     dataGridView2.Rows[lvrow].Cells[0].Value = srowksh;
                     dataGridView2.Rows[lvrow].Cells[1].Value = sxm;
-                    dataGridView2.Rows[lvrow].Cells[2].Value = getzzmc(sZzdm);
-                    dataGridView2.Rows[lvrow].Cells[3].Value = obj["KC"].ToString();
-                    dataGridView2.Rows[lvrow].Cells[5].Value = sSmzt;
-                    dataGridView2.Rows[lvrow].Cells[6].Value = sSmzt;
+                    dataGridView2.Rows[lvrow].Cells["xx2"].Value = getzzmc(sZzdm);
+                    dataGridView2.Rows[lvrow].Cells["kc2"].Value = obj["KC"].ToString();
+                    dataGridView2.Rows[lvrow].Cells["smzt2"].Value = sSmzt;
+                    dataGridView2.Rows[lvrow].Cells["sbbz2"].Value = sSmzt;
                     dataGridView2.Rows[lvrow].Cells["KMDM2"].Value = sbkm;
 
                 }
@@ -158,7 +158,7 @@ namespace HTTPScan
                     iscj++;
                     dataGridView2.Rows[k].Cells["sbbz2"].Value = "1";
                 }
-                dataGridView2.Rows[k].Cells[5].Value = ssmzt;
+                dataGridView2.Rows[k].Cells["smzt2"].Value = ssmzt;
             }
             string skc = "";
             skc = string.Format("考场:{0};共:{1};", sKC, dataGridView2.RowCount);
@@ -531,7 +531,7 @@ namespace HTTPScan
                                 }
                             }
                             dataGridView1.Rows[irowindex].Cells["xm"].Value = dataGridView2.Rows[i].Cells[1].Value.ToString();
-                            dataGridView1.Rows[irowindex].Cells["xx"].Value = dataGridView2.Rows[i].Cells[2].Value.ToString();
+                            dataGridView1.Rows[irowindex].Cells["xx"].Value = dataGridView2.Rows[i].Cells["xx2"].Value.ToString();
                             dataGridView1.Rows[irowindex].Cells["kch"].Value = dataGridView2.Rows[i].Cells["kc2"].Value.ToString();
                             dataGridView1.Rows[irowindex].Cells["sbbz"].Value = "9";
 
@@ -552,7 +552,7 @@ namespace HTTPScan
                             else
                             {
                                 dataGridView1.Rows[irowindex].Cells["xm"].Value = dataGridView2.Rows[i].Cells[1].Value.ToString();
-                                dataGridView1.Rows[irowindex].Cells["xx"].Value = dataGridView2.Rows[i].Cells[2].Value.ToString();
+                                dataGridView1.Rows[irowindex].Cells["xx"].Value = dataGridView2.Rows[i].Cells["xx2"].Value.ToString();
                                 dataGridView1.Rows[irowindex].Cells["kch"].Value = dataGridView2.Rows[i].Cells["kc2"].Value.ToString();
                                 dataGridView1.Rows[irowindex].Cells["sbbz"].Value = "9";
                                 dataGridView2.Rows[i].Cells["sbbz2"].Value = "1";

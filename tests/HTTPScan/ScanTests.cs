@@ -160,7 +160,7 @@ namespace Tests.HTTPScan
             });
         }
 
-        // fjgk 1 takes the roster from ksxxb: by school (ismkzfw 1) each candidate keeps his own room
+        // fjgk 1 takes the roster from ksxxb: by school (ismkzfw 1) each candidate's room and school are in their columns
         [Fact]
         public void FjgkSchoolRosterKeepsEachRoom()
         {
@@ -174,8 +174,8 @@ namespace Tests.HTTPScan
                     Set("ismkzfw", 1);
                     Ui.Call(f, "button1_Click");
                     DataGridView g = Ui.Get<DataGridView>(f, "dataGridView2");
-                    Assert.Equal(new[] { "2400101:01", "2400102:01", "2400103:01", "2400104:02", "2400105:02" },
-                        g.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ":" + r.Cells[3].Value).Where(x => x.StartsWith("240010")).OrderBy(x => x));
+                    Assert.Equal(new[] { "2400101:01:第一中学", "2400102:01:第一中学", "2400103:01:第一中学", "2400104:02:第一中学", "2400105:02:第一中学" },
+                        g.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + ":" + r.Cells["kc2"].Value + ":" + r.Cells["xx2"].Value).Where(x => x.StartsWith("240010")).OrderBy(x => x));
                     f.Dispose();
                 }
                 finally
@@ -223,7 +223,8 @@ namespace Tests.HTTPScan
                 FormScan f = Open("2400101", "2400102");
                 Ui.Call(f, "button1_Click");
                 int asked = 0;
-                Action<Form> pass = v => { asked++; Ui.Get<TextBox>(v, "textBox2").Text = "123456"; Ui.Call(v, "button1_Click"); };
+                string shown = "";
+                Action<Form> pass = v => { asked++; if (v is FormVermm2) shown += Ui.Get<TextBox>(v, "textBox3").Text; Ui.Get<TextBox>(v, "textBox2").Text = "123456"; Ui.Call(v, "button1_Click"); };
                 Ui.Answer(pass);
                 Ui.Answer(pass);
                 Set("glyqrqs", "1");
@@ -236,6 +237,7 @@ namespace Tests.HTTPScan
                     Set("glyqrqs", "");
                 }
                 Assert.Equal(2, asked);
+                Assert.StartsWith("考场：01", shown);
                 Assert.Equal(2, Select("select KSH from db_1001.t_24001_001_kmcjb where SMZT='2' and KC='01'").Count);
                 f.Dispose();
             });
