@@ -476,7 +476,7 @@ namespace HTTPScan
                                     {
                                         try
                                         {
-                                            sfbm = skoukuang.Substring(getpara.ibjs - 1, getpara.ibjws);
+                                            sfbm = EscapeSqlValue(dataGridView1.Rows[i].Cells["sbksh"].Value.ToString().Substring(getpara.ibjs - 1, getpara.ibjws));
                                         }
                                         catch
                                         {

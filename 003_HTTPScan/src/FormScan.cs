@@ -282,7 +282,6 @@ namespace HTTPScan
                          ibuflength = LoadDll.GetBlockImg(bImgBuf, omr_id);
                          System.IO.MemoryStream stream = new System.IO.MemoryStream(bImgBuf);
                          System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(stream);
-                         stream.Close();
                          try
                          {
                              BarcodeReader reader = new BarcodeReader();
@@ -294,6 +293,7 @@ namespace HTTPScan
                          {
 
                          }
+                         stream.Close();
 
                     }
                     else if (m_nomrtype == DEF_OCR)
