@@ -29,61 +29,74 @@ namespace Tests
 		public static void Run(Action body)
 		{
 			Exception err = null;
+			bool ran = false;
 			Messages.Clear();
 			Thread t = new Thread(() =>
 			{
-				Form host = new Form { ShowInTaskbar = false, Size = new Size(10, 10) };
-				HashSet<Form> seen = new HashSet<Form>();
-				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-				timer.Tick += (s, e) =>
+				try
 				{
-					foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+					Form host = new Form { ShowInTaskbar = false, Size = new Size(10, 10) };
+					HashSet<Form> seen = new HashSet<Form>();
+					System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+					timer.Tick += (s, e) =>
 					{
-						if (!f.Modal || !f.Visible || seen.Contains(f))
-							continue;
-						seen.Add(f);
-						EventHandler hidden = null;
-						hidden = (s2, e2) =>
+						foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
 						{
-							seen.Remove(f);
-							f.VisibleChanged -= hidden;
-						};
-						f.VisibleChanged += hidden;
-						FieldInfo text = f.GetType().GetField("msgbox_text", Any);
-						if (text != null)
-						{
-							Messages.Add((string)text.GetValue(f));
-							MessageBoxButtons buttons = Get<MessageBoxButtons>(f, "msgbox_buttons");
-							Call(f, buttons == MessageBoxButtons.YesNo || buttons == MessageBoxButtons.YesNoCancel ? "YesClick" : "OkClick", null, EventArgs.Empty);
+							if (!f.Modal || !f.Visible || seen.Contains(f))
+								continue;
+							seen.Add(f);
+							EventHandler hidden = null;
+							hidden = (s2, e2) =>
+							{
+								seen.Remove(f);
+								f.VisibleChanged -= hidden;
+							};
+							f.VisibleChanged += hidden;
+							FieldInfo text = f.GetType().GetField("msgbox_text", Any);
+							if (text != null)
+							{
+								Messages.Add((string)text.GetValue(f));
+								MessageBoxButtons buttons = Get<MessageBoxButtons>(f, "msgbox_buttons");
+								Call(f, buttons == MessageBoxButtons.YesNo || buttons == MessageBoxButtons.YesNoCancel ? "YesClick" : "OkClick", null, EventArgs.Empty);
+							}
+							else if (answers.Count > 0)
+								answers.Dequeue()(f);
+							else
+								f.DialogResult = DialogResult.Cancel;
 						}
-						else if (answers.Count > 0)
-							answers.Dequeue()(f);
-						else
-							f.DialogResult = DialogResult.Cancel;
-					}
-				};
-				host.Shown += (s, e) => host.BeginInvoke(new Action(() =>
+					};
+					host.Shown += (s, e) => host.BeginInvoke(new Action(() =>
+					{
+						try
+						{
+							ran = true;
+							body();
+						}
+						catch (Exception ex)
+						{
+							err = ex;
+						}
+						timer.Stop();
+						host.Close();
+					}));
+					timer.Start();
+					Application.Run(host);
+				}
+				catch (Exception ex)
 				{
-					try
-					{
-						body();
-					}
-					catch (Exception ex)
-					{
-						err = ex;
-					}
-					timer.Stop();
-					host.Close();
-				}));
-				timer.Start();
-				Application.Run(host);
-			});
+					err = ex;
+				}
+			}) { IsBackground = true };
 			t.SetApartmentState(ApartmentState.STA);
 			t.Start();
-			t.Join();
+			// a body that never ends fails its test instead of stopping the whole run
+			if (!t.Join(TimeSpan.FromMinutes(3)))
+				throw new TimeoutException("the test body did not end within 3 minutes; messages: " + string.Join(" | ", Messages));
 			answers.Clear();
 			if (err != null)
 				throw new Exception(err.Message, err);
+			if (!ran)
+				throw new Exception("the message loop ended before the test body ran");
 		}
 
 		public static object Get(object o, string name)
