@@ -12,7 +12,7 @@ if [ "$1" = "stop" ]; then
     [ -f "$RUN/$F.pid" ] || continue
     P=$(cat "$RUN/$F.pid")
     kill "$P" 2>/dev/null
-    for i in $(seq 150); do kill -0 "$P" 2>/dev/null || break; sleep 0.2; done
+    while kill -0 "$P" 2>/dev/null; do sleep 0.2; done
   done
   rm -f "$RUN/server.pid"
   exit 0
