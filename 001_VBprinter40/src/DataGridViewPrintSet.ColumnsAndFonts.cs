@@ -93,7 +93,7 @@ namespace VBprinter40
 			}
 		}
 
-		private void dq_SelectedIndexChanged_1(object sender, EventArgs e)
+		private void ldq_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			DataGridViewContentAlignment alignment = DataGridViewContentAlignment.NotSet;
 			if (Operators.CompareString(curitem, "", false) == 0)
@@ -282,14 +282,14 @@ namespace VBprinter40
 
 		private void Button18_Click(object sender, EventArgs e)
 		{
-			string text;
-			string str;
-			string text2;
+			string curname;
+			string othertitle;
+			string curtitle;
 			string othername;
-			bool tempbool;
-			bool tempcheck;
-			int tempindex;
-			int displayindex;
+			bool otherchecked;
+			bool curchecked;
+			int curindex;
+			int curdisplayindex;
 
 			if (Operators.CompareString(curitem, "", false) == 0)
 				return;
@@ -301,34 +301,34 @@ namespace VBprinter40
 			}
 			else
 			{
-				text = curitem;
-				tempcheck = C1.GetItemChecked(C1.SelectedIndex);
-				text2 = Conversions.ToString(C1.SelectedItem);
-				tempindex = C1.SelectedIndex;
-				str = Conversions.ToString(C1.Items[checked(tempindex - 1)]);
-				tempbool = C1.GetItemChecked(checked(tempindex - 1));
-				othername = GetItemName(str);
-				C1.Items[checked(tempindex - 1)] = text2;
-				C1.SetItemChecked(checked(tempindex - 1), tempcheck);
-				C1.Items[tempindex] = str;
-				C1.SetItemChecked(tempindex, tempbool);
-				displayindex = dgvtoprint.Columns[text].DisplayIndex;
-				dgvtoprint.Columns[text].DisplayIndex = dgvtoprint.Columns[othername].DisplayIndex;
-				dgvtoprint.Columns[othername].DisplayIndex = displayindex;
-				C1.SelectedIndex = checked(tempindex - 1);
+				curname = curitem;
+				curchecked = C1.GetItemChecked(C1.SelectedIndex);
+				curtitle = Conversions.ToString(C1.SelectedItem);
+				curindex = C1.SelectedIndex;
+				othertitle = Conversions.ToString(C1.Items[checked(curindex - 1)]);
+				otherchecked = C1.GetItemChecked(checked(curindex - 1));
+				othername = GetItemName(othertitle);
+				C1.Items[checked(curindex - 1)] = curtitle;
+				C1.SetItemChecked(checked(curindex - 1), curchecked);
+				C1.Items[curindex] = othertitle;
+				C1.SetItemChecked(curindex, otherchecked);
+				curdisplayindex = dgvtoprint.Columns[curname].DisplayIndex;
+				dgvtoprint.Columns[curname].DisplayIndex = dgvtoprint.Columns[othername].DisplayIndex;
+				dgvtoprint.Columns[othername].DisplayIndex = curdisplayindex;
+				C1.SelectedIndex = checked(curindex - 1);
 			}
 		}
 
 		private void Button19_Click(object sender, EventArgs e)
 		{
-			string text;
-			string str;
-			string text2;
+			string curname;
+			string othertitle;
+			string curtitle;
 			string othername;
-			bool tempbool;
-			bool tempcheck;
-			int tempindex;
-			int displayindex;
+			bool otherchecked;
+			bool curchecked;
+			int curindex;
+			int curdisplayindex;
 
 			if (Operators.CompareString(curitem, "", false) == 0)
 				return;
@@ -340,21 +340,21 @@ namespace VBprinter40
 			}
 			else
 			{
-				text = curitem;
-				tempcheck = C1.GetItemChecked(C1.SelectedIndex);
-				text2 = Conversions.ToString(C1.SelectedItem);
-				tempindex = C1.SelectedIndex;
-				str = Conversions.ToString(C1.Items[checked(tempindex + 1)]);
-				tempbool = C1.GetItemChecked(checked(tempindex + 1));
-				othername = GetItemName(str);
-				C1.Items[checked(tempindex + 1)] = text2;
-				C1.SetItemChecked(checked(tempindex + 1), tempcheck);
-				C1.Items[tempindex] = str;
-				C1.SetItemChecked(tempindex, tempbool);
-				displayindex = dgvtoprint.Columns[text].DisplayIndex;
-				dgvtoprint.Columns[text].DisplayIndex = dgvtoprint.Columns[othername].DisplayIndex;
-				dgvtoprint.Columns[othername].DisplayIndex = displayindex;
-				C1.SelectedIndex = checked(tempindex + 1);
+				curname = curitem;
+				curchecked = C1.GetItemChecked(C1.SelectedIndex);
+				curtitle = Conversions.ToString(C1.SelectedItem);
+				curindex = C1.SelectedIndex;
+				othertitle = Conversions.ToString(C1.Items[checked(curindex + 1)]);
+				otherchecked = C1.GetItemChecked(checked(curindex + 1));
+				othername = GetItemName(othertitle);
+				C1.Items[checked(curindex + 1)] = curtitle;
+				C1.SetItemChecked(checked(curindex + 1), curchecked);
+				C1.Items[curindex] = othertitle;
+				C1.SetItemChecked(curindex, otherchecked);
+				curdisplayindex = dgvtoprint.Columns[curname].DisplayIndex;
+				dgvtoprint.Columns[curname].DisplayIndex = dgvtoprint.Columns[othername].DisplayIndex;
+				dgvtoprint.Columns[othername].DisplayIndex = curdisplayindex;
+				C1.SelectedIndex = checked(curindex + 1);
 			}
 		}
 

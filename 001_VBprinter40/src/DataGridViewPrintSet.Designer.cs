@@ -408,7 +408,7 @@ namespace VBprinter40
 			this.reportheadercolor.Click += reportheadercolor_Click;
 			this.reportfootercolor.Click += reportfootercolor_Click;
 			this.C1.SelectedIndexChanged += C1_SelectedIndexChanged;
-			this.ldq.SelectedIndexChanged += dq_SelectedIndexChanged_1;
+			this.ldq.SelectedIndexChanged += ldq_SelectedIndexChanged;
 			this.ml.SelectedIndexChanged += ml_SelectedIndexChanged;
 			this.groupcolumn.SelectedIndexChanged += groupcolumn_SelectedIndexChanged;
 			this.papertype.SelectedIndexChanged += papertype_SelectedIndexChanged;

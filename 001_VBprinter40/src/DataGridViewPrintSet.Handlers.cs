@@ -172,66 +172,66 @@ namespace VBprinter40
 		private void Button31_Click(object sender, System.EventArgs e)
 		{
 			this.UseWaitCursor = true;
-			string title = "";
-			string title2 = "";
+			string topline = "";
+			string bottomline = "";
 			// The three top titles are joined left, middle, right, with seven spaces between
 			// non-empty parts and no separator for empty ones. If only the left and right parts
 			// are set, the result is "left" + seven spaces + "right".
 			if (Operators.CompareString(this.tablel.Text, "", false) != 0)
 			{
-				title = this.tablel.Text;
+				topline = this.tablel.Text;
 			}
 			if (Operators.CompareString(this.tablem.Text, "", false) != 0)
 			{
-				if (Operators.CompareString(title, "", false) == 0)
+				if (Operators.CompareString(topline, "", false) == 0)
 				{
-					title = this.tablem.Text;
+					topline = this.tablem.Text;
 				}
 				else
 				{
-					title = title + "       " + this.tablem.Text;
+					topline = topline + "       " + this.tablem.Text;
 				}
 			}
 			if (Operators.CompareString(this.tabler.Text, "", false) != 0)
 			{
-				if (Operators.CompareString(title, "", false) == 0)
+				if (Operators.CompareString(topline, "", false) == 0)
 				{
-					title = this.tabler.Text;
+					topline = this.tabler.Text;
 				}
 				else
 				{
-					title = title + "       " + this.tabler.Text;
+					topline = topline + "       " + this.tabler.Text;
 				}
 			}
 			// The bottom titles are joined the same way into the second heading passed to the
 			// export.
 			if (Operators.CompareString(this.tableleft.Text, "", false) != 0)
 			{
-				title2 = this.tableleft.Text;
+				bottomline = this.tableleft.Text;
 			}
 			if (Operators.CompareString(this.tablemiddle.Text, "", false) != 0)
 			{
-				if (Operators.CompareString(title2, "", false) == 0)
+				if (Operators.CompareString(bottomline, "", false) == 0)
 				{
-					title2 = this.tablemiddle.Text;
+					bottomline = this.tablemiddle.Text;
 				}
 				else
 				{
-					title2 = title2 + "       " + this.tablemiddle.Text;
+					bottomline = bottomline + "       " + this.tablemiddle.Text;
 				}
 			}
 			if (Operators.CompareString(this.tableright.Text, "", false) != 0)
 			{
-				if (Operators.CompareString(title2, "", false) == 0)
+				if (Operators.CompareString(bottomline, "", false) == 0)
 				{
-					title2 = this.tableright.Text;
+					bottomline = this.tableright.Text;
 				}
 				else
 				{
-					title2 = title2 + "       " + this.tableright.Text;
+					bottomline = bottomline + "       " + this.tableright.Text;
 				}
 			}
-			if (!DGVtoExcel.DGVToExcel(this.dgvtoprint, this.myheader, this.maintitle.Text, "", title, title2))
+			if (!DGVtoExcel.DGVToExcel(this.dgvtoprint, this.myheader, this.maintitle.Text, "", topline, bottomline))
 			{
 				// The wait cursor is cleared before the message box so the box is not shown with a
 				// busy cursor; clearing it again below is harmless.
@@ -256,7 +256,7 @@ namespace VBprinter40
 				// Checking the box sets the alternating-row fore colour to the empty Color, so
 				// alternating rows fall back to the normal row colour, and the preview label
 				// mirrors fontshow instead.
-				this.dgvtoprint.AlternatingRowsDefaultCellStyle.ForeColor = default(System.Drawing.Color);
+				this.dgvtoprint.AlternatingRowsDefaultCellStyle.ForeColor = System.Drawing.Color.Empty;
 				this.jsh.ForeColor = this.fontshow.ForeColor;
 			}
 			else
@@ -280,7 +280,7 @@ namespace VBprinter40
 			{
 				// Same rule as the fore colour handler: checked means no separate alternating back
 				// colour, unchecked seeds it from fontshow when it is empty.
-				this.dgvtoprint.AlternatingRowsDefaultCellStyle.BackColor = default(System.Drawing.Color);
+				this.dgvtoprint.AlternatingRowsDefaultCellStyle.BackColor = System.Drawing.Color.Empty;
 				this.bbackcolor.Enabled = false;
 				this.jsh.BackColor = this.fontshow.BackColor;
 			}
@@ -501,8 +501,7 @@ namespace VBprinter40
 			// Converts a screen-pixel width to millimetres using the form's horizontal DPI: pixels
 			// / DPI gives inches, times 2.54 gives centimetres, times 10 gives millimetres. At 96
 			// DPI, 96 pixels becomes 25.4 mm.
-			float result = (float)((double)(myw / this.PIXELSPERINCHX) * 2.54 * 10.0);
-			return result;
+			return (float)(myw / this.PIXELSPERINCHX * 2.54 * 10.0);
 		}
 
 		/// <summary>
@@ -512,9 +511,9 @@ namespace VBprinter40
 		/// </summary>
 		private float ConvFromMMToDisplay(float myw)
 		{
-			float inches = (float)((double)(myw / 10f) / 2.54);
+			float inches = (float)(myw / 10f / 2.54);
 			float pixels = inches * this.PIXELSPERINCHX;
-			return (float)Math.Floor((double)pixels);
+			return (float)Math.Floor(pixels);
 		}
 
 		public DataGridViewPrintSet()
@@ -555,8 +554,8 @@ namespace VBprinter40
 			myrightcolor = System.Drawing.Color.Black;
 			myhzcolumns = "";
 			myhzfont = null;
-			myhzforecolor = default(System.Drawing.Color);
-			myhzbackcolor = default(System.Drawing.Color);
+			myhzforecolor = System.Drawing.Color.Empty;
+			myhzbackcolor = System.Drawing.Color.Empty;
 			datarowcount = 0;
 			mywindowtext = "";
 			currentprintname = "";
@@ -568,8 +567,8 @@ namespace VBprinter40
 			myaddrownew = false;
 			myIsImmediatePrintNotPreviewShowPrintDialog = false;
 			myIsShowMessageIfPrinterNotSupportPaper = false;
-			mypaperwidth = default(decimal);
-			mypaperheight = default(decimal);
+			mypaperwidth = 0m;
+			mypaperheight = 0m;
 			myTableTopLeftTitleAlign = StringAlignment.Near;
 			myTableTopMiddleTitleAlign = StringAlignment.Center;
 			myTableTopRightTitleAlign = StringAlignment.Far;
@@ -621,7 +620,7 @@ namespace VBprinter40
 			}
 		}
 
-		private void ComputerWidth()
+		private void ComputeWidth()
 		{
 			try
 			{
@@ -645,7 +644,6 @@ namespace VBprinter40
 		/// </summary>
 		private decimal GetPrintColumnSumWidth()
 		{
-			decimal result = default(decimal);
 			int totalWidth = 0;
 			if (this.dgvtoprint != null)
 			{
@@ -668,8 +666,7 @@ namespace VBprinter40
 					ProjectData.ClearProjectError();
 				}
 			}
-			result = new decimal(this.myp.ConvertToMM((float)totalWidth, true));
-			return result;
+			return new decimal(this.myp.ConvertToMM(totalWidth, true));
 		}
 
 		private void NumericUpDown1_ValueChanged(object sender, System.EventArgs e)
@@ -698,14 +695,14 @@ namespace VBprinter40
 					// The millimetre value is converted to pixels through myp and rounded to a
 					// whole column width; out-of-range widths that DataGridViewColumn rejects are
 					// swallowed, and the total is recomputed afterwards.
-					dataGridViewColumn.Width = checked((int)Math.Round((double)this.myp.ConvertFromMM(Convert.ToSingle(this.NumericUpDown1.Value), true)));
+					dataGridViewColumn.Width = checked((int)Math.Round(this.myp.ConvertFromMM(Convert.ToSingle(this.NumericUpDown1.Value), true)));
 				}
 				catch (System.Exception ex)
 				{
 					ProjectData.SetProjectError(ex);
 					ProjectData.ClearProjectError();
 				}
-				this.ComputerWidth();
+				this.ComputeWidth();
 			}
 		}
 
@@ -727,8 +724,8 @@ namespace VBprinter40
 			System.Drawing.Printing.PaperSize printForm = this.definepaper.GetPrintForm(this.currentprintname, this.papertype.Text);
 			// PaperSize dimensions are in hundredths of an inch; times 2.54 / 10 gives
 			// millimetres. A width of 827 becomes 210.058 mm.
-			this.myw.Value = new decimal((double)printForm.Width * 2.54 / 10.0);
-			this.myh.Value = new decimal((double)printForm.Height * 2.54 / 10.0);
+			this.myw.Value = new decimal(printForm.Width * 2.54 / 10.0);
+			this.myh.Value = new decimal(printForm.Height * 2.54 / 10.0);
 			// The stored size is refreshed from the named paper, so switching back to the custom
 			// entry afterwards shows the last selected paper's size, not an earlier custom one.
 			this.mypaperheight = this.myh.Value;
@@ -770,61 +767,61 @@ namespace VBprinter40
 			// Builds the same two joined headings as Button31 but exports through myNewDGVtoExcel,
 			// which takes a different argument order.
 			this.UseWaitCursor = true;
-			string title = "";
-			string title2 = "";
+			string topline = "";
+			string bottomline = "";
 			if (Operators.CompareString(this.tablel.Text, "", false) != 0)
 			{
-				title = this.tablel.Text;
+				topline = this.tablel.Text;
 			}
 			if (Operators.CompareString(this.tablem.Text, "", false) != 0)
 			{
-				if (Operators.CompareString(title, "", false) == 0)
+				if (Operators.CompareString(topline, "", false) == 0)
 				{
-					title = this.tablem.Text;
+					topline = this.tablem.Text;
 				}
 				else
 				{
-					title = title + "       " + this.tablem.Text;
+					topline = topline + "       " + this.tablem.Text;
 				}
 			}
 			if (Operators.CompareString(this.tabler.Text, "", false) != 0)
 			{
-				if (Operators.CompareString(title, "", false) == 0)
+				if (Operators.CompareString(topline, "", false) == 0)
 				{
-					title = this.tabler.Text;
+					topline = this.tabler.Text;
 				}
 				else
 				{
-					title = title + "       " + this.tabler.Text;
+					topline = topline + "       " + this.tabler.Text;
 				}
 			}
 			if (Operators.CompareString(this.tableleft.Text, "", false) != 0)
 			{
-				title2 = this.tableleft.Text;
+				bottomline = this.tableleft.Text;
 			}
 			if (Operators.CompareString(this.tablemiddle.Text, "", false) != 0)
 			{
-				if (Operators.CompareString(title2, "", false) == 0)
+				if (Operators.CompareString(bottomline, "", false) == 0)
 				{
-					title2 = this.tablemiddle.Text;
+					bottomline = this.tablemiddle.Text;
 				}
 				else
 				{
-					title2 = title2 + "       " + this.tablemiddle.Text;
+					bottomline = bottomline + "       " + this.tablemiddle.Text;
 				}
 			}
 			if (Operators.CompareString(this.tableright.Text, "", false) != 0)
 			{
-				if (Operators.CompareString(title2, "", false) == 0)
+				if (Operators.CompareString(bottomline, "", false) == 0)
 				{
-					title2 = this.tableright.Text;
+					bottomline = this.tableright.Text;
 				}
 				else
 				{
-					title2 = title2 + "       " + this.tableright.Text;
+					bottomline = bottomline + "       " + this.tableright.Text;
 				}
 			}
-			if (!DGVtoExcel.myNewDGVtoExcel(this.dgvtoprint, "", this.maintitle.Text, title, title2, true))
+			if (!DGVtoExcel.myNewDGVtoExcel(this.dgvtoprint, "", this.maintitle.Text, topline, bottomline, true))
 			{
 				this.UseWaitCursor = false;
 				Interaction.MsgBox("抱歉，导出为Excel文件失败", MsgBoxStyle.OkOnly, "提示信息");
@@ -844,13 +841,13 @@ namespace VBprinter40
 
 		private void zdxposition_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			// Digits 0-9 and backspace (8) always pass; one decimal point is allowed only if the
+			// Digits 0-9 and backspace always pass; one decimal point is allowed only if the
 			// box holds none yet; every other key is blocked. Pasted text is not filtered here.
-			if ((int)e.KeyChar >= 48 & (int)e.KeyChar <= 57)
+			if (e.KeyChar >= '0' & e.KeyChar <= '9')
 			{
 				return;
 			}
-			if ((int)e.KeyChar != 8)
+			if (e.KeyChar != '\b')
 			{
 				if (Operators.CompareString(Conversions.ToString(e.KeyChar), ".", false) == 0)
 				{

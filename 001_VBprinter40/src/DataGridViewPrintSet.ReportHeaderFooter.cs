@@ -5,13 +5,12 @@ namespace VBprinter40
 {
     public partial class DataGridViewPrintSet : global::System.Windows.Forms.Form
     {
-        // Methods
         private void savefangan_Click(object sender, global::System.EventArgs e)
         {
             // if file already exists, delete it first
             if (global::VBprinter40.My.MyProject.Computer.FileSystem.FileExists(s_schemefilename))
             {
-                if (global::Microsoft.VisualBasic.Interaction.MsgBox("您确定要将当前打印设置保存到当前使用的打印方案文件【" + s_schemefilename + "】中？" + global::System.Environment.NewLine + global::System.Environment.NewLine + "注意，这会将当前打印设置覆盖打印方案文件中原来的打印设置", global::Microsoft.VisualBasic.MsgBoxStyle.Question | global::Microsoft.VisualBasic.MsgBoxStyle.OkCancel | global::Microsoft.VisualBasic.MsgBoxStyle.AbortRetryIgnore, "提示信息") == global::Microsoft.VisualBasic.MsgBoxResult.Yes)
+                if (global::Microsoft.VisualBasic.Interaction.MsgBox("您确定要将当前打印设置保存到当前使用的打印方案文件【" + s_schemefilename + "】中？" + global::System.Environment.NewLine + global::System.Environment.NewLine + "注意，这会将当前打印设置覆盖打印方案文件中原来的打印设置", global::Microsoft.VisualBasic.MsgBoxStyle.Question | global::Microsoft.VisualBasic.MsgBoxStyle.YesNoCancel, "提示信息") == global::Microsoft.VisualBasic.MsgBoxResult.Yes)
                 {
                     global::VBprinter40.My.MyProject.Computer.FileSystem.DeleteFile(s_schemefilename);
                 }
@@ -27,63 +26,63 @@ namespace VBprinter40
         private void reportheaderalignment_SelectedIndexChanged(object sender, global::System.EventArgs e)
         {
             // update alignment of display textbox when requested
-            global::System.Windows.Forms.HorizontalAlignment HA = default;
+            global::System.Windows.Forms.HorizontalAlignment alignment = HorizontalAlignment.Left;
             switch (reportheaderalignment.Text)
             {
-                case var @case when @case == "居中对齐":
+                case "居中对齐":
                     {
-                        HA = HorizontalAlignment.Center;
+                        alignment = HorizontalAlignment.Center;
                         myreportheaderalignment = StringAlignment.Center;
                         break;
                     }
 
-                case var case1 when case1 == "左对齐":
+                case "左对齐":
                     {
-                        HA = HorizontalAlignment.Left;
+                        alignment = HorizontalAlignment.Left;
                         myreportheaderalignment = StringAlignment.Near;
                         break;
                     }
 
-                case var case2 when case2 == "右对齐":
+                case "右对齐":
                     {
-                        HA = HorizontalAlignment.Right;
+                        alignment = HorizontalAlignment.Right;
                         myreportheaderalignment = StringAlignment.Far;
                         break;
                     }
             }
 
-            reportheadertext.TextAlign = HA;
+            reportheadertext.TextAlign = alignment;
         }
 
         private void reportfooteralignment_SelectedIndexChanged(object sender, global::System.EventArgs e)
         {
             // update alignment of display textbox when requested
-            global::System.Windows.Forms.HorizontalAlignment HA = default;
+            global::System.Windows.Forms.HorizontalAlignment alignment = HorizontalAlignment.Left;
             switch (reportfooteralignment.Text)
             {
-                case var @case when @case == "居中对齐":
+                case "居中对齐":
                     {
-                        HA = HorizontalAlignment.Center;
+                        alignment = HorizontalAlignment.Center;
                         myreportfooteralignment = StringAlignment.Center;
                         break;
                     }
 
-                case var case1 when case1 == "左对齐":
+                case "左对齐":
                     {
-                        HA = HorizontalAlignment.Left;
+                        alignment = HorizontalAlignment.Left;
                         myreportfooteralignment = StringAlignment.Near;
                         break;
                     }
 
-                case var case2 when case2 == "右对齐":
+                case "右对齐":
                     {
-                        HA = HorizontalAlignment.Right;
+                        alignment = HorizontalAlignment.Right;
                         myreportfooteralignment = StringAlignment.Far;
                         break;
                     }
             }
 
-            reportfootertext.TextAlign = HA;
+            reportfootertext.TextAlign = alignment;
         }
 
         private void reportheaderfont_Click(object sender, global::System.EventArgs e)

@@ -333,16 +333,11 @@ namespace VBprinter40
 		public bool lastpagemode = false;
 		public int fixedcols = 0;
 		public string documentname = "清单";
+		public System.Drawing.Printing.PaperKind paperkind = System.Drawing.Printing.PaperKind.Custom;
 		/// <summary>
-		/// default(PaperKind) is the enum's zero value, PaperKind.Custom. An unset paper kind
-		/// therefore reads as a custom size rather than a standard one.
+		/// Null, not zero margins, until it is assigned. Dereferencing it before that throws.
 		/// </summary>
-		public System.Drawing.Printing.PaperKind paperkind = default(System.Drawing.Printing.PaperKind);
-		/// <summary>
-		/// Margins is a class, so default(Margins) is null, not zero margins. Dereferencing it
-		/// before it is assigned throws.
-		/// </summary>
-		public System.Drawing.Printing.Margins mypapermarign = default(System.Drawing.Printing.Margins);
+		public System.Drawing.Printing.Margins mypapermarign = null;
 		public bool autoformat = false;
 		/// <summary>
 		/// Starts at 1, not 0, unlike most counters here.
@@ -378,10 +373,10 @@ namespace VBprinter40
 		public byte mywatermarkopacity = 0;
 		public bool mywatermarklandscape = false;
 		/// <summary>
-		/// default(Color) is Color.Empty, which is not the same as Color.Black or
-		/// Color.Transparent. Comparing against those will not match an unset colour.
+		/// Color.Empty is not the same as Color.Black or Color.Transparent. Comparing against
+		/// those will not match an unset colour.
 		/// </summary>
-		public System.Drawing.Color mywatermarkcolor = default(System.Drawing.Color);
+		public System.Drawing.Color mywatermarkcolor = System.Drawing.Color.Empty;
 		/// <summary>
 		/// Defaults to 3, not 0.
 		/// </summary>
@@ -487,10 +482,7 @@ namespace VBprinter40
 		/// </summary>
 		private string s_schemefilename;
 		public bool NeedReadFangAn;
-		/// <summary>
-		/// default(TheZDXTYPE) is 0, which is LEFT.
-		/// </summary>
-		public DataGridViewPrintSet.TheZDXTYPE myZDXtype = default(DataGridViewPrintSet.TheZDXTYPE);
+		public DataGridViewPrintSet.TheZDXTYPE myZDXtype = DataGridViewPrintSet.TheZDXTYPE.LEFT;
 		public bool myisdrawZDX = false;
 		public bool myEnableChangePageSettings;
 		public bool myEnableChangeTitle;

@@ -170,7 +170,7 @@ namespace VBprinter40
 			SetEnabled(myEnableChangeWaterMark, GroupBoxwater);
 			SetEnabled(myEnableChangeScheme, Button24, Button25, CheckBox1);
 			savefangan.Enabled = myEnableChangeScheme && Operators.CompareString(s_schemefilename, "", false) != 0;
-			ComputerWidth();
+			ComputeWidth();
 			if (C1.Items.Count > 0)
 				C1.SelectedIndex = 0;
 		}

@@ -231,7 +231,7 @@ namespace VBprinter40
 						col.DefaultCellStyle.WrapMode = DataGridViewTriState.NotSet;
 						break;
 				}
-				tryset(() => col.Width = checked((int)Math.Round((double)myp.ConvertFromMM(Conversions.ToSingle(r("列宽(毫米)")), true))));
+				tryset(() => col.Width = checked((int)Math.Round(myp.ConvertFromMM(Conversions.ToSingle(r("列宽(毫米)")), true))));
 				col.DisplayIndex = i - 1;
 			}
 
@@ -251,7 +251,7 @@ namespace VBprinter40
 			groupnewpage.Checked = mygroupnewpage = rb("每组换新页打印");
 			addrowid.Checked = myaddrowid = rb("第一列前添加行号");
 			addrownew.Checked = myaddrownew = rb("每组行号重新编号");
-			ComputerWidth();
+			ComputeWidth();
 			if (C1.Items.Count > 0)
 				C1.SelectedIndex = 0;
 			return ok;

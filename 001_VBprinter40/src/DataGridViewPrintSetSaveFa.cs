@@ -49,8 +49,8 @@ namespace VBprinter40
 						Module1.WriteINI(setblock, "纸张名称", papername, myfile);
 						// PaperSize measures in hundredths of an inch, and *2.54/10 turns that
 						// into millimetres. For example, 850 gives 850 * 2.54 / 10 = 215.9 mm.
-						Module1.WriteINI(setblock, "纸张宽度", Conversions.ToString(((double)myps.Width * 2.54d) / 10d), myfile);
-						Module1.WriteINI(setblock, "纸张高度", Conversions.ToString(((double)myps.Height * 2.54d) / 10d), myfile);
+						Module1.WriteINI(setblock, "纸张宽度", Conversions.ToString(myps.Width * 2.54 / 10), myfile);
+						Module1.WriteINI(setblock, "纸张高度", Conversions.ToString(myps.Height * 2.54 / 10), myfile);
 					}
 					else
 					{
@@ -70,8 +70,8 @@ namespace VBprinter40
 				if (myps != null)
 				{
 					Module1.WriteINI(setblock, "纸张名称", myps.PaperName, myfile);
-					Module1.WriteINI(setblock, "纸张宽度", Conversions.ToString(((double)myps.Width * 2.54d) / 10d), myfile);
-					Module1.WriteINI(setblock, "纸张高度", Conversions.ToString(((double)myps.Height * 2.54d) / 10d), myfile);
+					Module1.WriteINI(setblock, "纸张宽度", Conversions.ToString(myps.Width * 2.54 / 10), myfile);
+					Module1.WriteINI(setblock, "纸张高度", Conversions.ToString(myps.Height * 2.54 / 10), myfile);
 				}
 				else
 				{
@@ -260,10 +260,10 @@ namespace VBprinter40
 			// mygroupcolumn is reused from here on as scratch text for each column's alignment,
 			// wrap and width values.
 			mygroupcolumn = "";
-			// With an empty C1, num is -1 and no column sections are written.
-			int num = C1.Items.Count - 1;
+			// With an empty C1, lastindex is -1 and no column sections are written.
+			int lastindex = C1.Items.Count - 1;
 			i = 0;
-			while (i <= num)
+			while (i <= lastindex)
 			{
 				// One section per C1 item, numbered from 1 in list order. The per-column sections
 				// therefore follow C1's order and count, not the grid's own column order.

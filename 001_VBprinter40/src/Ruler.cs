@@ -22,12 +22,12 @@ namespace VBprinter40
 
 		public float ConvertToMM(float px, bool horizontal)
 		{
-			return (float)((double)(px / (horizontal ? dpix : dpiy)) * 2.54 * 10.0);
+			return (float)(px / (horizontal ? dpix : dpiy) * 2.54 * 10.0);
 		}
 
 		public float ConvertFromMM(float mm, bool horizontal)
 		{
-			return (float)((double)(mm / 10f) / 2.54 * (horizontal ? dpix : dpiy));
+			return (float)(mm / 10f / 2.54 * (horizontal ? dpix : dpiy));
 		}
 	}
 }
