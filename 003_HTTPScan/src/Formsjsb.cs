@@ -159,9 +159,9 @@ namespace HTTPScan
 			{
 				JObject val = (JObject)resultarr[i];
 				string sbh = val["BMH"].ToString();
-				string text = val["SBKSH"].ToString();
+				string sksh = val["SBKSH"].ToString();
 				string spj = val["SBOMR"].ToString();
-				string text2 = val["SBQK"].ToString();
+				string sqk = val["SBQK"].ToString();
 				string omrh = "";
 				string omrkxd = "";
 				try
@@ -174,9 +174,9 @@ namespace HTTPScan
 				}
 				int aa = dataGridView1.Rows.Add();
 				dataGridView1.Rows[aa].Cells[0].Value = sbh;
-				dataGridView1.Rows[aa].Cells[1].Value = text;
+				dataGridView1.Rows[aa].Cells[1].Value = sksh;
 				dataGridView1.Rows[aa].Cells[2].Value = spj;
-				dataGridView1.Rows[aa].Cells[3].Value = text2;
+				dataGridView1.Rows[aa].Cells[3].Value = sqk;
 				dataGridView1.Rows[aa].Cells[4].Value = val["SMYH"].ToString();
 				dataGridView1.Rows[aa].Cells[5].Value = omrh;
 				dataGridView1.Rows[aa].Cells[6].Value = omrkxd;
@@ -211,9 +211,9 @@ namespace HTTPScan
 			{
 				JObject val = (JObject)resultarr[i];
 				string sbh = val["BMH"].ToString();
-				string text = val["SBKSH"].ToString();
+				string sksh = val["SBKSH"].ToString();
 				string spj = val["SBOMR"].ToString();
-				string text2 = val["SBQK"].ToString();
+				string sqk = val["SBQK"].ToString();
 				string sbbz = val["SBBZ"].ToString();
 				string omrh = "";
 				string omrkxd = "";
@@ -229,9 +229,9 @@ namespace HTTPScan
 				}
 				int aa = dataGridView1.Rows.Add();
 				dataGridView1.Rows[aa].Cells[0].Value = sbh;
-				dataGridView1.Rows[aa].Cells[1].Value = text;
+				dataGridView1.Rows[aa].Cells[1].Value = sksh;
 				dataGridView1.Rows[aa].Cells[2].Value = spj;
-				dataGridView1.Rows[aa].Cells[3].Value = text2;
+				dataGridView1.Rows[aa].Cells[3].Value = sqk;
 				dataGridView1.Rows[aa].Cells[4].Value = val["SMYH"].ToString();
 				dataGridView1.Rows[aa].Cells[5].Value = omrh;
 				dataGridView1.Rows[aa].Cells[6].Value = omrkxd;
@@ -275,31 +275,31 @@ namespace HTTPScan
 			for (int i = 0; i < resultarr.Count; i++)
 			{
 				JObject val = (JObject)resultarr[i];
-				string text = val["bmh"].ToString();
-				string text2 = "";
-				string omrzh = "";
-				string smzt = "";
-				string text3 = "";
-				string text4 = "";
-				string omrkxd = "";
+				string sbmh = val["bmh"].ToString();
+				string sksh = "";
+				string sxm = "";
+				string skc = "";
+				string szh = "";
+				string szzdm = "";
+				string sbj = "";
 				string szzmc = "";
-				string omrlx = "";
+				string ssmzt = "";
 				if (getpara.bsbksh)
 				{
-					text2 = val["ksh"].ToString();
-					omrzh = val["xm"].ToString();
-					smzt = val["kc"].ToString();
-					text3 = val["zh"].ToString();
-					text4 = val["zzdm"].ToString();
-					szzmc = getzzmc(text4);
-					omrkxd = val["bj"].ToString();
-					omrlx = val["smzt"].ToString();
+					sksh = val["ksh"].ToString();
+					sxm = val["xm"].ToString();
+					skc = val["kc"].ToString();
+					szh = val["zh"].ToString();
+					szzdm = val["zzdm"].ToString();
+					szzmc = getzzmc(szzdm);
+					sbj = val["bj"].ToString();
+					ssmzt = val["smzt"].ToString();
 				}
 				int aa = dataGridView2.Rows.Add();
-				dataGridView2.Rows[aa].Cells[0].Value = text2;
-				dataGridView2.Rows[aa].Cells[1].Value = omrzh;
-				dataGridView2.Rows[aa].Cells[2].Value = text;
-				if (omrlx == "1")
+				dataGridView2.Rows[aa].Cells[0].Value = sksh;
+				dataGridView2.Rows[aa].Cells[1].Value = sxm;
+				dataGridView2.Rows[aa].Cells[2].Value = sbmh;
+				if (ssmzt == "1")
 				{
 					dataGridView2.Rows[aa].Cells[3].Value = true;
 				}
@@ -308,9 +308,9 @@ namespace HTTPScan
 					dataGridView2.Rows[aa].Cells[3].Value = false;
 				}
 				dataGridView2.Rows[aa].Cells[4].Value = szzmc;
-				dataGridView2.Rows[aa].Cells[5].Value = omrkxd;
-				dataGridView2.Rows[aa].Cells[6].Value = smzt;
-				dataGridView2.Rows[aa].Cells[7].Value = text3;
+				dataGridView2.Rows[aa].Cells[5].Value = sbj;
+				dataGridView2.Rows[aa].Cells[6].Value = skc;
+				dataGridView2.Rows[aa].Cells[7].Value = szh;
 				string text5 = "";
 				dataGridView2.Rows[aa].Cells[8].Value = text5;
 			}
@@ -348,9 +348,9 @@ namespace HTTPScan
 			{
 				JObject val = (JObject)resultarr[i];
 				string sbh = val["BMH"].ToString();
-				string text = val["SBKSH"].ToString();
+				string sksh = val["SBKSH"].ToString();
 				string spj = val["SBOMR"].ToString();
-				string text2 = val["SBQK"].ToString();
+				string sqk = val["SBQK"].ToString();
 				string sbbz = val["SBBZ"].ToString();
 				string omrh = "";
 				string omrkxd = "";
@@ -366,9 +366,9 @@ namespace HTTPScan
 				}
 				int aa = dataGridView1.Rows.Add();
 				dataGridView1.Rows[aa].Cells[0].Value = sbh;
-				dataGridView1.Rows[aa].Cells[1].Value = text;
+				dataGridView1.Rows[aa].Cells[1].Value = sksh;
 				dataGridView1.Rows[aa].Cells[2].Value = spj;
-				dataGridView1.Rows[aa].Cells[3].Value = text2;
+				dataGridView1.Rows[aa].Cells[3].Value = sqk;
 				dataGridView1.Rows[aa].Cells[4].Value = val["SMYH"].ToString();
 				dataGridView1.Rows[aa].Cells[5].Value = omrh;
 				dataGridView1.Rows[aa].Cells[6].Value = omrkxd;
@@ -379,9 +379,9 @@ namespace HTTPScan
 
 		public int ErrKeyImgShow(int i)
 		{
-			string[] array = null;
+			string[] kshParts = null;
 			string ksh = "";
-			array = dataGridView1.Rows[i].Cells[1].Value.ToString().Split(':');
+			kshParts = dataGridView1.Rows[i].Cells[1].Value.ToString().Split(':');
 			string sbh = dataGridView1.Rows[i].Cells[0].Value.ToString();
 			string spjzd = dataGridView1.Rows[i].Cells[2].Value.ToString();
 			string qkzl = dataGridView1.Rows[i].Cells[3].Value.ToString();
@@ -402,19 +402,19 @@ namespace HTTPScan
 			string StrPath = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_full_1.jpg", getpara.sslid, getpara.scurksdm, getpara.scurkmdm, sbh, sbh);
 			surl = string.Format("{0}/{1}", getpara.txfwqdz, StrPath);
 			ErrKeyImg errKeyImg = new ErrKeyImg(sbh, surl);
-			errKeyImg.errkey = array[0];
+			errKeyImg.errkey = kshParts[0];
 			errKeyImg.vvalue = ipavval;
 			errKeyImg.hvalue = ipahval;
 			errKeyImg.Height = SystemInformation.PrimaryMonitorSize.Height - 100;
 			errKeyImg.Width = SystemInformation.PrimaryMonitorSize.Width - 100;
 			errKeyImg.iinsertflag = 0;
-			string[] array2 = spjzd.Split(',');
-			string text = "0";
-			for (int n = 0; array2.Count() > n; n++)
+			string[] omrParts = spjzd.Split(',');
+			string somrzjbz = "0";
+			for (int n = 0; omrParts.Count() > n; n++)
 			{
-				if (array2[n] == ".")
+				if (omrParts[n] == ".")
 				{
-					text = "1";
+					somrzjbz = "1";
 					break;
 				}
 			}
@@ -441,11 +441,11 @@ namespace HTTPScan
 				pstrSqls.Add(smysql);
 				if (omrh == "")
 				{
-					smysql = string.Format("Update {0}.t_{1}_{2}_kmcjb set bmh = '{3}',omr = '{4}',qkbz = '{5}',gjzzjbz = '1',omrzjbz ='{7}',smyh = '{8}' ,smzt = '{9}' where ksh = '{6}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, sqlsbh, sqlspjzd, sqlqkzl, sqlksh, text, sqlsmyh, smzt);
+					smysql = string.Format("Update {0}.t_{1}_{2}_kmcjb set bmh = '{3}',omr = '{4}',qkbz = '{5}',gjzzjbz = '1',omrzjbz ='{7}',smyh = '{8}' ,smzt = '{9}' where ksh = '{6}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, sqlsbh, sqlspjzd, sqlqkzl, sqlksh, somrzjbz, sqlsmyh, smzt);
 				}
 				else
 				{
-					smysql = string.Format("Update {0}.t_{1}_{2}_kmcjb set bmh = '{3}',omr = '{4}',ocr = '{9}',ocrkxd = '{10}',qkbz = '{5}',gjzzjbz = '1',omrzjbz ='{7}',smyh = '{8}',smzt = '{11}' where ksh = '{6}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, sqlsbh, sqlspjzd, sqlqkzl, sqlksh, text, sqlsmyh, sqlomrh, sqlomrkxd, smzt);
+					smysql = string.Format("Update {0}.t_{1}_{2}_kmcjb set bmh = '{3}',omr = '{4}',ocr = '{9}',ocrkxd = '{10}',qkbz = '{5}',gjzzjbz = '1',omrzjbz ='{7}',smyh = '{8}',smzt = '{11}' where ksh = '{6}'", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, sqlsbh, sqlspjzd, sqlqkzl, sqlksh, somrzjbz, sqlsmyh, sqlomrh, sqlomrkxd, smzt);
 				}
 				pstrSqls.Add(smysql);
 				if (errKeyImg.smzt == "1")
@@ -480,12 +480,12 @@ namespace HTTPScan
 
 		public int ErrKeyImgShow2(int i)
 		{
-			string[] array = null;
-			string text = "";
-			array = dataGridView2.Rows[i].Cells[0].Value.ToString().Split(':');
+			string[] kshParts = null;
+			string sxm = "";
+			kshParts = dataGridView2.Rows[i].Cells[0].Value.ToString().Split(':');
 			try
 			{
-				text = dataGridView2.Rows[i].Cells[1].Value.ToString();
+				sxm = dataGridView2.Rows[i].Cells[1].Value.ToString();
 			}
 			catch (Exception)
 			{
@@ -498,8 +498,8 @@ namespace HTTPScan
 			string StrPath = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_full_1.jpg", getpara.sslid, getpara.scurksdm, getpara.scurkmdm, rowvalue, rowvalue);
 			surl = string.Format("{0}/{1}", getpara.txfwqdz, StrPath);
 			ErrKeyImg errKeyImg = new ErrKeyImg(rowvalue, surl);
-			errKeyImg.errkey = array[0];
-			errKeyImg.xm = text;
+			errKeyImg.errkey = kshParts[0];
+			errKeyImg.xm = sxm;
 			errKeyImg.vvalue = ipavval;
 			errKeyImg.hvalue = ipahval;
 			issqx = errKeyImg.iqbqx;
