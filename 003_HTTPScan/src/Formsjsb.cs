@@ -311,8 +311,7 @@ namespace HTTPScan
 				dataGridView2.Rows[aa].Cells[5].Value = sbj;
 				dataGridView2.Rows[aa].Cells[6].Value = skc;
 				dataGridView2.Rows[aa].Cells[7].Value = szh;
-				string text5 = "";
-				dataGridView2.Rows[aa].Cells[8].Value = text5;
+				dataGridView2.Rows[aa].Cells[8].Value = "";
 			}
 		}
 
@@ -541,8 +540,7 @@ namespace HTTPScan
 				for (int i = 0; i < resultarr.Count; i++)
 				{
 					JObject val = (JObject)resultarr[i];
-					int num = Convert.ToInt32(val["TXSL"].ToString());
-					itxsl = num;
+					itxsl = Convert.ToInt32(val["TXSL"].ToString());
 				}
 			}
 			return itxsl;
