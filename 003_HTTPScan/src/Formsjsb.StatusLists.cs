@@ -270,10 +270,10 @@ namespace HTTPScan
             for (int i = 0; i < resultarr.Count; i++)
             {
                 JObject t1 = (JObject)resultarr[i];
-                string sksh = ((object)t1["KSH"]).ToString();
-                string sxm = ((object)t1["XM"]).ToString();
-                string sbmh = ((object)t1["BMH"]).ToString();
-                string ssmzt = ((object)t1["SMZT"]).ToString();
+                string sksh = t1["KSH"].ToString();
+                string sxm = t1["XM"].ToString();
+                string sbmh = t1["BMH"].ToString();
+                string ssmzt = t1["SMZT"].ToString();
                 int k = dataGridView2.Rows.Add();
                 dataGridView2.Rows[k].Cells[0].Value = sksh;
                 dataGridView2.Rows[k].Cells[1].Value = sxm;
@@ -287,20 +287,20 @@ namespace HTTPScan
                     dataGridView2.Rows[k].Cells[3].Value = false;
                 }
 
-                string szzdm = ((object)t1["ZZDM"]).ToString();
-                string sbjdm = ((object)t1["BJ"]).ToString();
+                string szzdm = t1["ZZDM"].ToString();
+                string sbjdm = t1["BJ"].ToString();
                 string szzmc = getzzmc(szzdm);
                 dataGridView2.Rows[k].Cells[4].Value = szzmc;
                 dataGridView2.Rows[k].Cells[5].Value = sbjdm;
-                string skc = ((object)t1["KC"]).ToString();
-                string szh = ((object)t1["ZH"]).ToString();
+                string skc = t1["KC"].ToString();
+                string szh = t1["ZH"].ToString();
                 dataGridView2.Rows[k].Cells[6].Value = skc;
                 dataGridView2.Rows[k].Cells[7].Value = szh;
 
                 string skmcj = "";
                 try
                 {
-                    skmcj = ((object)t1["KMCJ"]).ToString();
+                    skmcj = t1["KMCJ"].ToString();
                 }
                 catch (Exception ex)
                 { }
@@ -358,10 +358,10 @@ namespace HTTPScan
             for (int i = 0; i < resultarr.Count; i++)
             {
                 JObject t1 = (JObject)resultarr[i];
-                string sksh = ((object)t1["KSH"]).ToString();
-                string sxm = ((object)t1["XM"]).ToString();
-                string sbmh = ((object)t1["BMH"]).ToString();
-                string ssmzt = ((object)t1["SMZT"]).ToString();
+                string sksh = t1["KSH"].ToString();
+                string sxm = t1["XM"].ToString();
+                string sbmh = t1["BMH"].ToString();
+                string ssmzt = t1["SMZT"].ToString();
                 int k = dataGridView2.Rows.Add();
                 dataGridView2.Rows[k].Cells[0].Value = sksh;
                 dataGridView2.Rows[k].Cells[1].Value = sxm;
@@ -375,20 +375,20 @@ namespace HTTPScan
                     dataGridView2.Rows[k].Cells[3].Value = false;
                 }
 
-                string szzdm = ((object)t1["ZZDM"]).ToString();
-                string sbjdm = ((object)t1["BJ"]).ToString();
+                string szzdm = t1["ZZDM"].ToString();
+                string sbjdm = t1["BJ"].ToString();
                 string szzmc = getzzmc(szzdm);
                 dataGridView2.Rows[k].Cells[4].Value = szzmc;
                 dataGridView2.Rows[k].Cells[5].Value = sbjdm;
-                string skc = ((object)t1["KC"]).ToString();
-                string szh = ((object)t1["ZH"]).ToString();
+                string skc = t1["KC"].ToString();
+                string szh = t1["ZH"].ToString();
                 dataGridView2.Rows[k].Cells[6].Value = skc;
                 dataGridView2.Rows[k].Cells[7].Value = szh;
 
                 string skmcj = "";
                 try
                 {
-                    skmcj = ((object)t1["KMCJ"]).ToString();
+                    skmcj = t1["KMCJ"].ToString();
                 }
                 catch (Exception ex)
                 { }
@@ -447,10 +447,10 @@ namespace HTTPScan
             for (int i = 0; i < resultarr.Count; i++)
             {
                 JObject t1 = (JObject)resultarr[i];
-                string sksh = ((object)t1["KSH"]).ToString();
-                string sxm = ((object)t1["XM"]).ToString();
-                string sbmh = ((object)t1["BMH"]).ToString();
-                string ssmzt = ((object)t1["SMZT"]).ToString();
+                string sksh = t1["KSH"].ToString();
+                string sxm = t1["XM"].ToString();
+                string sbmh = t1["BMH"].ToString();
+                string ssmzt = t1["SMZT"].ToString();
                 int k = dataGridView2.Rows.Add();
                 dataGridView2.Rows[k].Cells[0].Value = sksh;
                 dataGridView2.Rows[k].Cells[1].Value = sxm;
@@ -464,20 +464,20 @@ namespace HTTPScan
                     dataGridView2.Rows[k].Cells[3].Value = false;
                 }
 
-                string szzdm = ((object)t1["ZZDM"]).ToString();
-                string sbjdm = ((object)t1["BJ"]).ToString();
+                string szzdm = t1["ZZDM"].ToString();
+                string sbjdm = t1["BJ"].ToString();
                 string szzmc = getzzmc(szzdm);
                 dataGridView2.Rows[k].Cells[4].Value = szzmc;
                 dataGridView2.Rows[k].Cells[5].Value = sbjdm;
-                string skc = ((object)t1["KC"]).ToString();
-                string szh = ((object)t1["ZH"]).ToString();
+                string skc = t1["KC"].ToString();
+                string szh = t1["ZH"].ToString();
                 dataGridView2.Rows[k].Cells[6].Value = skc;
                 dataGridView2.Rows[k].Cells[7].Value = szh;
 
                 string skmcj = "";
                 try
                 {
-                    skmcj = ((object)t1["KMCJ"]).ToString();
+                    skmcj = t1["KMCJ"].ToString();
                 }
                 catch (Exception ex)
                 { }
@@ -527,12 +527,12 @@ namespace HTTPScan
             for (int i = 0; i < resultarr.Count; i++)
             {
                 JObject t1 = (JObject)resultarr[i];
-                string ksh = ((object)t1["KSH"]).ToString();
-                string name = ((object)t1["XM"]).ToString();
-                string stbh = ((object)t1["STBH"]).ToString();
-                string stmc = ((object)t1["STMC"]).ToString();
-                string pycj_1 = ((object)t1["PYCJ_1"]).ToString();
-                string pycj_2 = ((object)t1["PYCJ_2"]).ToString();
+                string ksh = t1["KSH"].ToString();
+                string name = t1["XM"].ToString();
+                string stbh = t1["STBH"].ToString();
+                string stmc = t1["STMC"].ToString();
+                string pycj_1 = t1["PYCJ_1"].ToString();
+                string pycj_2 = t1["PYCJ_2"].ToString();
                 int k = dataGridView3.Rows.Add();
                 dataGridView3.Rows[k].Cells[0].Value = ksh;
                 dataGridView3.Rows[k].Cells[1].Value = name;
@@ -594,10 +594,10 @@ namespace HTTPScan
             for (int i = 0; i < resultarr.Count; i++)
             {
                 JObject t1 = (JObject)resultarr[i];
-                string sksh = ((object)t1["KSH"]).ToString();
-                string sxm = ((object)t1["XM"]).ToString();
-                string sbmh = ((object)t1["BMH"]).ToString();
-                string ssmzt = ((object)t1["SMZT"]).ToString();
+                string sksh = t1["KSH"].ToString();
+                string sxm = t1["XM"].ToString();
+                string sbmh = t1["BMH"].ToString();
+                string ssmzt = t1["SMZT"].ToString();
                 int k = dataGridView2.Rows.Add();
                 dataGridView2.Rows[k].Cells[0].Value = sksh;
                 dataGridView2.Rows[k].Cells[1].Value = sxm;
@@ -611,20 +611,20 @@ namespace HTTPScan
                     dataGridView2.Rows[k].Cells[3].Value = false;
                 }
 
-                string szzdm = ((object)t1["ZZDM"]).ToString();
-                string sbjdm = ((object)t1["BJ"]).ToString();
+                string szzdm = t1["ZZDM"].ToString();
+                string sbjdm = t1["BJ"].ToString();
                 string szzmc = getzzmc(szzdm);
                 dataGridView2.Rows[k].Cells[4].Value = szzmc;
                 dataGridView2.Rows[k].Cells[5].Value = sbjdm;
-                string skc = ((object)t1["KC"]).ToString();
-                string szh = ((object)t1["ZH"]).ToString();
+                string skc = t1["KC"].ToString();
+                string szh = t1["ZH"].ToString();
                 dataGridView2.Rows[k].Cells[6].Value = skc;
                 dataGridView2.Rows[k].Cells[7].Value = szh;
 
                 string skmcj = "";
                 try
                 {
-                    skmcj = ((object)t1["KMCJ"]).ToString();
+                    skmcj = t1["KMCJ"].ToString();
                 }
                 catch (Exception ex)
                 { }
