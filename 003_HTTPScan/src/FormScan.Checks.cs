@@ -200,7 +200,7 @@ namespace HTTPScan
 					{
 						// Rows already merged into an earlier group (ymwz "1") are skipped, so a
 						// row is never claimed by two groups.
-						if (k != i && !(dataGridView1.Rows[k].Cells["ymwz"].Value.ToString() == "1"))
+						if (k != i && dataGridView1.Rows[k].Cells["ymwz"].Value.ToString() != "1")
 						{
 							if (dataGridView1.Rows[i].Cells["sbbz"].Value.ToString() == "9" || dataGridView1.Rows[i].Cells["sbbz"].Value.ToString() == "8")
 							{
@@ -264,7 +264,7 @@ namespace HTTPScan
 					string[] pageItems = collectedPages.Split(',');
 					for (int m = 0; m < pageItems.Count<string>(); m++)
 					{
-						if (!(pageItems[m] == ""))
+						if (pageItems[m] != "")
 						{
 							// Page tokens that are not numbers are ignored instead of failing the
 							// whole check.

@@ -597,7 +597,7 @@ namespace HTTPScan
 						{
 							getpara.sqyyhms = "1";
 						}
-						else if (!(val["ZGTPYFS"].ToString() == "4"))
+						else if (val["ZGTPYFS"].ToString() != "4")
 						{
 							getpara.sqyyhms = "0";
 						}
