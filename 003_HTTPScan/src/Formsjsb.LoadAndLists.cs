@@ -309,12 +309,12 @@ namespace HTTPScan
                                   TextFormatFlags.VerticalCenter | TextFormatFlags.Right);
         }
 
-        internal static string getzzmc(string skm)
+        internal static string getzzmc(string szzdm)
         {
             string zzdm = "";
             for (int ipp = 0; ipp < getpara.zzdm.Count; ipp++)
             {
-                if (skm == getpara.zzdm[ipp])
+                if (szzdm == getpara.zzdm[ipp])
                 {
                     return getpara.zzmc[ipp];
                 }
@@ -375,15 +375,15 @@ namespace HTTPScan
             {
                 Newtonsoft.Json.Linq.JObject job = (Newtonsoft.Json.Linq.JObject)resultarr[i];
                 
-                string skm = job["KSH"].ToString();
-                string skc = job["XM"].ToString();
-                string sws = job["BMH"].ToString();
-                string szt = job["SMZT"].ToString();
+                string sksh = job["KSH"].ToString();
+                string sxm = job["XM"].ToString();
+                string sbmh = job["BMH"].ToString();
+                string ssmzt = job["SMZT"].ToString();
                 int il = dataGridView2.Rows.Add();
-                dataGridView2.Rows[il].Cells[0].Value = skm;
-                dataGridView2.Rows[il].Cells[1].Value = skc;
-                dataGridView2.Rows[il].Cells[2].Value = sws;
-                if (szt == "1")
+                dataGridView2.Rows[il].Cells[0].Value = sksh;
+                dataGridView2.Rows[il].Cells[1].Value = sxm;
+                dataGridView2.Rows[il].Cells[2].Value = sbmh;
+                if (ssmzt == "1")
                 {
                     dataGridView2.Rows[il].Cells[3].Value = true;                
                 }
@@ -393,12 +393,12 @@ namespace HTTPScan
                 }
                 string zzdm = job["ZZDM"].ToString();
                 string sbj = job["BJ"].ToString();
-                string skzm = getzzmc(zzdm);
-                dataGridView2.Rows[il].Cells[4].Value = skzm;
+                string szzmc = getzzmc(zzdm);
+                dataGridView2.Rows[il].Cells[4].Value = szzmc;
                 dataGridView2.Rows[il].Cells[5].Value = sbj;
-                string skc_1 = job["KC"].ToString();
+                string skc = job["KC"].ToString();
                 string szh = job["ZH"].ToString();
-                dataGridView2.Rows[il].Cells[6].Value = skc_1;
+                dataGridView2.Rows[il].Cells[6].Value = skc;
                 dataGridView2.Rows[il].Cells[7].Value = szh;
                 string kmcj = "";
                 try
@@ -468,15 +468,15 @@ namespace HTTPScan
                 {
                     Newtonsoft.Json.Linq.JObject job = (Newtonsoft.Json.Linq.JObject)resultarr[i];
 
-                    string skm = job["KSH"].ToString();
-                    string skc = job["XM"].ToString();
-                    string sws = job["BMH"].ToString();
-                    string szt = job["SMZT"].ToString();
+                    string sksh = job["KSH"].ToString();
+                    string sxm = job["XM"].ToString();
+                    string sbmh = job["BMH"].ToString();
+                    string ssmzt = job["SMZT"].ToString();
                     int il = dataGridView2.Rows.Add();
-                    dataGridView2.Rows[il].Cells[0].Value = skm;
-                    dataGridView2.Rows[il].Cells[1].Value = skc;
-                    dataGridView2.Rows[il].Cells[2].Value = sws;
-                    if (szt == "1")
+                    dataGridView2.Rows[il].Cells[0].Value = sksh;
+                    dataGridView2.Rows[il].Cells[1].Value = sxm;
+                    dataGridView2.Rows[il].Cells[2].Value = sbmh;
+                    if (ssmzt == "1")
                     {
                         dataGridView2.Rows[il].Cells[3].Value = true;
                     }
@@ -486,12 +486,12 @@ namespace HTTPScan
                     }
                     zzdm = job["ZZDM"].ToString();
                     string sbj = job["BJ"].ToString();
-                    string skzm = getzzmc(zzdm);
-                    dataGridView2.Rows[il].Cells[4].Value = skzm;
+                    string szzmc = getzzmc(zzdm);
+                    dataGridView2.Rows[il].Cells[4].Value = szzmc;
                     dataGridView2.Rows[il].Cells[5].Value = sbj;
-                    string skc_1 = job["KC"].ToString();
+                    string skc = job["KC"].ToString();
                     string szh = job["ZH"].ToString();
-                    dataGridView2.Rows[il].Cells[6].Value = skc_1;
+                    dataGridView2.Rows[il].Cells[6].Value = skc;
                     dataGridView2.Rows[il].Cells[7].Value = szh;
                     string sksmyh = job["SMYH"].ToString();
                     dataGridView2.Rows[il].Cells["smyh1"].Value = sksmyh;
@@ -527,15 +527,15 @@ namespace HTTPScan
             {
                 Newtonsoft.Json.Linq.JObject job = (Newtonsoft.Json.Linq.JObject)resultarr[i];
 
-                string skm = job["KSH"].ToString();
-                string skc = job["XM"].ToString();
-                string sws = job["BMH"].ToString();
-                string szt = job["SMZT"].ToString();
+                string sksh = job["KSH"].ToString();
+                string sxm = job["XM"].ToString();
+                string sbmh = job["BMH"].ToString();
+                string ssmzt = job["SMZT"].ToString();
                 int il = dataGridView2.Rows.Add();
-                dataGridView2.Rows[il].Cells[0].Value = skm;
-                dataGridView2.Rows[il].Cells[1].Value = skc;
-                dataGridView2.Rows[il].Cells[2].Value = sws;
-                if (szt == "1")
+                dataGridView2.Rows[il].Cells[0].Value = sksh;
+                dataGridView2.Rows[il].Cells[1].Value = sxm;
+                dataGridView2.Rows[il].Cells[2].Value = sbmh;
+                if (ssmzt == "1")
                 {
                     dataGridView2.Rows[il].Cells[3].Value = true;
                 }
@@ -545,12 +545,12 @@ namespace HTTPScan
                 }
                 zzdm = job["ZZDM"].ToString();
                 string sbj = job["BJ"].ToString();
-                string skzm = getzzmc(zzdm);
-                dataGridView2.Rows[il].Cells[4].Value = skzm;
+                string szzmc = getzzmc(zzdm);
+                dataGridView2.Rows[il].Cells[4].Value = szzmc;
                 dataGridView2.Rows[il].Cells[5].Value = sbj;
-                string skc_1 = job["KC"].ToString();
+                string skc = job["KC"].ToString();
                 string szh = job["ZH"].ToString();
-                dataGridView2.Rows[il].Cells[6].Value = skc_1;
+                dataGridView2.Rows[il].Cells[6].Value = skc;
                 dataGridView2.Rows[il].Cells[7].Value = szh;
                 string sksmyh = job["SMYH"].ToString();
                 dataGridView2.Rows[il].Cells["smyh1"].Value = sksmyh;
@@ -685,15 +685,15 @@ namespace HTTPScan
             {
                 Newtonsoft.Json.Linq.JObject job = (Newtonsoft.Json.Linq.JObject)resultarr[i];
 
-                string skm = job["KSH"].ToString();
-                string skc = job["XM"].ToString();
-                string sws = job["BMH"].ToString();
-                string szt = job["SMZT"].ToString();
+                string sksh = job["KSH"].ToString();
+                string sxm = job["XM"].ToString();
+                string sbmh = job["BMH"].ToString();
+                string ssmzt = job["SMZT"].ToString();
                 int il = dataGridView2.Rows.Add();
-                dataGridView2.Rows[il].Cells[0].Value = skm;
-                dataGridView2.Rows[il].Cells[1].Value = skc;
-                dataGridView2.Rows[il].Cells[2].Value = sws;
-                if (szt == "1")
+                dataGridView2.Rows[il].Cells[0].Value = sksh;
+                dataGridView2.Rows[il].Cells[1].Value = sxm;
+                dataGridView2.Rows[il].Cells[2].Value = sbmh;
+                if (ssmzt == "1")
                 {
                     dataGridView2.Rows[il].Cells[3].Value = true;
                 }
@@ -703,12 +703,12 @@ namespace HTTPScan
                 }
                 string zzdm = job["ZZDM"].ToString();
                 string sbj = job["BJ"].ToString();
-                string skzm = getzzmc(zzdm);
-                dataGridView2.Rows[il].Cells[4].Value = skzm;
+                string szzmc = getzzmc(zzdm);
+                dataGridView2.Rows[il].Cells[4].Value = szzmc;
                 dataGridView2.Rows[il].Cells[5].Value = sbj;
-                string skc_1 = job["KC"].ToString();
+                string skc = job["KC"].ToString();
                 string szh = job["ZH"].ToString();
-                dataGridView2.Rows[il].Cells[6].Value = skc_1;
+                dataGridView2.Rows[il].Cells[6].Value = skc;
                 dataGridView2.Rows[il].Cells[7].Value = szh;
                 string sksmyh = job["SMYH"].ToString();
                 dataGridView2.Rows[il].Cells["smyh1"].Value = sksmyh;
@@ -792,13 +792,13 @@ namespace HTTPScan
                 progressBar1.Minimum = 0;
                 progressBar1.Value = 0;
                 progressBar1.Step = 1;
-                string skm, sbmh;
+                string sksh, sbmh;
                 string ssy, sscdz;
                 int icount;
                 int iimg;
                 foreach (DataGridViewRow myrow in dataGridView2.SelectedRows)
                 {
-                    skm = myrow.Cells[0].Value.ToString();
+                    sksh = myrow.Cells[0].Value.ToString();
                     sbmh = myrow.Cells[2].Value.ToString();
                     string bs = myrow.Cells[3].Value.ToString();
                     icount = getpara.icurtxsl;
@@ -806,7 +806,7 @@ namespace HTTPScan
                     Application.DoEvents();
                     for (iimg = 0; iimg < icount; iimg++)
                     {
-                        ssy = string.Format("{0}\\{2}_full_{1}.jpg", sspath, iimg + 1, skm);
+                        ssy = string.Format("{0}\\{2}_full_{1}.jpg", sspath, iimg + 1, sksh);
                         sscdz = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_full_{5}.jpg", getpara.sslid, getpara.scurksdm, getpara.scurkmdm, sbmh, sbmh, iimg + 1);
                         surl = string.Format("{0}/{1}", getpara.txfwqdz, sscdz);
                         downloadfile(surl, ssy);
