@@ -127,7 +127,7 @@ namespace HTTPScan
                     string sksh1 = result["KSH"].ToString();
                     string sxm = result["XM"].ToString();
                     string sbmh = result["BMH"].ToString();
-                    string videostatus = result["SMZT"].ToString();
+                    string ssmzt = result["SMZT"].ToString();
                     string skc = result["KC"].ToString();
                     string szh = result["ZH"].ToString();
                     string sbj = result["BJ"].ToString();
@@ -241,7 +241,7 @@ namespace HTTPScan
                     string sksh = result["KSH"].ToString();
                     string sxm = result["XM"].ToString();
                     string sbmh = result["BMH"].ToString();
-                    string sstz = result["SMZT"].ToString();
+                    string ssmzt = result["SMZT"].ToString();
                     string skc = result["KC"].ToString();
                     string szh = result["ZH"].ToString();
                     string sbj = result["BJ"].ToString();

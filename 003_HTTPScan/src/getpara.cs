@@ -710,15 +710,15 @@ namespace HTTPScan
         {
             string sdriver = "";
             ulong iFreeBytesAvailable = 0;
-            DriveInfo[] str1 = DriveInfo.GetDrives();
-            foreach (DriveInfo str2 in str1)
+            DriveInfo[] drives = DriveInfo.GetDrives();
+            foreach (DriveInfo drive in drives)
             {
-                if (str2.IsReady == true)
+                if (drive.IsReady == true)
                 {
-                    ulong tempdr = System.Convert.ToUInt64(str2.TotalFreeSpace.ToString());
+                    ulong tempdr = System.Convert.ToUInt64(drive.TotalFreeSpace.ToString());
                     if (tempdr >= iFreeBytesAvailable)
                     {
-                        sdriver = str2.Name;
+                        sdriver = drive.Name;
                         iFreeBytesAvailable = tempdr;
                     }
                 }
