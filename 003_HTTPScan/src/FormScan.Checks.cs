@@ -32,13 +32,13 @@ namespace HTTPScan
 				for (int i = 0; i < dataGridView1.RowCount; i++)
 				{
 					string position = dataGridView1.Rows[i].Cells["ymwz"].Value.ToString();
-					if (!(position != "0"))
+					if (position == "0")
 					{
 						string examNo = dataGridView1.Rows[i].Cells["sbksh"].Value.ToString();
 
 						dataGridView1.Rows[i].Cells["pagenum"].Value.ToString();
 						string recogFlag = dataGridView1.Rows[i].Cells["sbbz"].Value.ToString();
-						if (!(recogFlag != "9"))
+						if (recogFlag == "9")
 						{
 							pageCount = 1;
 							for (int j = i + 1; j < dataGridView1.RowCount; j++)
