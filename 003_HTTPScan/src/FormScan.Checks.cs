@@ -262,7 +262,7 @@ namespace HTTPScan
 					int expectedMax = pageCount * 2;
 					int maxPage = 0;
 					string[] pageItems = collectedPages.Split(',');
-					for (int m = 0; m < pageItems.Count<string>(); m++)
+					for (int m = 0; m < pageItems.Count(); m++)
 					{
 						if (pageItems[m] != "")
 						{

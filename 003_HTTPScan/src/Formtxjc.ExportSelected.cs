@@ -165,7 +165,7 @@ namespace HTTPScan
 									','
 								});
 								string cutName = cutParts[0];
-								int pieceCount = cutParts.Count<string>() - 1;
+								int pieceCount = cutParts.Count() - 1;
 								// Format index {2} is used twice, so the file is named
 								// "<ksh>_<cutName>.jpg" inside the cutName folder. ksh is split
 								// 3+3 into sub-folders, which needs at least 6 characters.
@@ -304,7 +304,7 @@ namespace HTTPScan
 									','
 								});
 								string cutName = cutParts[0];
-								int pieceCount = cutParts.Count<string>() - 1;
+								int pieceCount = cutParts.Count() - 1;
 								// In this mode folders and names use bmh instead of ksh, split
 								// 4+3, which needs bmh to have at least 7 characters.
 								string cutFile = string.Format("{0}\\切分图\\{1}\\{2}\\{3}\\{4}\\{5}_{2}.jpg", new object[]
