@@ -76,14 +76,8 @@ namespace HTTPScan
 						// never mark another candidate as failed.
 						errorCount = 0;
 						this.progressBar1.PerformStep();
-						string curBmh = this.bmh_kmcjb[i].ToString().Split(new char[]
-						{
-							','
-						})[0];
-						string curKsh = this.bmh_kmcjb[i].ToString().Split(new char[]
-						{
-							','
-						})[1];
+						string curBmh = this.bmh_kmcjb[i].ToString().Split(',')[0];
+						string curKsh = this.bmh_kmcjb[i].ToString().Split(',')[1];
 						if (getpara.ibzxk == 1)
 						{
 							for (int j = 0; j < getpara.icurtxsl; j++)
@@ -113,10 +107,7 @@ namespace HTTPScan
 								// Creates every ancestor directory one level at a time. For
 								// "D:\a\b\x.jpg" it checks "D:\", then "D:\a\", then "D:\a\b\";
 								// the file name part is skipped.
-								string[] pathParts = destFile.Split(new char[]
-								{
-									'\\'
-								});
+								string[] pathParts = destFile.Split('\\');
 								string dirPath = "";
 								for (int k = 0; k < pathParts.Length - 1; k++)
 								{
@@ -160,10 +151,7 @@ namespace HTTPScan
 								// Each zgtofimg entry is "cutName,piece1,piece2,...". pieceCount
 								// is the number of pieces, which is 0 when the entry holds only a
 								// name.
-								string[] cutParts = this.zgtofimg[m].Split(new char[]
-								{
-									','
-								});
+								string[] cutParts = this.zgtofimg[m].Split(',');
 								string cutName = cutParts[0];
 								int pieceCount = cutParts.Count() - 1;
 								// Format index {2} is used twice, so the file is named
@@ -178,10 +166,7 @@ namespace HTTPScan
 									curKsh.Substring(3, 3),
 									curKsh
 								});
-								string[] cutPathParts = cutFile.Split(new char[]
-								{
-									'\\'
-								});
+								string[] cutPathParts = cutFile.Split('\\');
 								string cutDir = "";
 								for (int n = 0; n < cutPathParts.Length - 1; n++)
 								{
@@ -299,10 +284,7 @@ namespace HTTPScan
 						{
 							for (int m = 0; m < cutCount; m++)
 							{
-								string[] cutParts = this.zgtofimg[m].Split(new char[]
-								{
-									','
-								});
+								string[] cutParts = this.zgtofimg[m].Split(',');
 								string cutName = cutParts[0];
 								int pieceCount = cutParts.Count() - 1;
 								// In this mode folders and names use bmh instead of ksh, split
@@ -316,10 +298,7 @@ namespace HTTPScan
 									curBmh.Substring(4, 3),
 									curBmh
 								});
-								string[] cutPathParts = cutFile.Split(new char[]
-								{
-									'\\'
-								});
+								string[] cutPathParts = cutFile.Split('\\');
 								string cutDir = "";
 								for (int n = 0; n < cutPathParts.Length - 1; n++)
 								{
