@@ -17,7 +17,7 @@ namespace HTTPScan
 		{
 			if (this.dataGridView1.Rows.Count == 0)
 			{
-				string message = string.Format("您没有检索选中要下载的记录", new object[0]);
+				string message = "您没有检索选中要下载的记录";
 				MessageBox.Show(message);
 			}
 			else
@@ -85,25 +85,10 @@ namespace HTTPScan
 								// Page numbers in source names start at 1, so j = 0 reads
 								// "_full_1.jpg", while the destination pads the same number to two
 								// digits ("_01").
-								string relPath = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_full_{5}.jpg", new object[]
-								{
-									getpara.sslid,
-									getpara.scurksdm,
-									subjectCode,
-									curBmh,
-									curBmh,
-									j + 1
-								});
+								string relPath = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_full_{5}.jpg", getpara.sslid, getpara.scurksdm, subjectCode, curBmh, curBmh, j + 1);
 								this.surl = string.Format("{0}\\{1}", Listener.gdir, relPath);
 								string pageNo = string.Format("{0:d2}", j + 1);
-								string destFile = string.Format("{0}\\整图\\{1}\\{2}\\{3}_{4}.jpg", new object[]
-								{
-									fullImageRoot,
-									subjectCode,
-									curKsh.Substring(0, 6),
-									curKsh,
-									pageNo
-								});
+								string destFile = string.Format("{0}\\整图\\{1}\\{2}\\{3}_{4}.jpg", fullImageRoot, subjectCode, curKsh.Substring(0, 6), curKsh, pageNo);
 								// Creates every ancestor directory one level at a time. For
 								// "D:\a\b\x.jpg" it checks "D:\", then "D:\a\", then "D:\a\b\";
 								// the file name part is skipped.
@@ -157,15 +142,7 @@ namespace HTTPScan
 								// Format index {2} is used twice, so the file is named
 								// "<ksh>_<cutName>.jpg" inside the cutName folder. ksh is split
 								// 3+3 into sub-folders, which needs at least 6 characters.
-								string cutFile = string.Format("{0}\\切分图\\{1}\\{2}\\{3}\\{4}\\{5}_{2}.jpg", new object[]
-								{
-									targetDir,
-									subjectCode,
-									cutName,
-									curKsh.Substring(0, 3),
-									curKsh.Substring(3, 3),
-									curKsh
-								});
+								string cutFile = string.Format("{0}\\切分图\\{1}\\{2}\\{3}\\{4}\\{5}_{2}.jpg", targetDir, subjectCode, cutName, curKsh.Substring(0, 3), curKsh.Substring(3, 3), curKsh);
 								string[] cutPathParts = cutFile.Split('\\');
 								string cutDir = "";
 								for (int n = 0; n < cutPathParts.Length - 1; n++)
@@ -182,15 +159,7 @@ namespace HTTPScan
 									// The first piece is copied as the base image; the remaining
 									// pieces are joined onto it in order.
 									string pieceName = cutParts[1];
-									string pieceRel = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_{5}.jpg", new object[]
-									{
-										getpara.sslid,
-										getpara.scurksdm,
-										getpara.scurkmdm,
-										curBmh,
-										curBmh,
-										pieceName
-									});
+									string pieceRel = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_{5}.jpg", getpara.sslid, getpara.scurksdm, getpara.scurkmdm, curBmh, curBmh, pieceName);
 									// This source path joins gdir with '/' rather than '\\',
 									// unlike the full-page path.
 									this.surl = string.Format("{0}/{1}", Listener.gdir, pieceRel);
@@ -223,15 +192,7 @@ namespace HTTPScan
 									for (int p = 1; p < pieceCount; p++)
 									{
 										string pieceName = cutParts[p + 1];
-										string pieceRel = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_{5}.jpg", new object[]
-										{
-											getpara.sslid,
-											getpara.scurksdm,
-											getpara.scurkmdm,
-											curBmh,
-											curBmh,
-											pieceName
-										});
+										string pieceRel = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_{5}.jpg", getpara.sslid, getpara.scurksdm, getpara.scurkmdm, curBmh, curBmh, pieceName);
 										this.surl = string.Format("{0}/{1}", Listener.gdir, pieceRel);
 										// If the base copy failed, this logs again for every
 										// further piece.
@@ -289,15 +250,7 @@ namespace HTTPScan
 								int pieceCount = cutParts.Count() - 1;
 								// In this mode folders and names use bmh instead of ksh, split
 								// 4+3, which needs bmh to have at least 7 characters.
-								string cutFile = string.Format("{0}\\切分图\\{1}\\{2}\\{3}\\{4}\\{5}_{2}.jpg", new object[]
-								{
-									targetDir,
-									subjectCode,
-									cutName,
-									curBmh.Substring(0, 4),
-									curBmh.Substring(4, 3),
-									curBmh
-								});
+								string cutFile = string.Format("{0}\\切分图\\{1}\\{2}\\{3}\\{4}\\{5}_{2}.jpg", targetDir, subjectCode, cutName, curBmh.Substring(0, 4), curBmh.Substring(4, 3), curBmh);
 								string[] cutPathParts = cutFile.Split('\\');
 								string cutDir = "";
 								for (int n = 0; n < cutPathParts.Length - 1; n++)
@@ -312,15 +265,7 @@ namespace HTTPScan
 								if (pieceCount > 0)
 								{
 									string pieceName = cutParts[1];
-									string pieceRel = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_{5}.jpg", new object[]
-									{
-										getpara.sslid,
-										getpara.scurksdm,
-										getpara.scurkmdm,
-										curBmh,
-										curBmh,
-										pieceName
-									});
+									string pieceRel = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_{5}.jpg", getpara.sslid, getpara.scurksdm, getpara.scurkmdm, curBmh, curBmh, pieceName);
 									this.surl = string.Format("{0}/{1}", Listener.gdir, pieceRel);
 									if (!File.Exists(this.surl))
 									{
@@ -351,15 +296,7 @@ namespace HTTPScan
 									for (int p = 1; p < pieceCount; p++)
 									{
 										string pieceName = cutParts[p + 1];
-										string pieceRel = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_{5}.jpg", new object[]
-										{
-											getpara.sslid,
-											getpara.scurksdm,
-											getpara.scurkmdm,
-											curBmh,
-											curBmh,
-											pieceName
-										});
+										string pieceRel = string.Format("{0}\\{1}\\{2}\\{3}\\{4}_{5}.jpg", getpara.sslid, getpara.scurksdm, getpara.scurkmdm, curBmh, curBmh, pieceName);
 										this.surl = string.Format("{0}/{1}", Listener.gdir, pieceRel);
 										if (!File.Exists(cutFile))
 										{
@@ -424,25 +361,13 @@ namespace HTTPScan
 						okList = string.Format("{0})", okList.Substring(0, okList.Length - 1));
 						// DZDABZ '1' marks a successful export; '5' below marks a failure. Both
 						// updates are collected and run together in one batch.
-						sql = string.Format("update {0}.t_{1}_{2}_kmcjb set DZDABZ = '1' where  ksh in {3}", new object[]
-						{
-							getpara.strDatabase,
-							getpara.scurksdm,
-							getpara.scurkmdm,
-							okList
-						});
+						sql = string.Format("update {0}.t_{1}_{2}_kmcjb set DZDABZ = '1' where  ksh in {3}", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, okList);
 						sqls.Add(sql);
 					}
 					if (failCount > 0)
 					{
 						failList = string.Format("{0})", failList.Substring(0, failList.Length - 1));
-						sql = string.Format("update {0}.t_{1}_{2}_kmcjb set DZDABZ = '5' where  ksh in {3}", new object[]
-						{
-							getpara.strDatabase,
-							getpara.scurksdm,
-							getpara.scurkmdm,
-							failList
-						});
+						sql = string.Format("update {0}.t_{1}_{2}_kmcjb set DZDABZ = '5' where  ksh in {3}", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, failList);
 						sqls.Add(sql);
 					}
 					if (sqls.Count > 0)
