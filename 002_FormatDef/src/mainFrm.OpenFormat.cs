@@ -1,4 +1,3 @@
-// format_laser.net_reform/mainFrm.cs
 using HTTPScan;
 namespace FormatDef
 {
