@@ -137,7 +137,7 @@ namespace FormatDef
                 LoadDll.AddOmrScore(omrid, scores, mf, bc);
                 mainFrm.dmff = mf;
             }
-            string name = used == 9 ? "OMR打分" : used == 11 ? "OMR检测点" : used == 4 ? "OMR" : used == 3 ? "OMR关键字" : "OMR其他";
+            string name = used == DefOmrType.TYPE_SCORE_ZGTDMZK ? "OMR打分" : used == DefOmrType.TYPE_CHECK ? "OMR检测点" : used == DefOmrType.TYPE_OBJ ? "OMR" : used == DefOmrType.TYPE_SND ? "OMR关键字" : "OMR其他";
             TreeNode posnode = GlobalX.GetFaceNodeByForm(frm);
             if (frm.OmrNode == null && used == DefOmrType.TYPE_OBJ)
             {
@@ -154,7 +154,7 @@ namespace FormatDef
                 Rectangle r = rs[k];
                 ushort pt = (ushort)LoadDll.AddOmrPoint(omrid, (byte)chars[k], r.X + r.Width / 2, r.Y + r.Height / 2, r.X, r.Y, r.Right, r.Bottom);
                 Label btn = frm.mainform.CreateOmrBtn(pt, (int)(r.X * frm.rate), (int)((frm.g_srcH - r.Bottom) * frm.rate), (int)(r.Width * frm.rate), (int)(r.Height * frm.rate),
-                    used == 11 ? "" : texts[k], name, sel, frm);
+                    used == DefOmrType.TYPE_CHECK ? "" : texts[k], name, sel, frm);
                 if (k == 0) frm.mainform.OmrBtn = btn;
             }
             frm.mainform.AddOmrTypeToTree(used, pageid, omrid, frm, sel);

@@ -183,7 +183,7 @@ namespace FormatDef
                         frm = (BasePicFrm)GlobalX.GetFormByPageid((byte)pageid);
                         used_x = (byte)LoadDll.GetUsedByOmrinfoId((ushort)omrid);
 
-                        if (used_x == 9)
+                        if (used_x == DefOmrType.TYPE_SCORE_ZGTDMZK)
                         {
                             spz = "OMR打分";
                             // For scoring groups, zsb receives a '|'-separated list that holds one
@@ -198,15 +198,15 @@ namespace FormatDef
                         {
                             spz = "OMR同步头";
                         }
-                        else if (used_x == 11)
+                        else if (used_x == DefOmrType.TYPE_CHECK)
                         {
                             spz = "OMR检测点";
                         }
-                        else if (used_x == 4)
+                        else if (used_x == DefOmrType.TYPE_OBJ)
                         {
                             spz = "OMR";
                         }
-                        else if (used_x == 3)
+                        else if (used_x == DefOmrType.TYPE_SND)
                         {
                             spz = "OMR关键字";
                         }
@@ -225,7 +225,7 @@ namespace FormatDef
                             LoadDll.GetBlockPos((ushort)blockid, ref left, ref top, ref right, ref bottom);
                             skx = cx.ToString();
 
-                            if (used_x == 9)
+                            if (used_x == DefOmrType.TYPE_SCORE_ZGTDMZK)
                             {
                                 string scpoint = zsb.ToString();
                                 char[] chars = { '|' };
@@ -243,7 +243,7 @@ namespace FormatDef
                             }
 
                             // Sync-head and check-point boxes always show no caption.
-                            if (used_x == DEF_OCR || used_x == 11)
+                            if (used_x == DEF_OCR || used_x == DefOmrType.TYPE_CHECK)
                             {
                                 skx = "";
                             }
@@ -251,7 +251,7 @@ namespace FormatDef
                             // Only one "客观题" node and one "OMR关键字" node are created per side. They
                             // are made lazily on the first box of the matching type and are cached
                             // on the window.
-                            if (frm.OmrNode == null && used_x == 4)
+                            if (frm.OmrNode == null && used_x == DefOmrType.TYPE_OBJ)
                             {
                                 System.Windows.Forms.TreeNode posnode = GlobalX.GetFaceNodeByForm(frm);
                                 string posnn = posnode.Parent.Text + posnode.Text + "客观题";
@@ -260,7 +260,7 @@ namespace FormatDef
                                 frm.mainform.treeView1.ExpandAll();
                             }
 
-                            if (frm.KeyNode == null && used_x == 3)
+                            if (frm.KeyNode == null && used_x == DefOmrType.TYPE_SND)
                             {
                                 System.Windows.Forms.TreeNode posnode = GlobalX.GetFaceNodeByForm(frm);
                                 string posnn = "OMR关键字";

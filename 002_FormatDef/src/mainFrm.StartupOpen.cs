@@ -203,11 +203,11 @@ namespace FormatDef
                             usedByOmrinfoId = (byte)LoadDll.GetUsedByOmrinfoId((ushort)iOmrIndex);
 
                             sfilepath = cRegion.ToString();
-                            if (usedByOmrinfoId == 4)
+                            if (usedByOmrinfoId == DefOmrType.TYPE_OBJ)
                             {
                                 type = "OMR";
                             }
-                            else if (usedByOmrinfoId == 3)
+                            else if (usedByOmrinfoId == DefOmrType.TYPE_SND)
                             {
                                 type = "OMR关键字";
                             }
@@ -217,7 +217,7 @@ namespace FormatDef
                             }
                             // The objective and keyword group nodes are created at most once per
                             // page form, by the first point of that kind. Later groups reuse them.
-                            if (formtmp.OmrNode == null && usedByOmrinfoId == 4)
+                            if (formtmp.OmrNode == null && usedByOmrinfoId == DefOmrType.TYPE_OBJ)
                             {
                                 TreeNode fnode = GlobalX.GetFaceNodeByForm(formtmp);
 
@@ -226,7 +226,7 @@ namespace FormatDef
                                 GlobalX.AddNodeInfo(formtmp, "客观题", (byte)iPageId, formtmp.OmrNode, 3);
                                 formtmp.mainform.treeView1.ExpandAll();
                             }
-                            if (formtmp.KeyNode == null && usedByOmrinfoId == 3)
+                            if (formtmp.KeyNode == null && usedByOmrinfoId == DefOmrType.TYPE_SND)
                             {
                                 TreeNode fnode = GlobalX.GetFaceNodeByForm(formtmp);
 

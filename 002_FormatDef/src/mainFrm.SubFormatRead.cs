@@ -94,7 +94,7 @@ namespace FormatDef
                         switch (blocktype)
                         {
                             case 3: //OMR信息块
-                                if (LoadDll.GetUsedByOmrinfoId(id) == 8)
+                                if (LoadDll.GetUsedByOmrinfoId(id) == DefOmrType.TYPE_TMKSLX)
                                 {
                                     ssjlx = "";
                                     int pos = 0;
@@ -111,7 +111,7 @@ namespace FormatDef
 
                                     }
                                 }
-                                else if (LoadDll.GetUsedByOmrinfoId(id) == 4)
+                                else if (LoadDll.GetUsedByOmrinfoId(id) == DefOmrType.TYPE_OBJ)
                                 {
 
                                     kgtcnt++;
@@ -187,7 +187,7 @@ namespace FormatDef
                                     }
 
                                 }
-                                else if (LoadDll.GetUsedByOmrinfoId(id) == 9)
+                                else if (LoadDll.GetUsedByOmrinfoId(id) == DefOmrType.TYPE_SCORE_ZGTDMZK)
                                 {   //如果客观题准备做下一个小样，则将下一个小样题号赋值并清空
                                     if (kgtrightitem < kgtleftitem)
                                     {
@@ -239,7 +239,7 @@ namespace FormatDef
                                     }
 
                                 }
-                                else if (LoadDll.GetUsedByOmrinfoId(id) == 6)
+                                else if (LoadDll.GetUsedByOmrinfoId(id) == DefOmrType.TYPE_JUKU_SELQ)
                                 {   //如果客观题准备做下一个小样，则将下一个小样题号赋值并清空
                                     if (kgtrightitem < kgtleftitem)
                                     {
