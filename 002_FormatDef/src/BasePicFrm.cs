@@ -653,7 +653,7 @@ namespace FormatDef
                 // new OCR block exists.
                 getpara.OcrId = -1;
                 btn.BackColor = Color.Transparent;
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 GlobalX.AddSelItemA(newblockid, DefTxt.Outid.ToString(), getpara.ocrscore, 0,0);
                 //添加输出区域号
                 nodestr = string.Format("输出区域号{0}", DefTxt.Outid);
@@ -718,7 +718,7 @@ namespace FormatDef
 
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), "条码", this, 0);
 
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 nodestr = string.Format("***{0}***", DefCode.strCodeUse);
                 tn.Nodes.Add(nodestr);
 
@@ -764,7 +764,7 @@ namespace FormatDef
                 // contextMenuStrip1_Opening switches the enabled items based on it.
                 getpara.OcrId = newblockid;
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), "OCR", this, 0);
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 DragCtrl.initProperty(pictureBox1);
                 mainform.treeView1.ExpandAll();
             }
@@ -833,7 +833,7 @@ namespace FormatDef
                 TreeNode tn = GlobalX.GetFaceNodeByPageid(pageid);
                 string nodestr = string.Format("标记点{0:D2}", syncnt = (short)(syncnt + 1));
                 tn = tn.Nodes.Add(nodestr);
-                GlobalX.AddNodeInfo(this, "标记点", pageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, "标记点", pageid, tn, DefNodeData.NODE_OMR, btn);
                 mainform.treeView1.ExpandAll();
                 DragCtrl.initProperty(pictureBox1);
 
@@ -1133,7 +1133,7 @@ namespace FormatDef
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), nodestr, this, 0);
                 getpara.OcrId = -1;
                 btn.BackColor = Color.Transparent;
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 GlobalX.AddSelItemA(newblockid, DefTxt.Outid.ToString(), getpara.ocrscore, 1, DefTxt.selectid);
                 //添加输出区域号
                 nodestr = string.Format("扩展区域输出区域号{0}",DefTxt.Outid);
@@ -1302,7 +1302,7 @@ namespace FormatDef
                 TreeNode tn = GlobalX.GetFaceNodeByPageid(pageid);
                 string nodestr = string.Format("差异标记点{0:D2}", cysyncnt = (short)(cysyncnt + 1));
                 tn = tn.Nodes.Add(nodestr);
-                GlobalX.AddNodeInfo(this, "差异标记点", pageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, "差异标记点", pageid, tn, DefNodeData.NODE_OMR, btn);
                 mainform.treeView1.ExpandAll();
 
                 this.Refresh();
@@ -1410,7 +1410,7 @@ namespace FormatDef
                 newblockid = (ushort)LoadDll.AddOcrInfoA(cpageid, (int)(g_start.X / rate), (int)((g_srcH * this.rate - g_end.Y) / this.rate), (int)(g_end.X / rate), (int)((g_srcH * this.rate - g_start.Y) / this.rate), DefOcr.RegCnt, DefOcr.Used, DefOcr.Score);
                 getpara.OcrId = newblockid;
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), "OCR", this, 0);
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 DragCtrl.initProperty(pictureBox1);
                 mainform.treeView1.ExpandAll();
             }
@@ -1502,7 +1502,7 @@ namespace FormatDef
                 newblockid = (ushort)LoadDll.AddCode8Info(cpageid, (int)(g_start.X / rate), (int)((g_srcH * this.rate - g_end.Y) / this.rate), (int)(g_end.X / rate), (int)((g_srcH * this.rate - g_start.Y) / this.rate), 0);
 
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), "条码", this, 0);
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 nodestr = string.Format("***{0}***", DefCode.strCodeUse);
                 tn.Nodes.Add(nodestr);
 
@@ -1543,7 +1543,7 @@ namespace FormatDef
                     (int)(g_end.X / rate),
                     (int)((g_srcH * this.rate - g_start.Y) / this.rate), 0, 2, 0);
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), "卷首区", this, 0);
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 DragCtrl.initProperty(pictureBox1);
 
                 mainform.treeView1.ExpandAll();
@@ -1595,7 +1595,7 @@ namespace FormatDef
                     (int)((g_srcH * this.rate - g_start.Y) / this.rate), 0, 3, 0);
 
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), "二次识别区", this, 0);
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 DragCtrl.initProperty(pictureBox1);
 
                 mainform.treeView1.ExpandAll();
@@ -1632,7 +1632,7 @@ namespace FormatDef
                     (int)((g_srcH * this.rate - g_start.Y) / this.rate), 0, 4, 0);
 
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), "答题卡标题", this, 0);
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 DragCtrl.initProperty(pictureBox1);
 
                 mainform.treeView1.ExpandAll();
@@ -1669,7 +1669,7 @@ namespace FormatDef
                     (int)((g_srcH * this.rate - g_start.Y) / this.rate), 0, 5, 0);
 
                 btn = CreateNewBtn(newblockid, (int)g_start.X, (int)g_start.Y, (int)(g_end.X - g_start.X), (int)(g_end.Y - g_start.Y), "答题卡页脚", this, 0);
-                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, 3, btn);
+                GlobalX.AddNodeInfo(this, nodestr, cpageid, tn, DefNodeData.NODE_OMR, btn);
                 DragCtrl.initProperty(pictureBox1);
 
                 mainform.treeView1.ExpandAll();

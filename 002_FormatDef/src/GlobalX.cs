@@ -100,7 +100,7 @@ namespace FormatDef
        for (i = 0; i < mainFrm.NTF.Length; i++)
        {
            // NodeType 1 picks the face entry when several entries share one pageid.
-           if (mainFrm.NTF[i].pageid == pageid && mainFrm.NTF[i].NodeType == 1)
+           if (mainFrm.NTF[i].pageid == pageid && mainFrm.NTF[i].NodeType == NODE_STYLE.STYLE_BLOCK)
            {
                return mainFrm.NTF[i].node;
            }
@@ -126,7 +126,7 @@ namespace FormatDef
        int i;
        for (i = 0; i < mainFrm.NTF.Length; i++)
        {
-           if (mainFrm.NTF[i].frm == frm && mainFrm.NTF[i].NodeType == 1)
+           if (mainFrm.NTF[i].frm == frm && mainFrm.NTF[i].NodeType == NODE_STYLE.STYLE_BLOCK)
            {
                return mainFrm.NTF[i].node;
            }

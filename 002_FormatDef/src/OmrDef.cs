@@ -142,12 +142,12 @@ namespace FormatDef
             if (frm.OmrNode == null && used == DefOmrType.TYPE_OBJ)
             {
                 frm.OmrNode = posnode.Nodes.Add(posnode.Parent.Text + posnode.Text + "客观题");
-                GlobalX.AddNodeInfo(frm, "客观题", pageid, frm.OmrNode, 3, null);
+                GlobalX.AddNodeInfo(frm, "客观题", pageid, frm.OmrNode, DefNodeData.NODE_OMR, null);
             }
             if (frm.KeyNode == null && used == DefOmrType.TYPE_SND)
             {
                 frm.KeyNode = posnode.Nodes.Add("OMR关键字");
-                GlobalX.AddNodeInfo(frm, "OMR关键字", pageid, frm.KeyNode, 3, null);
+                GlobalX.AddNodeInfo(frm, "OMR关键字", pageid, frm.KeyNode, DefNodeData.NODE_OMR, null);
             }
             for (int k = 0; k < rs.Length; k++)
             {

@@ -338,7 +338,7 @@ namespace FormatDef
 			treeView1.ExpandAll();
 			/* 增加到窗口管理指针里面  */
 			GlobalX.AddNodeInfo(frm, treeView1.SelectedNode.Parent.Text + treeView1.SelectedNode.Text,
-				Pageid, treeView1.SelectedNode, 1, null);
+				Pageid, treeView1.SelectedNode, NODE_STYLE.STYLE_BLOCK, null);
 			/* 调用核心算法的页用于获取图像存储ImgBuf中 ,用二进制打开方式 */
 			LoadDll.memset(LoadDll.ImgBuf, 0, LoadDll.ImgBuf.Length);
 			imglen = LoadDll.Read_File(filename[0], LoadDll.ImgBuf);

@@ -147,7 +147,7 @@ namespace FormatDef
                         if ((root_node = GlobalX.GetSheetNodeByNodeName(spages, node1)) == null)
                         {
                             root_node = node1.Nodes.Add(spages);
-                            GlobalX.AddNodeInfo(null, spages, 0, root_node, 2, null);
+                            GlobalX.AddNodeInfo(null, spages, 0, root_node, NODE_STYLE.STYLE_KM, null);
                         }
 
                         // page_n is shown as a character, so the side node text is that character
@@ -162,7 +162,7 @@ namespace FormatDef
                         // The key stored for a side window is the sheet text followed by the side
                         // text. The tree click handler rebuilds the same key from Parent.Text +
                         // Text to find the window to activate.
-                        GlobalX.AddNodeInfo(frm, string.Format("第{0}张", (object)page_index) + spages, (byte)pageid, root_node, 1, null);
+                        GlobalX.AddNodeInfo(frm, string.Format("第{0}张", (object)page_index) + spages, (byte)pageid, root_node, NODE_STYLE.STYLE_BLOCK, null);
                     }
                     else
                     {
@@ -256,7 +256,7 @@ namespace FormatDef
                                 System.Windows.Forms.TreeNode posnode = GlobalX.GetFaceNodeByForm(frm);
                                 string posnn = posnode.Parent.Text + posnode.Text + "客观题";
                                 frm.OmrNode = posnode.Nodes.Add(posnn);
-                                GlobalX.AddNodeInfo(frm, "客观题", (byte)pageid, frm.OmrNode, 3, null);
+                                GlobalX.AddNodeInfo(frm, "客观题", (byte)pageid, frm.OmrNode, DefNodeData.NODE_OMR, null);
                                 frm.mainform.treeView1.ExpandAll();
                             }
 
@@ -265,7 +265,7 @@ namespace FormatDef
                                 System.Windows.Forms.TreeNode posnode = GlobalX.GetFaceNodeByForm(frm);
                                 string posnn = "OMR关键字";
                                 frm.KeyNode = posnode.Nodes.Add(posnn);
-                                GlobalX.AddNodeInfo(frm, "OMR关键字", (byte)pageid, frm.KeyNode, 3, null);
+                                GlobalX.AddNodeInfo(frm, "OMR关键字", (byte)pageid, frm.KeyNode, DefNodeData.NODE_OMR, null);
                                 frm.mainform.treeView1.ExpandAll();
                             }
 
@@ -325,7 +325,7 @@ namespace FormatDef
                         }
 
                         System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)codeid, left, bottom, right - left, top - bottom, "OCR", frm, 0);
-                        GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, ocrBtn);
+                        GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                         treeView1.ExpandAll();
                         ec = ec + 1;
                         er_counter++;
@@ -385,7 +385,7 @@ namespace FormatDef
                             er_counter++;
                             spages = string.Format("主观题----输出区域号{0}", (object)tx);
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
-                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, ocrBtn);
+                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                             GlobalX.AddSelItemA((ushort)txtid, tx.ToString(), okx, 0, 0);
                         }
                         else if (xx == 1)
@@ -395,7 +395,7 @@ namespace FormatDef
                             er_counter++;
                             spages = string.Format("主观题----输出区域号{0}", (object)tx);
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
-                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, ocrBtn);
+                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                             // Extended areas pass a flag of 1 and wx to the selection table in
                             // place of a full mark.
                             GlobalX.AddSelItemA((ushort)txtid, tx.ToString(), 0, 1, wx);
@@ -407,7 +407,7 @@ namespace FormatDef
                             er_counter++;
                             spages = string.Format("卷首区");
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
-                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, ocrBtn);
+                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                             GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, wx);
                         }
                         else if (xx == 3)
@@ -417,7 +417,7 @@ namespace FormatDef
                             er_counter++;
                             spages = string.Format("二次识别区");
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
-                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, ocrBtn);
+                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                             GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, wx);
                         }
                         else if (xx == 4)
@@ -427,7 +427,7 @@ namespace FormatDef
                             er_counter++;
                             spages = string.Format("答题卡标题");
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
-                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, ocrBtn);
+                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                             GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, wx);
                         }
                         else if (xx == 5)
@@ -437,7 +437,7 @@ namespace FormatDef
                             er_counter++;
                             spages = string.Format("答题卡页脚");
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
-                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, ocrBtn);
+                            GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                             GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, wx);
                         }
 
@@ -572,7 +572,7 @@ namespace FormatDef
                             spages = string.Format("差异标记点{0:D2}", (object)synm_counter);
                             root_node = treeView1.SelectedNode.Nodes.Add(spages);
                             System.Windows.Forms.Label markBtn = frm.CreateNewBtn((ushort)synid, left, bottom, right - left, top - bottom, "差异标记点", frm, 0);
-                            GlobalX.AddNodeInfo(frm, "差异标记点", (byte)pageid, root_node, 3, markBtn);
+                            GlobalX.AddNodeInfo(frm, "差异标记点", (byte)pageid, root_node, DefNodeData.NODE_OMR, markBtn);
                             treeView1.ExpandAll();
                             ec = ec + 1;
                             synm_counter++;
@@ -582,7 +582,7 @@ namespace FormatDef
                             spages = string.Format("标记点{0:D2}", (object)er_counter);
                             root_node = treeView1.SelectedNode.Nodes.Add(spages);
                             System.Windows.Forms.Label markBtn = frm.CreateNewBtn((ushort)synid, left, bottom, right - left, top - bottom, "标记点", frm, 0);
-                            GlobalX.AddNodeInfo(frm, "标记点", (byte)pageid, root_node, 3, markBtn);
+                            GlobalX.AddNodeInfo(frm, "标记点", (byte)pageid, root_node, DefNodeData.NODE_OMR, markBtn);
                             treeView1.ExpandAll();
                             ec = ec + 1;
                             er_counter = er_counter + 1;
@@ -622,7 +622,7 @@ namespace FormatDef
                         }
 
                         System.Windows.Forms.Label blockBtn = frm.CreateNewBtn((ushort)codeid, left, bottom, right - left, top - bottom, "条码", frm, 0);
-                        GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, blockBtn);
+                        GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, blockBtn);
                         treeView1.ExpandAll();
                         ec = ec + 1;
                         er_counter++;
@@ -642,7 +642,7 @@ namespace FormatDef
                         spages = string.Format("二维码{0:D2}", (object)er_counter);
                         root_node = treeView1.SelectedNode.Nodes.Add(spages);
                         System.Windows.Forms.Label blockBtn = frm.CreateNewBtn((ushort)codeid, left, bottom, right - left, top - bottom, "8字码", frm, 0);
-                        GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, 3, blockBtn);
+                        GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, blockBtn);
                         treeView1.ExpandAll();
                         ec = ec + 1;
                         er_counter++;

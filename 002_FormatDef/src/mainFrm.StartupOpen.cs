@@ -160,7 +160,7 @@ namespace FormatDef
                         if ((tempNode = GlobalX.GetSheetNodeByNodeName(sfilepath, nk)) == null)
                         {
                             tempNode = nk.Nodes.Add(sfilepath);
-                            GlobalX.AddNodeInfo(null, sfilepath, 0, tempNode, 2);
+                            GlobalX.AddNodeInfo(null, sfilepath, 0, tempNode, NODE_STYLE.STYLE_KM);
                         }
 
 
@@ -176,7 +176,7 @@ namespace FormatDef
 
                         frm.TabText = string.Format("第{0}张", pageNo) + "---" + sfilepath;
 
-                        GlobalX.AddNodeInfo(frm, string.Format("第{0}张", pageNo) + sfilepath, (byte)iPageId, tempNode, 1);
+                        GlobalX.AddNodeInfo(frm, string.Format("第{0}张", pageNo) + sfilepath, (byte)iPageId, tempNode, NODE_STYLE.STYLE_BLOCK);
                     }
                     else
                     {
@@ -223,7 +223,7 @@ namespace FormatDef
 
                                 string se = fnode.Parent.Text + fnode.Text + "客观题";
                                 formtmp.OmrNode = fnode.Nodes.Add(se);
-                                GlobalX.AddNodeInfo(formtmp, "客观题", (byte)iPageId, formtmp.OmrNode, 3);
+                                GlobalX.AddNodeInfo(formtmp, "客观题", (byte)iPageId, formtmp.OmrNode, DefNodeData.NODE_OMR);
                                 formtmp.mainform.treeView1.ExpandAll();
                             }
                             if (formtmp.KeyNode == null && usedByOmrinfoId == DefOmrType.TYPE_SND)
@@ -232,7 +232,7 @@ namespace FormatDef
 
                                 string se = "OMR关键字";
                                 formtmp.KeyNode = fnode.Nodes.Add(se);
-                                GlobalX.AddNodeInfo(formtmp, "OMR关键字", (byte)iPageId, formtmp.KeyNode, 3);
+                                GlobalX.AddNodeInfo(formtmp, "OMR关键字", (byte)iPageId, formtmp.KeyNode, DefNodeData.NODE_OMR);
                                 formtmp.mainform.treeView1.ExpandAll();
                             }
 
@@ -274,7 +274,7 @@ namespace FormatDef
                             singlenode.Nodes.Add(tmpint1.ToString());
                         }
                         Label m_labtxt = formtmp.CreateNewBtn((ushort)hlaftercut, m, x, h - m, l - x, "OCR", formtmp, 0);
-                        GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, 3, m_labtxt);
+                        GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                         treeView1.ExpandAll();
                         j++;
                         iOmrIndex++;
@@ -315,7 +315,7 @@ namespace FormatDef
                             sfilepath = string.Format("主观题----输出区域号{0}", byRegionIndex);
 
                             Label m_labtxt = formtmp.CreateNewBtn((ushort)wlaftercut, m, x, h - m, l - x, sfilepath, formtmp, 0);
-                            GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, 3, m_labtxt);
+                            GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                             GlobalX.AddSelItemA((ushort)wlaftercut, byRegionIndex.ToString(), tmpint1, 0, 0);
                         }
                         else//扩展主观题
@@ -326,7 +326,7 @@ namespace FormatDef
                             iTxtIndex++;
                             sfilepath = string.Format("主观题----输出区域号{0}", byRegionIndex);
                             Label m_labtxt = formtmp.CreateNewBtn((ushort)wlaftercut, m, x, h - m, l - x, sfilepath, formtmp, 0);
-                            GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, 3, m_labtxt);
+                            GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                             // Extended areas register a score of 0, flag 1, and pass maxsubscore
                             // through unchanged.
                             GlobalX.AddSelItemA((ushort)wlaftercut, byRegionIndex.ToString(), 0, 1, maxsubscore);
@@ -465,7 +465,7 @@ namespace FormatDef
                             Label m_labtxt = formtmp.CreateNewBtn((ushort)xlaftercut, 0, 0, 0, 0, "差异标记点", formtmp, 0);
 
 
-                            GlobalX.AddNodeInfo(formtmp, "差异标记点", (byte)iPageId, singlenode, 3, m_labtxt);
+                            GlobalX.AddNodeInfo(formtmp, "差异标记点", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                             treeView1.ExpandAll();
                             j++;
                             iSyn++;
@@ -476,7 +476,7 @@ namespace FormatDef
                             singlenode = treeView1.SelectedNode.Nodes.Add(sfilepath);
                             Label m_labtxt = formtmp.CreateNewBtn((ushort)xlaftercut, 0, 0, 0, 0, "标记点", formtmp, 0);
 
-                            GlobalX.AddNodeInfo(formtmp, "标记点", (byte)iPageId, singlenode, 3, m_labtxt);
+                            GlobalX.AddNodeInfo(formtmp, "标记点", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                             treeView1.ExpandAll();
                             j++;
                             iOmrIndex++;
@@ -504,7 +504,7 @@ namespace FormatDef
                             singlenode.Nodes.Add(sfilepath);
                         }
                         Label m_labtxt = formtmp.CreateNewBtn((ushort)y, m, x, h - m, l - x, "条码", formtmp, 0);
-                        GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, 3, m_labtxt);
+                        GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                         treeView1.ExpandAll();
                         j++;
                         iOmrIndex++;
@@ -525,7 +525,7 @@ namespace FormatDef
                         // The tree names these "二维码" while the label type is "8字码". Any lookup by
                         // type has to use the label text.
                         Label m_labtxt = formtmp.CreateNewBtn((ushort)n, m, x, h - m, l - x, "8字码", formtmp, 0);
-                        GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, 3, m_labtxt);
+                        GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                         treeView1.ExpandAll();
                         j++;
                         iOmrIndex++;

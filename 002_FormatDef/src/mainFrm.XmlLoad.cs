@@ -213,7 +213,7 @@ namespace FormatDef
                         string sOmrNode = pentreenode.Parent.Text + pentreenode.Text + "客观题";
                         fdForm.OmrNode = pentreenode.Nodes.Add(sOmrNode);
 
-                        GlobalX.AddNodeInfo(fdForm,"客观题", pageid, fdForm.OmrNode, 3, null);
+                        GlobalX.AddNodeInfo(fdForm,"客观题", pageid, fdForm.OmrNode, DefNodeData.NODE_OMR, null);
 
                         fdForm.mainform.treeView1.ExpandAll();
                     }
@@ -223,7 +223,7 @@ namespace FormatDef
                         string sOmrNode = "OMR关键字";
                         fdForm.KeyNode = pentreenode.Nodes.Add(sOmrNode);
 
-                        GlobalX.AddNodeInfo(fdForm, "OMR关键字", pageid, fdForm.KeyNode, 3, null);
+                        GlobalX.AddNodeInfo(fdForm, "OMR关键字", pageid, fdForm.KeyNode, DefNodeData.NODE_OMR, null);
 
                         fdForm.mainform.treeView1.ExpandAll();
                     }
@@ -668,7 +668,7 @@ namespace FormatDef
                             string sOmrNode = pentreenode.Parent.Text + pentreenode.Text + "客观题";
                             fd.OmrNode = pentreenode.Nodes.Add(sOmrNode);
 
-                            GlobalX.AddNodeInfo(fd, "客观题", System.Convert.ToByte(ipage), fd.OmrNode, 3, null);
+                            GlobalX.AddNodeInfo(fd, "客观题", System.Convert.ToByte(ipage), fd.OmrNode, DefNodeData.NODE_OMR, null);
 
                             fd.mainform.treeView1.ExpandAll();
                         }
@@ -828,7 +828,7 @@ namespace FormatDef
                                     string sOmrNode = "OMR关键字";
                                     fd.KeyNode = pentreenode.Nodes.Add(sOmrNode);
 
-                                    GlobalX.AddNodeInfo(fd, "OMR关键字", System.Convert.ToByte(ipage), fd.KeyNode, 3, null);
+                                    GlobalX.AddNodeInfo(fd, "OMR关键字", System.Convert.ToByte(ipage), fd.KeyNode, DefNodeData.NODE_OMR, null);
 
                                     fd.mainform.treeView1.ExpandAll();
                                 }

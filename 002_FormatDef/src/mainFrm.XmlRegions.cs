@@ -38,7 +38,7 @@ namespace FormatDef
                 // Counters live on the page form, so every page restarts at 01.
                 string nodetext = String.Format("选做题{0:D2}", basefrm.selCnt = (short)(basefrm.selCnt + 1));
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 // Only these kinds register a selectable item keyed by omrinfoid. Leaf objective
                 // and keyword entries do not.
                 GlobalX.AddSelItem(omrinfoid, nodetext);
@@ -47,21 +47,21 @@ namespace FormatDef
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("OMR打分{0:D2}:{1}分", basefrm.OmrScoreCnt = (short)(basefrm.OmrScoreCnt + 1), dmff);
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 GlobalX.AddSelItem(omrinfoid, nodetext);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DEF_OCR) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("OMR同步头{0:D2}", basefrm.OmrFrmCnt = (short)(basefrm.OmrFrmCnt + 1));
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 GlobalX.AddSelItem(omrinfoid, nodetext);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_CHECK) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("OMR检测点{0:D2}", basefrm.OmrChkCnt = (short)(basefrm.OmrChkCnt + 1));
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 GlobalX.AddSelItem(omrinfoid, nodetext);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_OBJ) {
@@ -74,44 +74,44 @@ namespace FormatDef
                 // Objective items and keyword digits go under the form's dedicated OmrNode or
                 // KeyNode, not under the face node, so those nodes must already exist.
                 System.Windows.Forms.TreeNode relatednode = basefrm.OmrNode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMRLEAF, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMRLEAF, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_SND) {
                 // Keyword digit positions are 1-based and unpadded. For example, the third digit
                 // added is labelled 第3位.
                 string nodetext = String.Format("关键字第{0}位", basefrm.KeyPos = basefrm.KeyPos + 1);
                 System.Windows.Forms.TreeNode relatednode = basefrm.KeyNode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMRLEAF, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMRLEAF, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_NOEXAM) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("缺考");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_SEATNO) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("座号");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_CHEAT) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("违纪");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_TMKSDM) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("科目");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_TMKSLX) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("试卷类型");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } 
 		}
@@ -255,7 +255,7 @@ namespace FormatDef
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("选做题{0:D2}", basefrm.selCnt = (short)(basefrm.selCnt + 1));
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 GlobalX.AddSelItem(omrinfoid, nodetext);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_OBJ) {
@@ -266,42 +266,42 @@ namespace FormatDef
                     nodetext = String.Format("客观题[多选]{0:D2}", basefrm.OmrCnt = basefrm.OmrCnt + 1);
                 }
                 System.Windows.Forms.TreeNode relatednode = basefrm.OmrNode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMRLEAF, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMRLEAF, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_SND) {
                 String nodetext = String.Format("关键字第{0}位", basefrm.KeyPos = basefrm.KeyPos + 1);
                 System.Windows.Forms.TreeNode relatednode = basefrm.KeyNode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMRLEAF, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMRLEAF, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_NOEXAM) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("缺考");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_SEATNO) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("座号");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_CHEAT) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("违纪");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_TMKSDM) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("科目");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             } else if (omrtype == DefOmrType.TYPE_TMKSLX) {
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByForm(basefrm);
                 string nodetext = String.Format("试卷类型");
                 relatednode = relatednode.Nodes.Add(nodetext);
-                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, (int)DefNodeData.NODE_OMR, OmrBtn);
+                GlobalX.AddNodeInfo(basefrm, nodetext, pageid, relatednode, DefNodeData.NODE_OMR, OmrBtn);
                 basefrm.mainform.treeView1.ExpandAll();
             }
         }
@@ -415,7 +415,7 @@ namespace FormatDef
                 nodetext = String.Format("***{0}***", DefCode.strCodeUse);
                 relatednode.Nodes.Add(nodetext);
                 Label newcodelabel = basefrm.CreateNewBtn(codeid, x1, y1, x2 - x1, y2 - y1, "条码", basefrm, 0);
-                GlobalX.AddNodeInfo(basefrm, "", pageid, relatednode, (int)DefNodeData.NODE_OMR, newcodelabel);
+                GlobalX.AddNodeInfo(basefrm, "", pageid, relatednode, DefNodeData.NODE_OMR, newcodelabel);
             }
         } 
 
@@ -484,7 +484,7 @@ namespace FormatDef
                 nodetext = String.Format("主观题----输出区域号{0}", DefTxt.Outid);
                 relatednode.Nodes.Add(nodetext);
                 Label newZgtlabel = basefrm.CreateNewBtn(selid, x1, y1, x2 - x1, y2 - y1, nodetext, basefrm, 0);
-                GlobalX.AddNodeInfo(basefrm, "", tmppg, relatednode, (int)DefNodeData.NODE_OMR, newZgtlabel);
+                GlobalX.AddNodeInfo(basefrm, "", tmppg, relatednode, DefNodeData.NODE_OMR, newZgtlabel);
                 GlobalX.AddSelItemA(selid, DefTxt.Outid.ToString(), 0, 1, DefTxt.selectid);
             }
         }//zgt主观题 添加
@@ -542,12 +542,12 @@ namespace FormatDef
                     // page's face node, so the caller must select the right node before importing.
                     syntreenode = treeView1.SelectedNode.Nodes.Add(nodetext);
                     Label newSynlabel = basefrm.CreateNewBtn((System.UInt16)crect, x1, y1, x2 - x1, y2 - y1, "差异标记点", basefrm, 0);
-                    GlobalX.AddNodeInfo(basefrm, "差异标记点", pageid, syntreenode, (int)DefNodeData.NODE_OMR, newSynlabel);
+                    GlobalX.AddNodeInfo(basefrm, "差异标记点", pageid, syntreenode, DefNodeData.NODE_OMR, newSynlabel);
                 } else {
                     nodetext = String.Format("标记点{0:D2}", hlrell_id);
                     syntreenode = treeView1.SelectedNode.Nodes.Add(nodetext);
                     Label newSynlabel = basefrm.CreateNewBtn((System.UInt16)crect, x1, y1, x2 - x1, y2 - y1, "标记点", basefrm, 0);
-                    GlobalX.AddNodeInfo(basefrm, "标记点", pageid, syntreenode, (int)DefNodeData.NODE_OMR, newSynlabel);
+                    GlobalX.AddNodeInfo(basefrm, "标记点", pageid, syntreenode, DefNodeData.NODE_OMR, newSynlabel);
                 }
                 treeView1.ExpandAll();
                 hlrell_id++;
@@ -613,7 +613,7 @@ namespace FormatDef
                 // area is created bound to this OCR id.
                 getpara.OcrId = ocrid;
                 Label newocrlabel = basefrm.CreateNewBtn(ocrid, x1, y1, x2 - x1, y2 - y1, "OCR", basefrm, 0);
-                GlobalX.AddNodeInfo(basefrm, "", pageid, relatednode, (int)DefNodeData.NODE_OMR, newocrlabel);
+                GlobalX.AddNodeInfo(basefrm, "", pageid, relatednode, DefNodeData.NODE_OMR, newocrlabel);
 
                 treeView1.ExpandAll();
 
@@ -691,7 +691,7 @@ namespace FormatDef
                             nodetext = String.Format("主观题----输出区域号{0}", DefTxt.Outid);
                             relatednode.Nodes.Add(nodetext);
                             Label newZgtlabel = basefrmtmp.CreateNewBtn(zgtid, x1, y1, x2 - x1, y2 - y1, nodetext, basefrmtmp, 0);
-                            GlobalX.AddNodeInfo(basefrmtmp, "", pg, relatednode, (int)DefNodeData.NODE_OMR, newZgtlabel);
+                            GlobalX.AddNodeInfo(basefrmtmp, "", pg, relatednode, DefNodeData.NODE_OMR, newZgtlabel);
                             GlobalX.AddSelItemA(zgtid, DefTxt.Outid.ToString(), DefOcr.Score, 0, 0);
                         } else {
                             zgtid = (System.UInt16)LoadDll.AddZgt(pg, x1, ww1 - y2, x2, ww1 - y1, DefTxt.Outid, 1, DefTxt.selectid);
@@ -701,7 +701,7 @@ namespace FormatDef
                             nodetext = String.Format("主观题----输出区域号{0}", DefTxt.Outid);
                             relatednode.Nodes.Add(nodetext);
                             Label newZgtlabel = basefrmtmp.CreateNewBtn(zgtid, x1, y1, x2 - x1, y2 - y1, nodetext, basefrmtmp, 0);
-                            GlobalX.AddNodeInfo(basefrmtmp, "", pg, relatednode, (int)DefNodeData.NODE_OMR, newZgtlabel);
+                            GlobalX.AddNodeInfo(basefrmtmp, "", pg, relatednode, DefNodeData.NODE_OMR, newZgtlabel);
                             GlobalX.AddSelItemA(zgtid, DefTxt.Outid.ToString(), 0, 1, DefTxt.selectid);
                         }
                     } else {
