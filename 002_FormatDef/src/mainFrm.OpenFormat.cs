@@ -91,7 +91,7 @@ namespace FormatDef
                         // The temp file name comes from the page id. For page 3 it is
                         // "<StartupPath>\tmpjpg3.jpg". A stale file is deleted first so Save_File
                         // writes fresh image data.
-                        spages = string.Format("\\tmpjpg{0}.jpg", (object)pageid);
+                        spages = string.Format("\\tmpjpg{0}.jpg", pageid);
                         if (System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + spages))
                         {
                             try
@@ -143,7 +143,7 @@ namespace FormatDef
                         // Sheets are keyed by their display text, for example "第2张", under their
                         // sub-file node. The sides of one sheet share a single sheet node, and it is
                         // created only the first time that sheet index appears.
-                        spages = string.Format("第{0}张", (object)page_index);
+                        spages = string.Format("第{0}张", page_index);
                         if ((root_node = GlobalX.GetSheetNodeByNodeName(spages, node1)) == null)
                         {
                             root_node = node1.Nodes.Add(spages);
@@ -152,17 +152,17 @@ namespace FormatDef
 
                         // page_n is shown as a character, so the side node text is that character
                         // followed by "面".
-                        spages = string.Format("{0}面", (object)((char)page_n));
+                        spages = string.Format("{0}面", (char)page_n);
                         root_node = root_node.Nodes.Add(spages);
                         // The new side node is selected on purpose. Every region loop below hangs
                         // its nodes under treeView1.SelectedNode.
                         treeView1.SelectedNode = root_node;
                         treeView1.ExpandAll();
-                        frm.TabText = string.Format("第{0}张", (object)page_index) + "---" + spages;
+                        frm.TabText = string.Format("第{0}张", page_index) + "---" + spages;
                         // The key stored for a side window is the sheet text followed by the side
                         // text. The tree click handler rebuilds the same key from Parent.Text +
                         // Text to find the window to activate.
-                        GlobalX.AddNodeInfo(frm, string.Format("第{0}张", (object)page_index) + spages, (byte)pageid, root_node, NODE_STYLE.STYLE_BLOCK, null);
+                        GlobalX.AddNodeInfo(frm, string.Format("第{0}张", page_index) + spages, (byte)pageid, root_node, NODE_STYLE.STYLE_BLOCK, null);
                     }
                     else
                     {
@@ -313,7 +313,7 @@ namespace FormatDef
                         // bottom.
                         top = frm.pictureBox1.Height - top;
                         bottom = frm.pictureBox1.Height - bottom;
-                        spages = string.Format("OCR{0:D2}", (object)er_counter);
+                        spages = string.Format("OCR{0:D2}", er_counter);
                         // OCR nodes go under whichever node is currently selected. This relies on
                         // the side node selected above staying selected during the load.
                         root_node = treeView1.SelectedNode.Nodes.Add(spages);
@@ -348,11 +348,11 @@ namespace FormatDef
 
                         if (xx == 0)
                         {
-                            spages = string.Format("主观题区域{0:D2}", (object)er_counter);
+                            spages = string.Format("主观题区域{0:D2}", er_counter);
                         }
                         else if (xx == 1)
                         {
-                            spages = string.Format("扩展主观题区域{0:D2}", (object)er_counter);
+                            spages = string.Format("扩展主观题区域{0:D2}", er_counter);
                         }
                         else if (xx == 2)
                         {
@@ -375,25 +375,25 @@ namespace FormatDef
 
                         if (xx == 0)
                         {
-                            spages = string.Format("输出区域号{0:D2}", (object)tx);
+                            spages = string.Format("输出区域号{0:D2}", tx);
                             root_node.Nodes.Add(spages);
                             // For a main written-answer area, wx is treated as an OCR id, and its
                             // okx value is shown and stored as the full mark.
                             LoadDll.GetOcrInfoA(wx, ref kx, ref nd_ex, ref okx);
-                            spages = string.Format("满分{0}", (object)okx);
+                            spages = string.Format("满分{0}", okx);
                             root_node.Nodes.Add(spages);
                             er_counter++;
-                            spages = string.Format("主观题----输出区域号{0}", (object)tx);
+                            spages = string.Format("主观题----输出区域号{0}", tx);
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
                             GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                             GlobalX.AddSelItemA((ushort)txtid, tx.ToString(), okx, 0, 0);
                         }
                         else if (xx == 1)
                         {
-                            spages = string.Format("输出区域号{0:D2}", (object)tx);
+                            spages = string.Format("输出区域号{0:D2}", tx);
                             root_node.Nodes.Add(spages);
                             er_counter++;
-                            spages = string.Format("主观题----输出区域号{0}", (object)tx);
+                            spages = string.Format("主观题----输出区域号{0}", tx);
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
                             GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
                             // Extended areas pass a flag of 1 and wx to the selection table in
@@ -569,7 +569,7 @@ namespace FormatDef
                         // tree clicks treat them the same.
                         if (LoadDll.BeMainSyn((ushort)synid)==1)
                         {
-                            spages = string.Format("差异标记点{0:D2}", (object)synm_counter);
+                            spages = string.Format("差异标记点{0:D2}", synm_counter);
                             root_node = treeView1.SelectedNode.Nodes.Add(spages);
                             System.Windows.Forms.Label markBtn = frm.CreateNewBtn((ushort)synid, left, bottom, right - left, top - bottom, "差异标记点", frm, 0);
                             GlobalX.AddNodeInfo(frm, "差异标记点", (byte)pageid, root_node, DefNodeData.NODE_OMR, markBtn);
@@ -579,7 +579,7 @@ namespace FormatDef
                         }
                         else
                         {
-                            spages = string.Format("标记点{0:D2}", (object)er_counter);
+                            spages = string.Format("标记点{0:D2}", er_counter);
                             root_node = treeView1.SelectedNode.Nodes.Add(spages);
                             System.Windows.Forms.Label markBtn = frm.CreateNewBtn((ushort)synid, left, bottom, right - left, top - bottom, "标记点", frm, 0);
                             GlobalX.AddNodeInfo(frm, "标记点", (byte)pageid, root_node, DefNodeData.NODE_OMR, markBtn);
@@ -600,7 +600,7 @@ namespace FormatDef
                         frm = (BasePicFrm)GlobalX.GetFormByPageid((byte)pageid);
                         top = frm.pictureBox1.Height - top;
                         bottom = frm.pictureBox1.Height - bottom;
-                        spages = string.Format("条码{0:D2}", (object)er_counter);
+                        spages = string.Format("条码{0:D2}", er_counter);
                         root_node = treeView1.SelectedNode.Nodes.Add(spages);
 
                         // The child node under a code marks which fields the code content holds. A
@@ -639,7 +639,7 @@ namespace FormatDef
                         frm = (BasePicFrm)GlobalX.GetFormByPageid((byte)pageid);
                         top = frm.pictureBox1.Height - top;
                         bottom = frm.pictureBox1.Height - bottom;
-                        spages = string.Format("二维码{0:D2}", (object)er_counter);
+                        spages = string.Format("二维码{0:D2}", er_counter);
                         root_node = treeView1.SelectedNode.Nodes.Add(spages);
                         System.Windows.Forms.Label blockBtn = frm.CreateNewBtn((ushort)codeid, left, bottom, right - left, top - bottom, "8字码", frm, 0);
                         GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, blockBtn);

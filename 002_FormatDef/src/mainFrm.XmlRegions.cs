@@ -182,7 +182,7 @@ namespace FormatDef
         private void 保存并上传格式ToolStripMenuItem_Click(object sender, EventArgs e)
         {
             // Saving is refused unless the CHECK_OUT consistency check passes.
-            if (!CheckPreDefine((int)DefCheck.CHECK_OUT))
+            if (!CheckPreDefine(DefCheck.CHECK_OUT))
             {
                 return;
             }
@@ -530,7 +530,7 @@ namespace FormatDef
                 // Unlike the other readers, marker points pass ww1 - y1 before ww1 - y2 to
                 // AddSynInfo, so the rectangle order here differs from codes, OCR and subjective
                 // areas.
-                crect = LoadDll.AddSynInfo(pageid, x1, ww1 - y1, x2, ww1 - y2, (int)DefOmrType.TYPE_SYN);
+                crect = LoadDll.AddSynInfo(pageid, x1, ww1 - y1, x2, ww1 - y2, DefOmrType.TYPE_SYN);
                 String nodetext = "";
                 // A point is marked as the main (difference) marker only when there is more than
                 // one image page (istxsl > 1) and the XML flags isMain=1. Otherwise it is an
