@@ -49,7 +49,7 @@ namespace FormatDef
 
             int iSubId = 0;
             int iPageId = 0;
-            int isubcnt = 0;
+            int iCurSubId = 0;
             int ipagecnt = 0;
             int iomrcnt = 0;
             int j, z, n, y;
@@ -58,24 +58,24 @@ namespace FormatDef
             int h = 0;
             int x = 0;
             int l = 0;
-            int hlaftercut = 0;
-            int wlaftercut = 0;
-            int xlaftercut = 0;
+            int ocrid = 0;
+            int txtid = 0;
+            int synid = 0;
             int synflag = 0;
             char cRegion = '\0';
             int selType = 0;
             byte byRegionIndex = 0;
             byte byTxtType = 0;
             byte codeflag = 0;
-            byte sumblockflag = 0;
-            byte numkeyflag = 0;
+            byte regcnt = 0;
+            byte used = 0;
             byte tmpint1 = 0;
             byte tmpint2 = 0;
             byte pageNo = 0;
             byte page = 0;
             byte usedByOmrinfoId = 0;
 
-            ushort maxsubscore = 0;
+            ushort selectid = 0;
             TreeNode tempNode = null;
 
             TreeNode singlenode = null;
@@ -91,17 +91,17 @@ namespace FormatDef
 
             // Subjects are walked by ordinal iSubId until the lookup returns zero or less. The
             // return value is the subject id, not a count.
-            while ((isubcnt = LoadDll.GetNextSubId(iSubId)) > 0)
+            while ((iCurSubId = LoadDll.GetNextSubId(iSubId)) > 0)
             {
-                ipagecnt = LoadDll.GetSubSheetCnt((byte)isubcnt);
-                ireti = LoadDll.GetSubKm((byte)isubcnt, ss, sp);
+                ipagecnt = LoadDll.GetSubSheetCnt((byte)iCurSubId);
+                ireti = LoadDll.GetSubKm((byte)iCurSubId, ss, sp);
                 newFormat.kmdm = ss.ToString();
                 newFormat.kmmc = sp.ToString();
                 TreeNode nk = this.treeView1.Nodes.Add(newFormat.kmdm + "_" + newFormat.kmmc);
                 treeView1.ExpandAll();
                 // Page ordinal k starts again at 0 for each subject.
                 k = 0;
-                while ((iPageId = LoadDll.GetNextPageId((byte)isubcnt, k)) > 0)
+                while ((iPageId = LoadDll.GetNextPageId((byte)iCurSubId, k)) > 0)
                 {
                     // The shared buffer is zeroed before each page, so a shorter image does not
                     // keep bytes from the previous one.
@@ -257,10 +257,10 @@ namespace FormatDef
                     //omr end
                     j = 0;
                     iOmrIndex = 1;
-                    while ((hlaftercut = LoadDll.GetNextOcrId((byte)iPageId, j)) > 0)
+                    while ((ocrid = LoadDll.GetNextOcrId((byte)iPageId, j)) > 0)
                     {
-                        LoadDll.GetOcrInfoA((ushort)hlaftercut, ref sumblockflag, ref numkeyflag, ref tmpint1);
-                        LoadDll.GetBlockPos((ushort)hlaftercut, ref m, ref l, ref h, ref x);
+                        LoadDll.GetOcrInfoA((ushort)ocrid, ref regcnt, ref used, ref tmpint1);
+                        LoadDll.GetBlockPos((ushort)ocrid, ref m, ref l, ref h, ref x);
                         formtmp = (BasePicFrm)GlobalX.GetFormByPageid((byte)iPageId);
                         // Bottom-up values are flipped to top-down. After this x is the top and l
                         // the bottom, so the height is l - x, without the rate scaling used for
@@ -269,11 +269,11 @@ namespace FormatDef
                         x = formtmp.pictureBox1.Height - x;
                         sfilepath = string.Format("OCR{0:D2}", iOmrIndex);
                         singlenode = treeView1.SelectedNode.Nodes.Add(sfilepath);
-                        if (numkeyflag == 1)
+                        if (used == 1)
                         {
                             singlenode.Nodes.Add(tmpint1.ToString());
                         }
-                        Label m_labtxt = formtmp.CreateNewBtn((ushort)hlaftercut, m, x, h - m, l - x, "OCR", formtmp, 0);
+                        Label m_labtxt = formtmp.CreateNewBtn((ushort)ocrid, m, x, h - m, l - x, "OCR", formtmp, 0);
                         GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                         treeView1.ExpandAll();
                         j++;
@@ -284,10 +284,10 @@ namespace FormatDef
                     j = 0;
                     iTxtIndex = 1;
 
-                    while ((wlaftercut = LoadDll.GetNextTxtId((byte)iPageId, j)) > 0)
+                    while ((txtid = LoadDll.GetNextTxtId((byte)iPageId, j)) > 0)
                     {
-                        LoadDll.GetTxtInfoById((ushort)wlaftercut, ref byRegionIndex, ref byTxtType, ref maxsubscore);
-                        LoadDll.GetBlockPos((ushort)wlaftercut, ref m, ref l, ref h, ref x);
+                        LoadDll.GetTxtInfoById((ushort)txtid, ref byRegionIndex, ref byTxtType, ref selectid);
+                        LoadDll.GetBlockPos((ushort)txtid, ref m, ref l, ref h, ref x);
                         formtmp = (BasePicFrm)GlobalX.GetFormByPageid((byte)iPageId);
                         l = formtmp.pictureBox1.Height - l;
                         x = formtmp.pictureBox1.Height - x;
@@ -305,18 +305,18 @@ namespace FormatDef
                             sfilepath = string.Format("输出区域号{0:D2}", byRegionIndex);
                             singlenode.Nodes.Add(sfilepath);
                             // For a main subjective area the full score comes from GetOcrInfoA,
-                            // queried with maxsubscore as the id. tmpint1 is what is shown and
+                            // queried with selectid as the id. tmpint1 is what is shown and
                             // registered.
-                            LoadDll.GetOcrInfoA(maxsubscore, ref sumblockflag, ref numkeyflag, ref tmpint1);
+                            LoadDll.GetOcrInfoA(selectid, ref regcnt, ref used, ref tmpint1);
 
                             sfilepath = string.Format("满分{0}", tmpint1);
                             singlenode.Nodes.Add(sfilepath);
                             iTxtIndex++;
                             sfilepath = string.Format("主观题----输出区域号{0}", byRegionIndex);
 
-                            Label m_labtxt = formtmp.CreateNewBtn((ushort)wlaftercut, m, x, h - m, l - x, sfilepath, formtmp, 0);
+                            Label m_labtxt = formtmp.CreateNewBtn((ushort)txtid, m, x, h - m, l - x, sfilepath, formtmp, 0);
                             GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
-                            GlobalX.AddSelItemA((ushort)wlaftercut, byRegionIndex.ToString(), tmpint1, 0, 0);
+                            GlobalX.AddSelItemA((ushort)txtid, byRegionIndex.ToString(), tmpint1, 0, 0);
                         }
                         else//扩展主观题
                         {
@@ -325,11 +325,11 @@ namespace FormatDef
 
                             iTxtIndex++;
                             sfilepath = string.Format("主观题----输出区域号{0}", byRegionIndex);
-                            Label m_labtxt = formtmp.CreateNewBtn((ushort)wlaftercut, m, x, h - m, l - x, sfilepath, formtmp, 0);
+                            Label m_labtxt = formtmp.CreateNewBtn((ushort)txtid, m, x, h - m, l - x, sfilepath, formtmp, 0);
                             GlobalX.AddNodeInfo(formtmp, "", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
-                            // Extended areas register a score of 0, flag 1, and pass maxsubscore
+                            // Extended areas register a score of 0, flag 1, and pass selectid
                             // through unchanged.
-                            GlobalX.AddSelItemA((ushort)wlaftercut, byRegionIndex.ToString(), 0, 1, maxsubscore);
+                            GlobalX.AddSelItemA((ushort)txtid, byRegionIndex.ToString(), 0, 1, selectid);
                         }
                         treeView1.ExpandAll();
                         j++;
@@ -339,10 +339,10 @@ namespace FormatDef
                     j = 0;
                     iOmrIndex = 1;
                     int iSyn = 1;
-                    while ((xlaftercut = LoadDll.GetNextSynId((byte)iPageId, j)) > 0)
+                    while ((synid = LoadDll.GetNextSynId((byte)iPageId, j)) > 0)
                     {
-                        LoadDll.GetSynInfo((ushort)xlaftercut, ref synflag);
-                        LoadDll.GetBlockPos((ushort)xlaftercut, ref m, ref l, ref h, ref x);
+                        LoadDll.GetSynInfo((ushort)synid, ref synflag);
+                        LoadDll.GetBlockPos((ushort)synid, ref m, ref l, ref h, ref x);
                         formtmp = (BasePicFrm)GlobalX.GetFormByPageid((byte)iPageId);
                         l = formtmp.pictureBox1.Height - l;
                         x = formtmp.pictureBox1.Height - x;
@@ -456,13 +456,13 @@ namespace FormatDef
 
                         // Main markers and ordinary markers are numbered separately, by iSyn and
                         // iOmrIndex, and both counters start at 1 for each page.
-                        if (LoadDll.BeMainSyn((ushort)xlaftercut) == 1)
+                        if (LoadDll.BeMainSyn((ushort)synid) == 1)
                         {
                             sfilepath = string.Format("差异标记点{0:D2}", iSyn);
                             singlenode = treeView1.SelectedNode.Nodes.Add(sfilepath);
                             // Marker labels are created with a zero rectangle. On the image only
                             // the outline drawn above shows where the marker is.
-                            Label m_labtxt = formtmp.CreateNewBtn((ushort)xlaftercut, 0, 0, 0, 0, "差异标记点", formtmp, 0);
+                            Label m_labtxt = formtmp.CreateNewBtn((ushort)synid, 0, 0, 0, 0, "差异标记点", formtmp, 0);
 
 
                             GlobalX.AddNodeInfo(formtmp, "差异标记点", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
@@ -474,7 +474,7 @@ namespace FormatDef
                         {
                             sfilepath = string.Format("标记点{0:D2}", iOmrIndex);
                             singlenode = treeView1.SelectedNode.Nodes.Add(sfilepath);
-                            Label m_labtxt = formtmp.CreateNewBtn((ushort)xlaftercut, 0, 0, 0, 0, "标记点", formtmp, 0);
+                            Label m_labtxt = formtmp.CreateNewBtn((ushort)synid, 0, 0, 0, 0, "标记点", formtmp, 0);
 
                             GlobalX.AddNodeInfo(formtmp, "标记点", (byte)iPageId, singlenode, DefNodeData.NODE_OMR, m_labtxt);
                             treeView1.ExpandAll();
@@ -488,7 +488,7 @@ namespace FormatDef
                     iOmrIndex = 1;
                     while ((y = LoadDll.GetNextCodeId((byte)iPageId, j)) > 0)
                     {
-                        LoadDll.GetCodeInfo((ushort)y, ref codeflag, ref numkeyflag, ref tmpint1, ref tmpint2);
+                        LoadDll.GetCodeInfo((ushort)y, ref codeflag, ref used, ref tmpint1, ref tmpint2);
                         LoadDll.GetBlockPos((ushort)y, ref m, ref l, ref h, ref x);
                         formtmp = (BasePicFrm)GlobalX.GetFormByPageid((byte)iPageId);
                         l = formtmp.pictureBox1.Height - l;
@@ -498,7 +498,7 @@ namespace FormatDef
                         sfilepath = string.Format("条码{0:D2}", iOmrIndex);
                         singlenode = treeView1.SelectedNode.Nodes.Add(sfilepath);
                         //关键字
-                        if (numkeyflag == 1)
+                        if (used == 1)
                         {
                             sfilepath = string.Format("***关键字***");
                             singlenode.Nodes.Add(sfilepath);
