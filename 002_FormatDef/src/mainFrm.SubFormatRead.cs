@@ -407,7 +407,7 @@ namespace FormatDef
             GlobalX.InitSelManage();
             string subfilepath = "";
             string allmessage = "";
-            int icurpageid = 0;
+            int itxtid = 0;
             int itemp = 0;
             int iCurPageId;
             int iCurSubId;
@@ -415,11 +415,11 @@ namespace FormatDef
             int iSubId = 0;
             byte txttype = 0;
             byte txtvalue = 0;
-            byte q1 = 0;
-            byte q2 = 0;
-            byte q3 = 0;
+            byte regcnt = 0;
+            byte used = 0;
+            byte score = 0;
 
-            ushort q4 = 0;
+            ushort selectid = 0;
             subfilepath = ssubfile;
             int iresult = LoadDll.ReadSubFile(subfilepath);
             while ((iCurSubId = LoadDll.GetNextSubId(iSubId)) > 0)
@@ -427,25 +427,25 @@ namespace FormatDef
                 while ((iCurPageId = LoadDll.GetNextPageId((byte)iCurSubId, iPageId)) > 0)
                 {
                     itemp = 0;
-                    while ((icurpageid = LoadDll.GetNextTxtId((byte)iCurPageId, itemp)) > 0)
+                    while ((itxtid = LoadDll.GetNextTxtId((byte)iCurPageId, itemp)) > 0)
                     {
-                        LoadDll.GetTxtInfoById((ushort)icurpageid, ref txttype, ref txtvalue, ref q4);
+                        LoadDll.GetTxtInfoById((ushort)itxtid, ref txttype, ref txtvalue, ref selectid);
                         if (txtvalue == 0)
                         {
                             allmessage = string.Format("输出区域号{0:D2}", txttype);
-                            iresult = LoadDll.GetOcrInfoA(q4, ref q1, ref q2, ref q3);
+                            iresult = LoadDll.GetOcrInfoA(selectid, ref regcnt, ref used, ref score);
                             if (iresult < 0)
                             {
                                 if (getpara.sqyyhms == "1")//判断分数区准考证明版
                                 { allmessage = string.Format("输出区域号{0:D2}未找到相对应的分数OCR定义", txttype); MessageBox.Show(allmessage); return false; }
                             }
 
-                            GlobalX.AddSelItemA((ushort)icurpageid, txttype.ToString(), q3, 0, 0);
+                            GlobalX.AddSelItemA((ushort)itxtid, txttype.ToString(), score, 0, 0);
 
                         }
                         else if (txtvalue == 1)
                         {
-                            GlobalX.AddSelItemA((ushort)icurpageid, txttype.ToString(), 0, 1, q4);
+                            GlobalX.AddSelItemA((ushort)itxtid, txttype.ToString(), 0, 1, selectid);
                         }
                         itemp++;
                     }
