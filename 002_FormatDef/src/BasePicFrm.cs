@@ -825,8 +825,8 @@ namespace FormatDef
                 // DLL y values are bottom-up. They are flipped against the image height so that m,
                 // from Y2, becomes the top and k - m the height. Example: g_srcH 1000, Y1 100 and
                 // Y2 150 give a top of 850 and a height of 50.
-                k = (int)(g_srcH - k);
-                m = (int)(g_srcH - m);
+                k = g_srcH - k;
+                m = g_srcH - m;
                 // Mark coordinates are in image pixels, so they are scaled by rate here, and
                 // CreateNewBtn divides them back.
                 btn = CreateNewBtn((ushort)synid, (int)(j * this.rate), (int)(m * this.rate), (int)((l - j) * this.rate), (int)((k - m) * this.rate), "标记点", this, 0);
@@ -868,7 +868,7 @@ namespace FormatDef
             btn.Click += new EventHandler(btn_click);
             btn.PreviewKeyDown += new PreviewKeyDownEventHandler(btn_PreviewKeyDown);
             btn.Paint += new PaintEventHandler(btn_Paint);
-            addbtn(blockid, btn, btn.Name, (int)(btn.Location.X/frm.rate), (int)(btn.Location.Y/frm.rate), (int)(height/frm.rate), (int)(width/frm.rate), (int)this.g_srcH,frm, iseltype);
+            addbtn(blockid, btn, btn.Name, (int)(btn.Location.X/frm.rate), (int)(btn.Location.Y/frm.rate), (int)(height/frm.rate), (int)(width/frm.rate), this.g_srcH,frm, iseltype);
             return btn;
         }
 
@@ -1296,8 +1296,8 @@ namespace FormatDef
                 // The only difference from a normal mark: each found mark is also flagged as the
                 // main sync mark.
                 LoadDll.SetMainSyn(synid);
-                k = (int)(g_srcH - k);
-                m = (int)(g_srcH - m);
+                k = g_srcH - k;
+                m = g_srcH - m;
                 btn = CreateNewBtn((ushort)synid, (int)(j * this.rate), (int)(m * this.rate), (int)((l - j) * this.rate), (int)((k - m) * this.rate), "差异标记点", this, 0);
                 TreeNode tn = GlobalX.GetFaceNodeByPageid(pageid);
                 string nodestr = string.Format("差异标记点{0:D2}", cysyncnt = (short)(cysyncnt + 1));

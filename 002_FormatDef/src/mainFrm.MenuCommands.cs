@@ -883,7 +883,7 @@ namespace FormatDef
 			btn.PreviewKeyDown += new PreviewKeyDownEventHandler(basefrm.btn_PreviewKeyDown);
 			/* 按原始图像尺寸记录按钮位置 */
 			basefrm.addbtn(blockid, btn, btn.Name, (int)(btn.Location.X / basefrm.rate), (int)(btn.Location.Y / basefrm.rate),
-				(int)(btn.Height / basefrm.rate), (int)(btn.Width / basefrm.rate), (int)basefrm.g_srcH, basefrm, iseltype);
+				(int)(btn.Height / basefrm.rate), (int)(btn.Width / basefrm.rate), basefrm.g_srcH, basefrm, iseltype);
 			basefrm.omrcnt++;
 			return btn;
 		}

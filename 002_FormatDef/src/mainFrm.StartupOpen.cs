@@ -646,8 +646,8 @@ namespace FormatDef
 
                     // The answer-sheet size is taken from the page 1 form, which the new format
                     // just created. readdtkxx runs after this and may use it.
-                    getpara.idtkh = (int)formtmp.g_srcH;
-                    getpara.idtkw = (int)formtmp.g_srcW;
+                    getpara.idtkh = formtmp.g_srcH;
+                    getpara.idtkw = formtmp.g_srcW;
 
 
                     string sfilepath = Application.StartupPath + "\\tmpimg\\dtkxx.tmp";

@@ -241,7 +241,7 @@ namespace FormatDef
             btn.PreviewKeyDown += new System.Windows.Forms.PreviewKeyDownEventHandler(basefrm.btn_PreviewKeyDown);
             // The layout engine is given sizes divided by the current zoom rate, so it stores
             // source-image units. Note that height is passed before width here.
-            basefrm.addbtn(blockid, btn, btn.Name, (int)(btn.Location.X / basefrm.rate), (int)(btn.Location.Y / basefrm.rate), (int)(btn.Height / basefrm.rate), (int)(btn.Width / basefrm.rate), (int)basefrm.g_srcH, basefrm, seltype);
+            basefrm.addbtn(blockid, btn, btn.Name, (int)(btn.Location.X / basefrm.rate), (int)(btn.Location.Y / basefrm.rate), (int)(btn.Height / basefrm.rate), (int)(btn.Width / basefrm.rate), basefrm.g_srcH, basefrm, seltype);
             basefrm.omrcnt++;
             return btn;
         } 
@@ -365,8 +365,8 @@ namespace FormatDef
             int ww1 = ih / 2;
             int ww2 = iw / 2;
             if (ireadflag == 1) {
-                ww1 = (int)basefrm.g_srcH;
-                ww2 = (int)basefrm.g_srcW;
+                ww1 = basefrm.g_srcH;
+                ww2 = basefrm.g_srcW;
             }
 
 
@@ -433,8 +433,8 @@ namespace FormatDef
             int ww1 = ih / 2;
             int ww2 = iw / 2;
             if (ireadflag == 1) {
-                ww1 = (int)tmpfrm.g_srcH;
-                ww2 = (int)tmpfrm.g_srcW;
+                ww1 = tmpfrm.g_srcH;
+                ww2 = tmpfrm.g_srcW;
             }
 
 
@@ -502,8 +502,8 @@ namespace FormatDef
             int ww1 = ih / 2;
             int ww2 = iw / 2;
             if (ireadflag == 1) {
-                ww1 = (int)basefrm.g_srcH;
-                ww2 = (int)basefrm.g_srcW;
+                ww1 = basefrm.g_srcH;
+                ww2 = basefrm.g_srcW;
             }
 
             foreach (System.Xml.XmlNode pnode in pnodelist) {
@@ -567,8 +567,8 @@ namespace FormatDef
             int ww1 = ih / 2;
             int ww2 = iw / 2;
             if (ireadflag == 1) {
-                ww1 = (int)basefrm.g_srcH;
-                ww2 = (int)basefrm.g_srcW;
+                ww1 = basefrm.g_srcH;
+                ww2 = basefrm.g_srcW;
             }
 
 
