@@ -356,7 +356,7 @@ namespace FormatDef
         //从xml文件中读入 条形码信息
         private void readcodeInfo(System.Xml.XmlNode node, System.Byte pageid, int iw, int ih) {
             System.UInt16 codeid = 0;
-            int hlrell_id = 0;
+            int seqno = 0;
             int x1 = 0, y1 = 0, x2 = 0, y2 = 0;
 
             BasePicFrm basefrm = (BasePicFrm)GlobalX.GetFormByPageid(pageid);
@@ -409,7 +409,7 @@ namespace FormatDef
                 // y1. The on-screen label below keeps the top-down x1, y1.
                 codeid = (System.UInt16)LoadDll.AddCodeInfo(pageid, x1, ww1 - y2, x2, ww1 - y1, DefCode.CodeType, DefCode.CodeUse, 0, 0);
 
-                String nodetext = String.Format("条码{0:D2} ", hlrell_id = hlrell_id + 1);
+                String nodetext = String.Format("条码{0:D2} ", seqno = seqno + 1);
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByPageid(pageid);
                 relatednode = relatednode.Nodes.Add(nodetext);
                 nodetext = String.Format("***{0}***", DefCode.strCodeUse);
@@ -422,7 +422,7 @@ namespace FormatDef
         //zgt主观题 添加
         private void readtextInfo(System.Xml.XmlNode node, System.Byte pageid, int iw, int ih) {
             System.UInt16 selid = 0;
-            int hlrell_id = 0;
+            int seqno = 0;
             int x1 = 0, y1 = 0, x2 = 0, y2 = 0;
             BasePicFrm basefrm = (BasePicFrm)GlobalX.GetFormByPageid(pageid);
             System.Byte tmppg = pageid;
@@ -478,7 +478,7 @@ namespace FormatDef
                 DefTxt.Outid = (System.Byte)System.Convert.ToInt32(strOutID);
                 selid = (System.UInt16)LoadDll.AddZgt(tmppg, x1, ww1 - y2, x2, ww1 - y1, DefTxt.Outid, 1, DefTxt.selectid);
 
-                String nodetext = String.Format("主观题{0:D2}", hlrell_id = hlrell_id + 1);
+                String nodetext = String.Format("主观题{0:D2}", seqno = seqno + 1);
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByPageid(tmppg);
                 relatednode = relatednode.Nodes.Add(nodetext);
                 nodetext = String.Format("主观题----输出区域号{0}", DefTxt.Outid);
@@ -494,7 +494,7 @@ namespace FormatDef
             int x1 = 0, y1 = 0, x2 = 0, y2 = 0;
             int ismain = 0;
 
-            int hlrell_id = 1;
+            int seqno = 1;
             System.Windows.Forms.TreeNode syntreenode = null;
             System.Xml.XmlNodeList pnodelist = node.ChildNodes;
             BasePicFrm basefrm = (BasePicFrm)GlobalX.GetFormByPageid(pageid);
@@ -537,20 +537,20 @@ namespace FormatDef
                 // ordinary marker.
                 if (getpara.istxsl > 1 && ismain == 1) {
                     LoadDll.SetMainSyn(crect);
-                    nodetext = String.Format("差异标记点{0:D2}", hlrell_id);
+                    nodetext = String.Format("差异标记点{0:D2}", seqno);
                     // New nodes hang under whatever tree node is currently selected, not under the
                     // page's face node, so the caller must select the right node before importing.
                     syntreenode = treeView1.SelectedNode.Nodes.Add(nodetext);
                     Label newSynlabel = basefrm.CreateNewBtn((System.UInt16)crect, x1, y1, x2 - x1, y2 - y1, "差异标记点", basefrm, 0);
                     GlobalX.AddNodeInfo(basefrm, "差异标记点", pageid, syntreenode, DefNodeData.NODE_OMR, newSynlabel);
                 } else {
-                    nodetext = String.Format("标记点{0:D2}", hlrell_id);
+                    nodetext = String.Format("标记点{0:D2}", seqno);
                     syntreenode = treeView1.SelectedNode.Nodes.Add(nodetext);
                     Label newSynlabel = basefrm.CreateNewBtn((System.UInt16)crect, x1, y1, x2 - x1, y2 - y1, "标记点", basefrm, 0);
                     GlobalX.AddNodeInfo(basefrm, "标记点", pageid, syntreenode, DefNodeData.NODE_OMR, newSynlabel);
                 }
                 treeView1.ExpandAll();
-                hlrell_id++;
+                seqno++;
             }
 
         }//辅助定位 标记点 添加
@@ -559,8 +559,8 @@ namespace FormatDef
             System.UInt16 zgtid = 0;
             int x1 = 0, y1 = 0, x2 = 0, y2 = 0;
 
-            int hlrell_id = 0;
-            int hlrell_id_zs = 0;
+            int seqno = 0;
+            int zgtseqno = 0;
             System.Xml.XmlNodeList pnodelist = node.ChildNodes;
             BasePicFrm basefrm = (BasePicFrm)GlobalX.GetFormByPageid(pageid);
 
@@ -578,9 +578,9 @@ namespace FormatDef
                 // and 6 for 6.5).
                 DefOcr.RegCnt = (byte)int.Parse(pnode.Attributes["boxCount"].Value.ToString());
                 DefOcr.Used = 1;
-                double ddd = Convert.ToDouble(pnode.Attributes["fullScore"].Value.ToString());
-                int xxx = (int)System.Math.Round(ddd);
-                DefOcr.Score = (byte)xxx;
+                double dfullscore = Convert.ToDouble(pnode.Attributes["fullScore"].Value.ToString());
+                int ifullscore = (int)System.Math.Round(dfullscore);
+                DefOcr.Score = (byte)ifullscore;
                 // The last OCR node read wins: getpara keeps only its box count, flag, score and
                 // id.
                 getpara.ocrregcnt = DefOcr.RegCnt;
@@ -603,7 +603,7 @@ namespace FormatDef
                     y2 = y2 * ww1 * 2 / ih;
                 }
                 System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByPageid(pageid);
-                String nodetext = String.Format("OCR{0:D2}", hlrell_id = hlrell_id + 1);
+                String nodetext = String.Format("OCR{0:D2}", seqno = seqno + 1);
                 relatednode = relatednode.Nodes.Add(nodetext);
                 if (DefOcr.Score > 0) {
                     relatednode.Nodes.Add(DefOcr.Score.ToString());
@@ -683,7 +683,7 @@ namespace FormatDef
 
                             DefTxt.selectid = zgtid;
 
-                            nodetext = String.Format("主观题{0:D2}", hlrell_id_zs = hlrell_id_zs + 1);
+                            nodetext = String.Format("主观题{0:D2}", zgtseqno = zgtseqno + 1);
                             relatednode = GlobalX.GetFaceNodeByPageid(pg);
                             relatednode = relatednode.Nodes.Add(nodetext);
                             nodetext = String.Format("满分{0}", DefOcr.Score);
@@ -695,7 +695,7 @@ namespace FormatDef
                             GlobalX.AddSelItemA(zgtid, DefTxt.Outid.ToString(), DefOcr.Score, 0, 0);
                         } else {
                             zgtid = (System.UInt16)LoadDll.AddZgt(pg, x1, ww1 - y2, x2, ww1 - y1, DefTxt.Outid, 1, DefTxt.selectid);
-                            nodetext = String.Format("扩展主观题{0:D2}", hlrell_id_zs = hlrell_id_zs + 1);
+                            nodetext = String.Format("扩展主观题{0:D2}", zgtseqno = zgtseqno + 1);
                             relatednode = GlobalX.GetFaceNodeByPageid(pg);
                             relatednode = relatednode.Nodes.Add(nodetext);
                             nodetext = String.Format("主观题----输出区域号{0}", DefTxt.Outid);
