@@ -77,19 +77,19 @@ namespace FormatDef
                 // Any other "used" value leaves type 0.
                 if (used == "object")
                 {
-                    ipt_typeid = 4;
+                    ipt_typeid = DefOmrType.TYPE_OBJ;
                 }
                 else if (used == "examNumber")
                 {
-                    ipt_typeid = 3;
+                    ipt_typeid = DefOmrType.TYPE_SND;
                 }
                 else if (used == "missTest")
                 {
-                    ipt_typeid = 1;
+                    ipt_typeid = DefOmrType.TYPE_NOEXAM;
                 }
                 else if (used == "violation")
                 {
-                    ipt_typeid = 2;
+                    ipt_typeid = DefOmrType.TYPE_CHEAT;
                 }
 
                 if (selectType == "single")
@@ -190,11 +190,11 @@ namespace FormatDef
                     // Names follow the form's current bubble count plus one, for example "1OMR5"
                     // on page 1 when four bubbles exist.
                     index = fdForm.omrcnt + 1;
-                    if (ipt_typeid == 4)
+                    if (ipt_typeid == DefOmrType.TYPE_OBJ)
                     {
                         sName = pageid.ToString() + "OMR" + index.ToString();
                     }
-                    else if (ipt_typeid == 3)
+                    else if (ipt_typeid == DefOmrType.TYPE_SND)
                     {
                         sName = "OMR关键字";
                     }
@@ -207,7 +207,7 @@ namespace FormatDef
                     iPointid = (ushort)LoadDll.AddOmrPoint(iResultID, (byte)sValue[0], (xw1 + xw2) / 2, (yw1 + yw2) / 2, xw1, yw1, xw2, yw2);
                     // Each form gets its objective-question tree node only once, created by the
                     // first objective bubble read.
-                    if (fdForm.OmrNode == null && ipt_typeid == 4)
+                    if (fdForm.OmrNode == null && ipt_typeid == DefOmrType.TYPE_OBJ)
                     {
                         TreeNode pentreenode = GlobalX.GetFaceNodeByForm(fdForm);
                         string sOmrNode = pentreenode.Parent.Text + pentreenode.Text + "客观题";
@@ -217,7 +217,7 @@ namespace FormatDef
 
                         fdForm.mainform.treeView1.ExpandAll();
                     }
-                    if (fdForm.KeyNode == null && ipt_typeid == 3)
+                    if (fdForm.KeyNode == null && ipt_typeid == DefOmrType.TYPE_SND)
                     {
                         TreeNode pentreenode = GlobalX.GetFaceNodeByForm(fdForm);
                         string sOmrNode = "OMR关键字";
@@ -622,7 +622,7 @@ namespace FormatDef
                     string sValue, sName;
                     ushort iResultID, iPointid;
 
-                    ipt_typeid = 4;
+                    ipt_typeid = DefOmrType.TYPE_OBJ;
                     ipt_subtypeid =0;
                     sValue = "";
                     sName = "";
@@ -662,7 +662,7 @@ namespace FormatDef
                             sName = ipage.ToString() + "OMR" + index.ToString();
 
                         iPointid = (ushort)LoadDll.AddOmrPoint(iResultID, (byte)sValue[0], (x1 + x2) / 2, (y1 + y2) / 2, x1, y1, x2, y2);
-                        if (fd.OmrNode == null && ipt_typeid == 4)
+                        if (fd.OmrNode == null && ipt_typeid == DefOmrType.TYPE_OBJ)
                         {
                             TreeNode pentreenode = GlobalX.GetFaceNodeByForm(fd);
                             string sOmrNode = pentreenode.Parent.Text + pentreenode.Text + "客观题";
@@ -766,7 +766,7 @@ namespace FormatDef
                         string sValue, sName;
                         ushort iResultID, iPointid;
 
-                        ipt_typeid = 3;
+                        ipt_typeid = DefOmrType.TYPE_SND;
                         ipt_subtypeid = 0;
                         sValue = "";
                         sName = "";
@@ -822,7 +822,7 @@ namespace FormatDef
 
                                 iPointid = (ushort)LoadDll.AddOmrPoint(iResultID, (byte)sValue[0], (iw1 + iw2) / 2, (ih1 + ih2) / 2, iw1, ih1, iw2, ih2);
 
-                                if (fd.KeyNode == null && ipt_typeid == 3)
+                                if (fd.KeyNode == null && ipt_typeid == DefOmrType.TYPE_SND)
                                 {
                                     TreeNode pentreenode = GlobalX.GetFaceNodeByForm(fd);
                                     string sOmrNode = "OMR关键字";
