@@ -897,7 +897,7 @@ namespace FormatDef
                     y2 = cimgh - LoadDll.new_GetY(ix2, (idtkh - y2), cpageno);
                 }
 
-                int ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, 5);
+                int ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, DefOmrType.TYPE_SYN);
 
                 // Each mark except the last corner one is set as a main mark right after it is
                 // added.
@@ -926,7 +926,7 @@ namespace FormatDef
 
 
 
-                    ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, 5);
+                    ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, DefOmrType.TYPE_SYN);
 
                     LoadDll.SetMainSyn(ipt_result);
 
@@ -953,7 +953,7 @@ namespace FormatDef
                     y2 = cimgh - LoadDll.new_GetY(ix2, (idtkh - y2), cpageno);
                 }
 
-                ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, 5);
+                ipt_result = LoadDll.AddSynInfo(System.Convert.ToByte(cpageno), x1, cimgh - y1, x2, cimgh - y2, DefOmrType.TYPE_SYN);
 
             }
 
