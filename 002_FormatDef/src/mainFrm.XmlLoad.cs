@@ -316,7 +316,7 @@ namespace FormatDef
                 int iw = System.Convert.ToInt32(((XmlElement)node).GetAttribute("width").ToString());
                 int ih = System.Convert.ToInt32(((XmlElement)node).GetAttribute("height").ToString());
                 int isheet = System.Convert.ToInt32(((XmlElement)node).GetAttribute("sheetIndex").ToString());
-                int ifaceleft = 0; ;
+                int ifaceleft = 0;
                 // Odd pages are the front face (tree index 0) and even pages the back face (index
                 // 1) of their sheet.
                 if (ipage % 2 == 0)
@@ -528,7 +528,6 @@ namespace FormatDef
                             int x2 = (int)(cimgw * System.Convert.ToDouble(sx2));
                             int y2 = (int)(cimgh * System.Convert.ToDouble(sy2));
 
-                            ;
 
                             // Area ids continue from the shared counter, which this method does
                             // not reset, so they stay unique across everything queued.
@@ -635,7 +634,7 @@ namespace FormatDef
                         // Bubbles are 47 px apart, 28 wide and 14 high, with a 1 px left and 4 px
                         // down offset. For example, ix1 200 gives bubbles starting at x 199, 246
                         // and 293.
-                        int x1 = ix1 + j * 47 - 1; ;
+                        int x1 = ix1 + j * 47 - 1;
                         int x2 = x1 + 28;
                         // Converts to a bottom-left origin. The swap then keeps y1 <= y2.
                         int y1 = cimgh - iy1 - 4;
@@ -656,7 +655,7 @@ namespace FormatDef
                             y1 = LoadDll.new_GetY(xs1, y1, ipage);
                             y2 = LoadDll.new_GetY(xs2, y2, ipage);
                         }
-                        sValue = keys.Substring(j,1); ;
+                        sValue = keys.Substring(j,1);
                         int index = fd.omrcnt + 1;
          
                             sName = ipage.ToString() + "OMR" + index.ToString();
@@ -746,7 +745,7 @@ namespace FormatDef
                     iwjtxzqh =0;
                     ibjh = 1;
 
-                    idtkh = getpara.idtkh; ;
+                    idtkh = getpara.idtkh;
                     idtkw= getpara.idtkw ;
 
                     if(gjzlx == "1")
@@ -815,7 +814,7 @@ namespace FormatDef
 
 
 
-                                sValue = strValues.Substring(j, 1); ;
+                                sValue = strValues.Substring(j, 1);
                                 int index = fd.omrcnt;
 
                                     sName = "OMR关键字";
