@@ -557,14 +557,13 @@ namespace FormatDef
 
                     // The score must be numeric, or FormatException stops parsing partway with the
                     // earlier statements already queued.
-                    string id = SqlNumber(stmf);
-                    string stname = stmc;
+                    string sscore = SqlNumber(stmf);
 
                     istbh++;
 
                     sql = string.Format("insert {0}.t_{1}_zgtxxb (KMDM,STBH,STMC,STMF,TXQY,DFDSL,DFDMC,DFDFS) values ('{2}','{3}','{4}',{5},'{6}','{7}','{4}','{5}')",
                                    getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm,  istbh,
-                                  SqlText(stname), id, qy, "1"
+                                  SqlText(stmc), sscore, qy, "1"
 
                                );
 
