@@ -425,16 +425,14 @@ namespace FormatDef
             int seqno = 0;
             int x1 = 0, y1 = 0, x2 = 0, y2 = 0;
             BasePicFrm basefrm = (BasePicFrm)GlobalX.GetFormByPageid(pageid);
-            System.Byte tmppg = pageid;
-            BasePicFrm tmpfrm = (BasePicFrm)GlobalX.GetFormByPageid(tmppg);
 
 
 
             int ww1 = ih / 2;
             int ww2 = iw / 2;
             if (ireadflag == 1) {
-                ww1 = tmpfrm.g_srcH;
-                ww2 = tmpfrm.g_srcW;
+                ww1 = basefrm.g_srcH;
+                ww2 = basefrm.g_srcW;
             }
 
 
@@ -476,15 +474,15 @@ namespace FormatDef
 
 
                 DefTxt.Outid = (System.Byte)System.Convert.ToInt32(strOutID);
-                selid = (System.UInt16)LoadDll.AddZgt(tmppg, x1, ww1 - y2, x2, ww1 - y1, DefTxt.Outid, 1, DefTxt.selectid);
+                selid = (System.UInt16)LoadDll.AddZgt(pageid, x1, ww1 - y2, x2, ww1 - y1, DefTxt.Outid, 1, DefTxt.selectid);
 
                 String nodetext = String.Format("主观题{0:D2}", seqno = seqno + 1);
-                System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByPageid(tmppg);
+                System.Windows.Forms.TreeNode relatednode = GlobalX.GetFaceNodeByPageid(pageid);
                 relatednode = relatednode.Nodes.Add(nodetext);
                 nodetext = String.Format("主观题----输出区域号{0}", DefTxt.Outid);
                 relatednode.Nodes.Add(nodetext);
                 Label newZgtlabel = basefrm.CreateNewBtn(selid, x1, y1, x2 - x1, y2 - y1, nodetext, basefrm, 0);
-                GlobalX.AddNodeInfo(basefrm, "", tmppg, relatednode, DefNodeData.NODE_OMR, newZgtlabel);
+                GlobalX.AddNodeInfo(basefrm, "", pageid, relatednode, DefNodeData.NODE_OMR, newZgtlabel);
                 GlobalX.AddSelItemA(selid, DefTxt.Outid.ToString(), 0, 1, DefTxt.selectid);
             }
         }//zgt主观题 添加
