@@ -664,8 +664,8 @@ namespace FormatDef
                         // Related-area strings carry only "page:x1;y1;x2;y2", without the
                         // half-size page dimensions and trailing flag that readtextInfo appends.
                         string strQYWZ = String.Format("{0}:{1};{2};{3};{4}", pg, x1, y1, x2, y2);
-                        String aaasql = String.Format("insert {0}.t_{1}_txqyxxb (KMDM,QYID,QYMC,QYWZ) values ('{2}',{3},'{3}','{4}')", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, SqlNumber(str_relatedOutId), strQYWZ);
-                        zgt_xmlsqls.Add(aaasql);
+                        String areasql = String.Format("insert {0}.t_{1}_txqyxxb (KMDM,QYID,QYMC,QYWZ) values ('{2}',{3},'{3}','{4}')", getpara.strDatabase, getpara.scurksdm, getpara.scurkmdm, SqlNumber(str_relatedOutId), strQYWZ);
+                        zgt_xmlsqls.Add(areasql);
 
                         BasePicFrm basefrmtmp = (BasePicFrm)GlobalX.GetFormByPageid(pg);
                         // outId is narrowed to a byte. Ids above 255 throw in Convert.ToInt32 only
