@@ -47,10 +47,10 @@ namespace FormatDef
             int type_value = 0, left = 0, right = 0, top = 0, bottom = 0;
             int width;
             char cx = '\0';
-            byte tx = 0, kx = 0, okx = 0, nd_ex = 0;
-            byte xx = 0;
+            byte outid = 0, regcnt = 0, score = 0, used = 0;
+            byte txtkind = 0;
             byte page_index = 0, page_n = 0;
-            ushort wx = 0;
+            ushort selectid = 0;
             byte used_x = 0;
             System.Windows.Forms.TreeNode root_node = null;
             BasePicFrm frm;
@@ -305,7 +305,7 @@ namespace FormatDef
                     er_counter = 1;
                     while (((codeid = LoadDll.GetNextOcrId((byte)pageid, ec)) > 0))
                     {
-                        LoadDll.GetOcrInfoA((ushort)codeid, ref kx, ref nd_ex, ref okx);
+                        LoadDll.GetOcrInfoA((ushort)codeid, ref regcnt, ref used, ref score);
                         LoadDll.GetBlockPos((ushort)codeid, ref left, ref top, ref right, ref bottom);
                         frm = (BasePicFrm)GlobalX.GetFormByPageid((byte)pageid);
                         // After the flip, top is the larger screen y and bottom is the smaller
@@ -318,10 +318,10 @@ namespace FormatDef
                         // the side node selected above staying selected during the load.
                         root_node = treeView1.SelectedNode.Nodes.Add(spages);
 
-                        // The okx value is shown as a child node only when nd_ex is 1.
-                        if (nd_ex == 1)
+                        // The score value is shown as a child node only when used is 1.
+                        if (used == 1)
                         {
-                            root_node.Nodes.Add(okx.ToString());
+                            root_node.Nodes.Add(score.ToString());
                         }
 
                         System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)codeid, left, bottom, right - left, top - bottom, "OCR", frm, 0);
@@ -335,72 +335,72 @@ namespace FormatDef
                     // 文本区域处理
                     ec = 0;
                     er_counter = 1;
-                    // xx selects the kind of text area. Only kinds 0 and 1 carry a running number.
+                    // txtkind selects the kind of text area. Only kinds 0 and 1 carry a running number.
                     // A value above 5 leaves spages holding the previous node's text and creates a
                     // node with no label.
                     while (((txtid = LoadDll.GetNextTxtId((byte)pageid, ec)) > 0))
                     {
-                        LoadDll.GetTxtInfoById((ushort)txtid, ref tx, ref xx, ref wx);
+                        LoadDll.GetTxtInfoById((ushort)txtid, ref outid, ref txtkind, ref selectid);
                         LoadDll.GetBlockPos((ushort)txtid, ref left, ref top, ref right, ref bottom);
                         frm = (BasePicFrm)GlobalX.GetFormByPageid((byte)pageid);
                         top = frm.pictureBox1.Height - top;
                         bottom = frm.pictureBox1.Height - bottom;
 
-                        if (xx == 0)
+                        if (txtkind == 0)
                         {
                             spages = string.Format("主观题区域{0:D2}", er_counter);
                         }
-                        else if (xx == 1)
+                        else if (txtkind == 1)
                         {
                             spages = string.Format("扩展主观题区域{0:D2}", er_counter);
                         }
-                        else if (xx == 2)
+                        else if (txtkind == 2)
                         {
                             spages = string.Format("卷首区");
                         }
-                        else if (xx == 3)
+                        else if (txtkind == 3)
                         {
                             spages = string.Format("二次识别区");
                         }
-                        else if (xx == 4)
+                        else if (txtkind == 4)
                         {
                             spages = string.Format("答题卡标题");
                         }
-                        else if (xx == 5)
+                        else if (txtkind == 5)
                         {
                             spages = string.Format("答题卡页脚");
                         }
 
                         root_node = treeView1.SelectedNode.Nodes.Add(spages);
 
-                        if (xx == 0)
+                        if (txtkind == 0)
                         {
-                            spages = string.Format("输出区域号{0:D2}", tx);
+                            spages = string.Format("输出区域号{0:D2}", outid);
                             root_node.Nodes.Add(spages);
-                            // For a main written-answer area, wx is treated as an OCR id, and its
-                            // okx value is shown and stored as the full mark.
-                            LoadDll.GetOcrInfoA(wx, ref kx, ref nd_ex, ref okx);
-                            spages = string.Format("满分{0}", okx);
+                            // For a main written-answer area, selectid is treated as an OCR id, and its
+                            // score value is shown and stored as the full mark.
+                            LoadDll.GetOcrInfoA(selectid, ref regcnt, ref used, ref score);
+                            spages = string.Format("满分{0}", score);
                             root_node.Nodes.Add(spages);
                             er_counter++;
-                            spages = string.Format("主观题----输出区域号{0}", tx);
+                            spages = string.Format("主观题----输出区域号{0}", outid);
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
                             GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
-                            GlobalX.AddSelItemA((ushort)txtid, tx.ToString(), okx, 0, 0);
+                            GlobalX.AddSelItemA((ushort)txtid, outid.ToString(), score, 0, 0);
                         }
-                        else if (xx == 1)
+                        else if (txtkind == 1)
                         {
-                            spages = string.Format("输出区域号{0:D2}", tx);
+                            spages = string.Format("输出区域号{0:D2}", outid);
                             root_node.Nodes.Add(spages);
                             er_counter++;
-                            spages = string.Format("主观题----输出区域号{0}", tx);
+                            spages = string.Format("主观题----输出区域号{0}", outid);
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
                             GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
-                            // Extended areas pass a flag of 1 and wx to the selection table in
+                            // Extended areas pass a flag of 1 and selectid to the selection table in
                             // place of a full mark.
-                            GlobalX.AddSelItemA((ushort)txtid, tx.ToString(), 0, 1, wx);
+                            GlobalX.AddSelItemA((ushort)txtid, outid.ToString(), 0, 1, selectid);
                         }
-                        else if (xx == 2)
+                        else if (txtkind == 2)
                         {
                             spages = string.Format("卷首区");
                             root_node.Nodes.Add(spages);
@@ -408,9 +408,9 @@ namespace FormatDef
                             spages = string.Format("卷首区");
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
                             GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
-                            GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, wx);
+                            GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, selectid);
                         }
-                        else if (xx == 3)
+                        else if (txtkind == 3)
                         {
                             spages = string.Format("二次识别区");
                             root_node.Nodes.Add(spages);
@@ -418,9 +418,9 @@ namespace FormatDef
                             spages = string.Format("二次识别区");
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
                             GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
-                            GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, wx);
+                            GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, selectid);
                         }
-                        else if (xx == 4)
+                        else if (txtkind == 4)
                         {
                             spages = string.Format("答题卡标题");
                             root_node.Nodes.Add(spages);
@@ -428,9 +428,9 @@ namespace FormatDef
                             spages = string.Format("答题卡标题");
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
                             GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
-                            GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, wx);
+                            GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, selectid);
                         }
-                        else if (xx == 5)
+                        else if (txtkind == 5)
                         {
                             spages = string.Format("答题卡页脚");
                             root_node.Nodes.Add(spages);
@@ -438,7 +438,7 @@ namespace FormatDef
                             spages = string.Format("答题卡页脚");
                             System.Windows.Forms.Label ocrBtn = frm.CreateNewBtn((ushort)txtid, left, bottom, right - left, top - bottom, spages, frm, 0);
                             GlobalX.AddNodeInfo(frm, "", (byte)pageid, root_node, DefNodeData.NODE_OMR, ocrBtn);
-                            GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, wx);
+                            GlobalX.AddSelItemA((ushort)txtid, spages, 0, 1, selectid);
                         }
 
                         treeView1.ExpandAll();
@@ -634,7 +634,7 @@ namespace FormatDef
                     er_counter = 1;
                     while (((codeid = LoadDll.GetNextCode8Id((byte)pageid, ec)) > 0))
                     {
-                        LoadDll.GetCode8Info((ushort)codeid, ref kx);
+                        LoadDll.GetCode8Info((ushort)codeid, ref regcnt);
                         LoadDll.GetBlockPos((ushort)codeid, ref left, ref top, ref right, ref bottom);
                         frm = (BasePicFrm)GlobalX.GetFormByPageid((byte)pageid);
                         top = frm.pictureBox1.Height - top;
