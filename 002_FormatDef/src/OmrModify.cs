@@ -23,7 +23,7 @@ namespace FormatDef
             this.x = x; this.y = y;
             this.omrinfoid = omrinfoid;
             InitializeComponent();
-            this.Text = otype == 3 ? "修改OMR--关键字" : "修改OMR--客观题";
+            this.Text = otype == DefOmrType.TYPE_SND ? "修改OMR--关键字" : "修改OMR--客观题";
             cmbSel.SelectedIndex = iseltype == 1 ? 1 : 0;
             numX.Value = x;
             numY.Value = y;

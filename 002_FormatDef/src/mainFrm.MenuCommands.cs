@@ -608,8 +608,8 @@ namespace FormatDef
 			ushort omrinfoid = (ushort)LoadDll.GetOmrinfoByOmrPoint(blockid);
 			int iseltype = LoadDll.GetOmrSelType(omrinfoid);
 			int otype=0;
-			if (node.Text.Contains("关键字") == true)   {otype = 3;}
-			else if (node.Text.Contains("客观题") == true) { otype = 4; }
+			if (node.Text.Contains("关键字") == true)   {otype = DefOmrType.TYPE_SND;}
+			else if (node.Text.Contains("客观题") == true) { otype = DefOmrType.TYPE_OBJ; }
 			/* 发信号告诉小题信息修改，前面的坐标位置  x, y */
 			int x, y;
 			System.Drawing.Point postion = btn.Location;
