@@ -288,21 +288,21 @@ namespace FormatDef
                                 txtvalue = 0; txtno = 0; txttype = 0;
                                 LoadDll.GetTxtInfoById((ushort)id, ref txtno, ref txttype, ref txtvalue);
                                 LoadDll.GetBlockPos((ushort)id, ref left, ref top, ref right, ref bottom);
-                                int ii = height - bottom;
-                                int jj = height - top;
-                                int m = left;
-                                int n1 = right;
+                                int y1 = height - bottom;
+                                int y2 = height - top;
+                                int x1 = left;
+                                int x2 = right;
                                 if (right < left)
                                 {
-                                    m = right; n1 = left;
+                                    x1 = right; x2 = left;
                                 }
                                 if (height - top < height - bottom)
                                 {
-                                    ii = height - top;
-                                    jj = height - bottom;
+                                    y1 = height - top;
+                                    y2 = height - bottom;
                                 }
 
-                                string txt_area = string.Format("{0}:{1};{2};{3};{4};{5};{6};1", iCurPageId, m, ii, n1, jj, width, height);
+                                string txt_area = string.Format("{0}:{1};{2};{3};{4};{5};{6};1", iCurPageId, x1, y1, x2, y2, width, height);
                                 if (getpara.sqyyhms == "2")
                                 {
                                     if (txttype < 2)
