@@ -413,8 +413,8 @@ namespace FormatDef
             int iCurSubId;
             int iPageId = 0;
             int iSubId = 0;
-            byte txttype = 0;
-            byte txtvalue = 0;
+            byte outid = 0;
+            byte txtkind = 0;
             byte regcnt = 0;
             byte used = 0;
             byte score = 0;
@@ -429,23 +429,23 @@ namespace FormatDef
                     itemp = 0;
                     while ((itxtid = LoadDll.GetNextTxtId((byte)iCurPageId, itemp)) > 0)
                     {
-                        LoadDll.GetTxtInfoById((ushort)itxtid, ref txttype, ref txtvalue, ref selectid);
-                        if (txtvalue == 0)
+                        LoadDll.GetTxtInfoById((ushort)itxtid, ref outid, ref txtkind, ref selectid);
+                        if (txtkind == 0)
                         {
-                            allmessage = string.Format("输出区域号{0:D2}", txttype);
+                            allmessage = string.Format("输出区域号{0:D2}", outid);
                             iresult = LoadDll.GetOcrInfoA(selectid, ref regcnt, ref used, ref score);
                             if (iresult < 0)
                             {
                                 if (getpara.sqyyhms == "1")//判断分数区准考证明版
-                                { allmessage = string.Format("输出区域号{0:D2}未找到相对应的分数OCR定义", txttype); MessageBox.Show(allmessage); return false; }
+                                { allmessage = string.Format("输出区域号{0:D2}未找到相对应的分数OCR定义", outid); MessageBox.Show(allmessage); return false; }
                             }
 
-                            GlobalX.AddSelItemA((ushort)itxtid, txttype.ToString(), score, 0, 0);
+                            GlobalX.AddSelItemA((ushort)itxtid, outid.ToString(), score, 0, 0);
 
                         }
-                        else if (txtvalue == 1)
+                        else if (txtkind == 1)
                         {
-                            GlobalX.AddSelItemA((ushort)itxtid, txttype.ToString(), 0, 1, selectid);
+                            GlobalX.AddSelItemA((ushort)itxtid, outid.ToString(), 0, 1, selectid);
                         }
                         itemp++;
                     }
