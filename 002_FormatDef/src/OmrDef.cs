@@ -12,7 +12,7 @@ namespace FormatDef
         public static string[] DataFormat = new string[26];
 
         internal static string[] usedText = { "客观题", "关键字", "缺考", "违纪", "座号", "选做题", "科目", "试卷类型", "检测点" };
-        private static byte[] usedCode = { 4, 3, 1, 2, 5, 6, 7, 8, 11 };
+        private static byte[] usedCode = { DefOmrType.TYPE_OBJ, DefOmrType.TYPE_SND, DefOmrType.TYPE_NOEXAM, DefOmrType.TYPE_CHEAT, DefOmrType.TYPE_SEATNO, DefOmrType.TYPE_JUKU_SELQ, DefOmrType.TYPE_TMKSDM, DefOmrType.TYPE_TMKSLX, DefOmrType.TYPE_CHECK };
         internal static string[] fmts = { "ABCDEFGHIJKLMNOPQRSTUVWXYZ", "0123456789", "TF", "" };
 
         private BasePicFrm frm;
