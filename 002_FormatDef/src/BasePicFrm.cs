@@ -1159,8 +1159,8 @@ namespace FormatDef
         public void DrawSyn()
         {
             int synid = 0;
-            int synid2 = 0;
-            int synmax = 0;
+            int synidx = 0;
+            int synshape = 0;
             byte pageid = GlobalX.GetPageidByForm(this);
             int x1 = 0, x2 = 0;
             int y1 = 0, y2 = 0;
@@ -1168,9 +1168,9 @@ namespace FormatDef
             Graphics g = pictureBox1.CreateGraphics();
             Pen p = new Pen(Color.LightGreen, 3);
 
-            while ((synid = LoadDll.GetNextSynId(pageid, synid2)) > 0)
+            while ((synid = LoadDll.GetNextSynId(pageid, synidx)) > 0)
             {
-                LoadDll.GetSynInfo((ushort)synid, ref synmax);
+                LoadDll.GetSynInfo((ushort)synid, ref synshape);
                 LoadDll.GetBlockPos((ushort)synid, ref x1, ref y1, ref x2, ref y2);
                 x1 = (int)(x1 * this.rate);
                 x2 = (int)(x2 * this.rate);
@@ -1180,10 +1180,10 @@ namespace FormatDef
                 Point p1 = new Point(0, 0);
                 Point p2 = new Point(0, 0);
 
-                // synmax is forced to 5, so the full rectangle is always drawn and the directional
+                // synshape is forced to 5, so the full rectangle is always drawn and the directional
                 // shapes are never used.
-                synmax = 5;
-                if (synmax == 1)  //左
+                synshape = 5;
+                if (synshape == 1)  //左
                 {
                     p1.X = x1; p1.Y = y2;
                     p2.X = x1; p2.Y = y1;
@@ -1195,7 +1195,7 @@ namespace FormatDef
                     p2.X = x2; p2.Y = y2;
                     g.DrawLine(p, p1, p2);
                 }
-                else if (synmax == 2)  //上
+                else if (synshape == 2)  //上
                 {
                     p1.X = x1; p1.Y = y2;
                     p2.X = x2; p2.Y = y2;
@@ -1207,7 +1207,7 @@ namespace FormatDef
                     p2.X = x1; p2.Y = y2;
                     g.DrawLine(p, p1, p2);
                 }
-                else if (synmax == 3)  //右
+                else if (synshape == 3)  //右
                 {
                     p1.X = x1; p1.Y = y2;
                     p2.X = x1; p2.Y = y1;
@@ -1219,7 +1219,7 @@ namespace FormatDef
                     p2.X = x1; p2.Y = y2;
                     g.DrawLine(p, p1, p2);
                 }
-                else if (synmax == 4)  //下
+                else if (synshape == 4)  //下
                 {
                     p1.X = x1; p1.Y = y1;
                     p2.X = x2; p2.Y = y1;
@@ -1231,7 +1231,7 @@ namespace FormatDef
                     p2.X = x1; p2.Y = y1;
                     g.DrawLine(p, p1, p2);
                 }
-                else if (synmax == 5)  //全方
+                else if (synshape == 5)  //全方
                 {
                     p1.X = x1; p1.Y = y2;
                     p2.X = x1; p2.Y = y1;
@@ -1246,7 +1246,7 @@ namespace FormatDef
                     p2.X = x1; p2.Y = y2;
                     g.DrawLine(p, p1, p2);
                 }
-                synid2++;
+                synidx++;
             }
             p.Dispose();
             g.Dispose();
