@@ -22,14 +22,14 @@ namespace FormatDef
         {
             int pageid = GlobalX.GetPageidByForm(this);
             int left=0, right=0,top=0, bottom=0;            
-            int cicle=0;
+            int synshape=0;
             int angle = 0;            
             // Drawing goes straight onto the control surface, so the lines are lost on the next
             // repaint of pictureBox1.
             Graphics g= frm.pictureBox1.CreateGraphics();            
             Pen p = new Pen(Color.LightGreen, 3);
 
-            LoadDll.GetSynInfo(blockid, ref cicle);
+            LoadDll.GetSynInfo(blockid, ref synshape);
             LoadDll.GetBlockPos(blockid, ref left, ref top, ref right, ref bottom);
             left = (int)(left * frm.rate);
             right = (int)(right * frm.rate);
@@ -41,9 +41,9 @@ namespace FormatDef
                        
             Point p1 = new Point(0, 0);
             Point p2 = new Point(0, 0);
-            // cicle picks which three sides of the block box, or all four for value 5, are drawn;
+            // synshape picks which three sides of the block box, or all four for value 5, are drawn;
             // any other value draws nothing and only the Graphics object and pen are disposed.
-            if (cicle == 1)
+            if (synshape == 1)
             {
                 p1.X = left;
                 p1.Y = bottom;
@@ -63,7 +63,7 @@ namespace FormatDef
                 p2.Y = bottom;
                 g.DrawLine(p, p1, p2);
             }
-            else if (cicle == 2)
+            else if (synshape == 2)
             {
                 p1.X = left;
                 p1.Y = bottom;
@@ -81,7 +81,7 @@ namespace FormatDef
                 p2.Y = bottom;
                 g.DrawLine(p, p1, p2);
             }
-            else if (cicle == 3)
+            else if (synshape == 3)
             {
                 p1.X = left;
                 p1.Y = bottom;
@@ -99,7 +99,7 @@ namespace FormatDef
                 p2.Y = bottom;
                 g.DrawLine(p, p1, p2);
             }
-            else if (cicle == 4)
+            else if (synshape == 4)
             {
                 p1.X = left;
                 p1.Y = top;
@@ -117,7 +117,7 @@ namespace FormatDef
                 p2.Y = top;
                 g.DrawLine(p, p1, p2);
             }
-            else if (cicle == 5)
+            else if (synshape == 5)
             {
                 p1.X = left;
                 p1.Y = bottom;
