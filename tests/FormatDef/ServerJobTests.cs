@@ -94,7 +94,7 @@ namespace Tests.FormatDef
         [Fact]
         public void AnswerSheetStartThenSaveUploadsAndWritesRows()
         {
-            foreach (string app in new[] { "FormatDef", "003_HTTPScan" })
+            foreach (string app in new[] { "FormatDef", "HTTPScan" })
                 Assert.True(Directory.Exists(Path.Combine(Root, app, "bin", "Debug", "tmpimg")), app);
             string temp = Path.Combine(Path.GetTempPath(), "fd_clean");
             if (Directory.Exists(temp)) Directory.Delete(temp, true);

@@ -22,7 +22,7 @@ namespace Tests.HTTPScan
             start = Path.Combine(dir, "stubs", "Server", "start.sh");
             for (int i = 0; i < 2; i++)
                 saved[i] = File.Exists(ini[i]) ? File.ReadAllBytes(ini[i]) : null;
-            File.Copy(Path.Combine(dir, "003_HTTPScan", "db.ini"), ini[0], true);
+            File.Copy(Path.Combine(dir, "HTTPScan", "db.ini"), ini[0], true);
             System.Reflection.Assembly.Load("HTTPScan").GetType("HTTPScan.getpara").GetMethod("GetIni").Invoke(null, new object[] { 0 });
             Run("");
         }
